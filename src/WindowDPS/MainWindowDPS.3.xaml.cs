@@ -1,0 +1,336 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using System.IO.Ports;
+using System.Windows.Threading;
+using Microsoft.Win32;
+using InteractiveDataDisplay.WPF;
+using NPOI.XSSF.UserModel;
+using NPOI.XSSF.Util;
+using NPOI.SS.UserModel;
+using NPOI.HSSF.Util;
+using BravoNia.How;
+using BravoNia.Update;
+#pragma warning disable CS0612 // Type or member is obsolete
+
+namespace BravoNia.WindowDPS
+{
+    /// <summary>
+    /// MainWindowDPS.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindowDPS : Window
+    {
+        /// <summary>
+        /// Builds the whole window tree in code. Handlers are attached before each control is
+        /// parented, and each sub-canvas is filled before it joins its parent, so AllCanvas becomes
+        /// Content with every child already wired.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            Loaded += Window_Loaded;
+            ContentRendered += Window_ContentRendered;
+            Closing += OnCloseIng;
+
+            AllCanvas = new Canvas();
+            AllCanvas.MouseLeftButtonDown += ClosePopup_click;
+            Content = AllCanvas;
+
+            // Title bar
+            Canvas titleCanvas = new Canvas();
+            titleCanvas.MouseDown += Border_Title_MouseDown;
+            titleCanvas.MouseLeftButtonDown += Border_MouseDown;
+            Border_Title = new Border();
+            SelectButton = CreateButton(Select_Click);
+            AboutUsButton = CreateButton(OpenAboutWindow_Click);
+            Buton = CreateButton(SoftWindow_Click);
+            utUsButton = CreateButton(OpenLanguageWindow_Click);
+            SmallButton = CreateButton(Small_Click);
+            BigButton = CreateButton(Big_Click);
+            Button exitButton = CreateButton(Exit_Click);
+            TitleName = new Label();
+            AddChildren(titleCanvas, Border_Title, SelectButton, AboutUsButton, Buton, utUsButton, SmallButton, BigButton, exitButton, TitleName);
+
+            // Page selection
+            FeaturesCanvas = new Canvas();
+            BasicButton = CreateButton(BasicButton_Click);
+            SeniorButton = CreateButton(SeniorButton_Click);
+            AddChildren(FeaturesCanvas, BasicButton, SeniorButton);
+
+            // Communication
+            CommunicationCanvas = new Canvas();
+            portNamesCombobox = new ComboBox();
+            baudRateCombobox = new ComboBox();
+            SlaveAddress = CreateNumberText(Enter_Down, SlaveAddress_LostFocus);
+            SlaveAddressAdd = CreateButton(SlaveAddressAdd_Click);
+            SlaveAddressReduce = CreateButton(SlaveAddressReduce_Click);
+            PatternText = new TextBox();
+            ProductNameText = new TextBox();
+            FirmVersionNumberText = new TextBox();
+            NotOnlineText = new Label();
+            NotOnlineLamp = new Border();
+            lockText = new Label();
+            ButtonLamp = new Border();
+            OnlineButton = CreateButton(OnlineButton_Click);
+            OnlineBorder = new Border { Child = OnlineButton };
+            AddChildren(CommunicationCanvas, portNamesCombobox, baudRateCombobox, SlaveAddress, SlaveAddressAdd, SlaveAddressReduce,
+                PatternText, ProductNameText, FirmVersionNumberText, NotOnlineText, NotOnlineLamp, lockText, ButtonLamp, OnlineBorder);
+
+            // Basic page
+            BasicCanvas = new Canvas();
+
+            LinesCanvas = new Canvas();
+            LinesCanvas.MouseRightButtonDown += OpenMenu_Click;
+            LinesCanvas.MouseLeave += ClosePopup_click;
+            OutVoltageCurrentLine = new Chart();
+            lines = new Grid();
+            chartVLine = new LineGraph();
+            chartALine = new LineGraph();
+            AddChildren(lines, chartVLine, chartALine);
+            OutVoltageCurrentLine.Content = lines;
+            LinesPopup = new Popup();
+            LinesPopup.MouseLeave += LeavePopup_Mouse;
+            LinesPopup.Child = CreateCurveMenu(OutPrintScreen_Click);
+            AddChildren(LinesCanvas, OutVoltageCurrentLine, LinesPopup);
+
+            VoltageCanvas = new Canvas();
+            VoltageCanvas.MouseWheel += VoltageCanvas_Wheel;
+            VolatgeMaxLable = new Label();
+            VoltageMaxText = CreateNumberText(VoltageMax_Down, VoltageMax_LostFocus);
+            VoltmeterAngle = new RotateTransform();
+            VoltageEllipse = new Ellipse();
+            Canvas voltmeterPointer = new Canvas { RenderTransform = VoltmeterAngle };
+            voltmeterPointer.Children.Add(VoltageEllipse);
+            VoltageSetText = CreateNumberText(VoltageSet_Down, VoltageSetTexts_LostFocus);
+            VoltageSetText.PreviewMouseDown += VoltageSetText_Select;
+            VoltageSetAdd = CreateButton(VoltageSetAdd_Click);
+            VoltageSetReduce = CreateButton(VoltageSetReduce_Click);
+            VoltmeterCanvas = new Canvas();
+            AddChildren(VoltageCanvas, VolatgeMaxLable, VoltageMaxText, voltmeterPointer, VoltageSetText, VoltageSetAdd, VoltageSetReduce, VoltmeterCanvas);
+
+            CurrentCanvas = new Canvas();
+            CurrentCanvas.MouseWheel += CurrentCanvas_Wheel;
+            CurrenterCanvas = new Canvas();
+            CurrentMaxLable = new Label();
+            CurrentMaxText = CreateNumberText(CurrentMax_Down, CurrentMax_LostFocus);
+            CurrenterAngle = new RotateTransform();
+            CurrentEllipse = new Ellipse();
+            Canvas currenterPointer = new Canvas { RenderTransform = CurrenterAngle };
+            currenterPointer.Children.Add(CurrentEllipse);
+            CurrentSetText = CreateNumberText(CurrentSet_Down, CurrentSet_LostFocus);
+            CurrentSetText.PreviewMouseDown += CurrentSetText_Select;
+            CurrentSetAdd = CreateButton(CurrentSetAdd_Click);
+            CurrentSetReduce = CreateButton(CurrentSetReduce_Click);
+            AddChildren(CurrentCanvas, CurrenterCanvas, CurrentMaxLable, CurrentMaxText, currenterPointer, CurrentSetText, CurrentSetAdd, CurrentSetReduce);
+
+            quickLamp = new Border();
+            AddChildren(BasicCanvas, LinesCanvas, VoltageCanvas, CurrentCanvas, quickLamp);
+            RoutedEventHandler[] quickDataHandlers =
+            {
+                QuickData0_Click, QuickData1_Click, QuickData2_Click, QuickData3_Click, QuickData4_Click,
+                QuickData5_Click, QuickData6_Click, QuickData7_Click, QuickData8_Click, QuickData9_Click
+            };
+            foreach (RoutedEventHandler handler in quickDataHandlers)
+            {
+                BasicCanvas.Children.Add(CreateButton(handler));
+            }
+
+            LightCanvas = new Canvas();
+            BrightSlider = new Slider();
+            BrightSlider.MouseLeftButtonUp += BrightSlider_Change;
+            LightCanvas.Children.Add(BrightSlider);
+            BasicCanvas.Children.Add(LightCanvas);
+
+            // Senior page
+            SeniorCanvas = new Canvas();
+
+            TestSelectCanvas = new Canvas();
+            TestBorder = new Border();
+            AutomaticButton = new RadioButton();
+            AutomaticButton.Checked += AutomaticButton_Checked;
+            ManualButton = new RadioButton();
+            ManualButton.Checked += ManualButton_Checked;
+            AddChildren(TestSelectCanvas, TestBorder, AutomaticButton, ManualButton);
+
+            CycleCanvas = new Canvas();
+            CycleTimesText = CreateNumberText(CycleTimes_Down, CycleTimes_LostFocus);
+            CycleTimesAdd = CreateButton(CycleTimesAdd_Click);
+            CycleTimesReduce = CreateButton(CycleTimesReduce_Click);
+            AddChildren(CycleCanvas, CycleTimesText, CycleTimesAdd, CycleTimesReduce);
+
+            TestStartCanvas = new Canvas();
+            TestStartText = CreateNumberText(TestStart_Down, TestStart_LostFocus);
+            TestStartAdd = CreateButton(TestStartAdd_Click);
+            TestStartReduce = CreateButton(TestStartReduce_Click);
+            AddChildren(TestStartCanvas, TestStartText, TestStartAdd, TestStartReduce);
+
+            TestStopCanvas = new Canvas();
+            TestStopText = CreateNumberText(TestStop_Down, TestStop_LostFocus);
+            TestStopAdd = CreateButton(TestStopAdd_Click);
+            TestStopReduce = CreateButton(TestStopReduce_Click);
+            AddChildren(TestStopCanvas, TestStopText, TestStopAdd, TestStopReduce);
+
+            AutomaticCanvas = new Canvas();
+            TestStartRunButton = CreateButton(TestStartRunButton_Click);
+            AutomaticStartBorder = new Border { Child = TestStartRunButton };
+            TestStartPauseButton = CreateButton(TestStartPauseButton_Click);
+            TestStartPauseBorder = new Border { Child = TestStartPauseButton };
+            CarryOnbutton = CreateButton(CarryOnbutton_Click);
+            CarryOnBorder = new Border { Child = CarryOnbutton };
+            TestEndButton1 = CreateButton(TestEndButton2_Click);
+            TestEndBorder1 = new Border { Child = TestEndButton1 };
+            AddChildren(AutomaticCanvas, AutomaticStartBorder, TestStartPauseBorder, CarryOnBorder, TestEndBorder1);
+
+            ManualText = new TextBox();
+
+            ManualCanvas = new Canvas();
+            TestSingleButton = CreateButton(TestSingleButton_Click);
+            TestSingleBorder = new Border { Child = TestSingleButton };
+            TestEndButton2 = CreateButton(TestEndButton2_Click);
+            TestEndBorder2 = new Border { Child = TestEndButton2 };
+            AddChildren(ManualCanvas, TestSingleBorder, TestEndBorder2);
+
+            NowCycleText = new TextBox();
+            NowStepsText = new TextBox();
+            SaveToLocal = CreateButton(SaveLocal_Click);
+            SaveToLocalBorder = new Border { Child = SaveToLocal };
+
+            LinesCanvas1 = new Canvas();
+            LinesCanvas1.MouseRightButtonDown += OpenMenu1_Click;
+            LinesCanvas1.MouseLeave += ClosePopup1_click;
+            OutVoltageCurrentLine1 = new Chart();
+            lines1 = new Grid();
+            chartVLine1 = new LineGraph();
+            chartALine1 = new LineGraph();
+            AddChildren(lines1, chartVLine1, chartALine1);
+            OutVoltageCurrentLine1.Content = lines1;
+            LinesPopup1 = new Popup();
+            LinesPopup1.MouseLeave += LeavePopup_Mouse1;
+            LinesPopup1.Child = CreateCurveMenu(OutPrintScreen1_Click);
+            AddChildren(LinesCanvas1, OutVoltageCurrentLine1, LinesPopup1);
+
+            TestDataGrid = new DataGrid();
+            TestDataGrid.CellEditEnding += CellEditEnding;
+            TestDataGrid.PreviewTextInput += Input_PreviewTextInput;
+            TestDataGrid.BeginningEdit += CellEditStarting;
+            DataGridTextColumn0 = new DataGridTextColumn();
+            DataGridTextColumn1 = new DataGridTextColumn();
+            DataGridTextColumn2 = new DataGridTextColumn();
+            DataGridTextColumn3 = new DataGridTextColumn();
+            TestDataGrid.Columns.Add(DataGridTextColumn0);
+            TestDataGrid.Columns.Add(DataGridTextColumn1);
+            TestDataGrid.Columns.Add(DataGridTextColumn2);
+            TestDataGrid.Columns.Add(DataGridTextColumn3);
+
+            // Voltage scan
+            VoltageScanCanvas = new Canvas();
+            VoltageScanBorder = new Border();
+            VoltageScanCanvasAdd = new Canvas();
+            VScanOutCurrentText = CreateNumberText(Enter_Down, VScanOutCurrent_LostFocus);
+            VScanStartVoltageText = CreateNumberText(Enter_Down, VScanStartVoltage_LostFocus);
+            VScanStopVoltageText = CreateNumberText(Enter_Down, VScanStopVoltage_LostFocus);
+            VScanProgressVoltageText = CreateNumberText(Enter_Down, VScanProgressVoltage_LostFocus);
+            VScanDelayText = CreateNumberText(Enter_Down, VScanDelay_LostFocus);
+            AddChildren(VoltageScanCanvasAdd,
+                VScanOutCurrentText, CreateButton(VScanOutCurrentAdd_Click), CreateButton(VScanOutCurrentReduce_Click),
+                VScanStartVoltageText, CreateButton(VScanStartVoltageAdd_Click), CreateButton(VScanStartVoltageReduce_Click),
+                VScanStopVoltageText, CreateButton(VScanStopVoltageAdd_Click), CreateButton(VScanStopVoltageReduce_Click),
+                VScanProgressVoltageText, CreateButton(VScanProgressVoltageAdd_Click), CreateButton(VScanProgressVoltageReduce_Click),
+                VScanDelayText, CreateButton(VScanDelayAdd_Click), CreateButton(VScanDelayReduce_Click));
+            VoltageScanningLamp = new Border();
+            VoltageScanRunBorder = new Border { Child = CreateButton(VoltageScanningRun_Click) };
+            VoltageScanStopBorder = new Border { Child = CreateButton(VoltageScanningStop_Click) };
+            AddChildren(VoltageScanCanvas, VoltageScanBorder, VoltageScanCanvasAdd, VoltageScanningLamp, VoltageScanRunBorder, VoltageScanStopBorder);
+
+            // Current scan
+            CurrentScanCanvas = new Canvas();
+            CurrentScanBorder = new Border();
+            CurrentScanCanvasAdd = new Canvas();
+            CScanOutVoltageText = CreateNumberText(Enter_Down, CScanOutVoltage_LostFocus);
+            CScanStartCurrentText = CreateNumberText(Enter_Down, CScanStartCurrent_LostFocus);
+            CScanStopCurrentText = CreateNumberText(Enter_Down, CScanStopCurrent_LostFocus);
+            CScanProgressCurrentText = CreateNumberText(Enter_Down, CScanProgressCurrent_LostFocus);
+            CScanDelayText = CreateNumberText(Enter_Down, CScanDelay_LostFocus);
+            AddChildren(CurrentScanCanvasAdd,
+                CScanOutVoltageText, CreateButton(CScanOutVoltageAdd_Click), CreateButton(CScanOutVoltageReduce_Click),
+                CScanStartCurrentText, CreateButton(CScanStartCurrentAdd_Click), CreateButton(CScanStartCurrentReduce_Click),
+                CScanStopCurrentText, CreateButton(CScanStopCurrentAdd_Click), CreateButton(CScanStopCurrentReduce_Click),
+                CScanProgressCurrentText, CreateButton(CScanProgressCurrentAdd_Click), CreateButton(CScanProgressCurrentReduce_Click),
+                CScanDelayText, CreateButton(CScanDelayAdd_Click), CreateButton(CScanDelayReduce_Click));
+            CurrentScanningLamp = new Border();
+            ElectricCurrentRunBorder = new Border { Child = CreateButton(ElectricCurrentRun_Click) };
+            ElectricCurrentStopBorder = new Border { Child = CreateButton(ElectricCurrentStop_Click) };
+            AddChildren(CurrentScanCanvas, CurrentScanBorder, CurrentScanCanvasAdd, CurrentScanningLamp, ElectricCurrentRunBorder, ElectricCurrentStopBorder);
+
+            AddChildren(SeniorCanvas, TestSelectCanvas, CycleCanvas, TestStartCanvas, TestStopCanvas, AutomaticCanvas, ManualText, ManualCanvas,
+                NowCycleText, NowStepsText, SaveToLocalBorder, LinesCanvas1, TestDataGrid, VoltageScanCanvas, CurrentScanCanvas);
+
+            // Output readings
+            OutMsgCanvas = new Canvas();
+            inVoltage = new TextBox();
+            outVoltage = new TextBox();
+            outCurrent = new TextBox();
+            outPower = new TextBox();
+            ConstantCurrentLamp = new Border();
+            ConstantVoltageLamp = new Border();
+            NormalLamp = new Border();
+            OverVoltageLamp = new Border();
+            OverCurrentLamp = new Border();
+            OverTempLamp = new Border();
+            OpenButton = CreateButton(OpenButton_Click);
+            OpenBorder = new Border { Child = OpenButton };
+            AddChildren(OutMsgCanvas, inVoltage, outVoltage, outCurrent, outPower, ConstantCurrentLamp, ConstantVoltageLamp,
+                NormalLamp, OverVoltageLamp, OverCurrentLamp, OverTempLamp, OpenBorder);
+
+            AddChildren(AllCanvas, titleCanvas, FeaturesCanvas, CommunicationCanvas, BasicCanvas, SeniorCanvas, OutMsgCanvas);
+        }
+
+        /// <summary>
+        /// Every numeric box shares Input_PreviewTextInput as its character filter; only the Enter
+        /// handler and the commit-on-lost-focus handler differ per field.
+        /// </summary>
+        private TextBox CreateNumberText(KeyEventHandler keyDown, RoutedEventHandler lostFocus)
+        {
+            TextBox text = new TextBox();
+            text.KeyDown += keyDown;
+            text.PreviewTextInput += Input_PreviewTextInput;
+            text.LostFocus += lostFocus;
+            return text;
+        }
+
+        private static Button CreateButton(RoutedEventHandler click)
+        {
+            Button button = new Button();
+            button.Click += click;
+            return button;
+        }
+
+        /// <summary>
+        /// Both curve popups get the same clear and Excel items; only the screenshot handler
+        /// differs per chart.
+        /// </summary>
+        private StackPanel CreateCurveMenu(RoutedEventHandler printScreen)
+        {
+            MenuItem cleaningItem = new MenuItem();
+            cleaningItem.Click += CleaningCurve_Click;
+            MenuItem printScreenItem = new MenuItem();
+            printScreenItem.Click += printScreen;
+            MenuItem excelItem = new MenuItem();
+            excelItem.Click += OutExcel_Click;
+            StackPanel menu = new StackPanel();
+            AddChildren(menu, cleaningItem, printScreenItem, excelItem);
+            return menu;
+        }
+
+        private static void AddChildren(Panel parent, params UIElement[] children)
+        {
+            foreach (UIElement child in children)
+            {
+                parent.Children.Add(child);
+            }
+        }
+    }
+}

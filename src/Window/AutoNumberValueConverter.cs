@@ -3,9 +3,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using BingLibrary.hjb.file;
-using BingLibrary.hjb.text;
-using BravoNia.UserControler;
 using Path = System.IO.Path;
 
 namespace BravoNia.Window

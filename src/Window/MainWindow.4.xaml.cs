@@ -882,9 +882,8 @@ namespace BravoNia.Window {
             byte[] receiveNewByte = Tool.Tool.CRC16(receiveByte);
             if (receiveByte.Length >= 5) {
 
-                // The CRC is computed over the whole buffer, including its own trailing CRC bytes,
-                // and then compared to those same last two bytes in swapped order. Frames shorter
-                // than 5 bytes always fail.
+                // The CRC of the frame without its last two bytes is compared to those two bytes,
+                // low byte first. Frames shorter than 5 bytes always fail.
                 if (receiveByte[receiveByte.Length - 1] == receiveNewByte[0] && receiveByte[receiveByte.Length - 2] == receiveNewByte[1]) {
                     isCrc = true;
                 }

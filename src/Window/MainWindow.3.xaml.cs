@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using NPOI.SS.Formula.Functions;
 using BravoNia.Model;
-using BravoNia.UserControlView;
 
 namespace BravoNia.Window
 {

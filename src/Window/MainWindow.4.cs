@@ -3,24 +3,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media;
-using BingLibrary.hjb;
-using BingLibrary.hjb.file;
-using BravoNia.OpenFile;
-using BravoNia.ExclFile;
 using BravoNia.Model;
-using static BravoNia.Model.Product;
 using static System.Net.Mime.MediaTypeNames;
-using BravoNia.UserControler;
-using BravoNia.Hide;
 using NPOI.Util;
 using System.Net.Sockets;
-using BingLibrary.hjb.cache;
 using NPOI.HSSF.Util;
 using InteractiveDataDisplay.WPF;
 using Path = System.IO.Path;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
-using BravoNia.Pattern;
 
 namespace BravoNia.Window
 {

@@ -8,10 +8,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using BravoNia.Comm;
-using BravoNia.Infrastructure.Dialog;
-using BravoNia.Infrastructure.Dialog.View;
-using BravoNia.Util;
 using System.IO.Ports;
 using Brushes = System.Windows.Media.Brushes;
 using Point = System.Windows.Point;
@@ -21,7 +17,6 @@ using System.Xml.Linq;
 using Microsoft.Win32;
 using Application = System.Windows.Application;
 using InteractiveDataDisplay.WPF;
-using BravoNia.Exception;
 using System.Windows.Threading;
 
 namespace BravoNia.Window {

@@ -1,7 +1,5 @@
 using InteractiveDataDisplay.WPF;
-using lorneroArithmetic;
 using BravoNia.Helper;
-using BravoNia.Properties;
 using System;
 using System.IO.Ports;
 using System.Net;

@@ -18,7 +18,6 @@ using System.Xml.Linq;
 using InteractiveDataDisplay.WPF;
 using NPOI.HSSF.UserModel;
 using BravoNia.Model;
-using BravoNia.Utils;
 using BravoNia.Window;
 using BravoNia.WindowDPS;
 using Application = System.Windows.Application;

@@ -11,10 +11,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using InteractiveDataDisplay.WPF;
 using NPOI.HSSF.UserModel;
-using BravoNia.Language;
 using BravoNia.Model;
-using BravoNia.Serial.API;
-using BravoNia.Stream;
 using BravoNia.Window;
 using BravoNia.WindowDPS;
 

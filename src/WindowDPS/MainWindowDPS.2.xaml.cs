@@ -1,4 +1,3 @@
-using CommunicationFunction;
 using Microsoft.Win32;
 using NPOI.SS.Formula.Functions;
 using BravoNia.Model;
@@ -11,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Resources;
-using WPF_TestInstrument02.WindowDPS;
 
 namespace BravoNia.WindowDPS
 {

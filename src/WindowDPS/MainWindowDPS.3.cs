@@ -1,8 +1,4 @@
-using ExcelHelper;
-using PositionControlSoftware;
 using InteractiveDataDisplay.WPF;
-using BravoNia.Data;
-using BravoNia.DataPackage;
 using BravoNia.Model;
 using System;
 using System.Collections.Generic;

@@ -13,8 +13,6 @@ using NPOI.XSSF.UserModel;
 using NPOI.XSSF.Util;
 using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
-using BravoNia.How;
-using BravoNia.Update;
 #pragma warning disable CS0612 // Type or member is obsolete
 
 namespace BravoNia.WindowDPS

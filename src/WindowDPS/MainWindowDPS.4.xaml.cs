@@ -2,8 +2,6 @@ using InteractiveDataDisplay.WPF;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using BravoNia.HelpWindows;
-using BravoNia.Language;
 using BravoNia.Model;
 using System;
 using System.IO.Ports;

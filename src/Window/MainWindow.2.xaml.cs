@@ -29,13 +29,6 @@ namespace BravoNia.Window
 	{
 		#region 主窗口界面
 
-		#region 初始化
-		public MainWindow()
-		{
-			InitializeComponent();
-		}
-		#endregion 初始化
-
 		#region 窗体加载
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{

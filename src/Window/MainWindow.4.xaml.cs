@@ -395,6 +395,8 @@ namespace BravoNia.Window {
                 this.UpProgressBar(0, "DownStart");
 
                 //固件下载成功之后链接 将下载二进制文件转为数组
+                // A fresh zero-filled buffer: the last 64-byte packet is padded from it.
+                this.firmUpFileByte = new byte[1024 * 1024];
                 this.HttpDownloadFile(this.LatestFirmVersionModel.DownloadUri);
 
                 this.isStartFirmUp = true;
@@ -659,7 +661,7 @@ namespace BravoNia.Window {
         /// <param name="minValue">最小值</param>
         /// <param name="realValue">真实的值</param>
         /// <returns></returns>
-        private double GetAngleValue(double maxValue, double minValue, double realValue) {
+        internal static double GetAngleValue(double maxValue, double minValue, double realValue) {
 
             double angleValue = 40;
 
@@ -802,7 +804,7 @@ namespace BravoNia.Window {
         /// </summary>
         /// <param name="sendbyte"></param>
         /// <returns></returns>
-        private byte[] GetRealCrcByte(byte[] sendbyte) {
+        internal static byte[] GetRealCrcByte(byte[] sendbyte) {
 
             //计算CRC两字节
             byte[] bCRC = Tool.Tool.CRC16(sendbyte);
@@ -874,7 +876,7 @@ namespace BravoNia.Window {
         /// </summary>
         /// <param name="receiveByte"></param>
         /// <returns></returns>
-        private bool JudgeReceiveCrc(byte[] receiveByte) {
+        internal static bool JudgeReceiveCrc(byte[] receiveByte) {
 
             bool isCrc = false;
 

@@ -402,6 +402,7 @@ namespace BravoNia.Window
                                         minVoltageValue0 = productModelList.minVoltageValue;
 
                                         HaveProductModelEvent();
+                                        SetProductInfo(firmVersionNum);
                                     }
                                 }
                             }
@@ -540,6 +541,7 @@ namespace BravoNia.Window
                         }
 
                         HaveProductModelEvent();
+                        SetProductInfo(firmVersionNum);
 
                         isQueryLuminance = true;
 

@@ -24,58 +24,6 @@ namespace BravoNia.Window {
 	/// MainWindow.xaml 的互動邏輯
 	/// </summary>
 	public partial class MainWindow : System.Windows.Window {
-		private bool isData = false;
-		private List<TestDataModel> testDataList; // 測試用參函數
-		private List<ExcelDataModel> excelDataList; // excel用參數
-		private string operationPath; //目前路徑
-		private byte[] logoUpFileByte; //logo
-		private int logoUpByteCount;
-		private string logoUpFileName;
-		private int logoUpSendCount; // 檔案已寄出byte數
-		private bool isStartLogoUp = false;
-		private bool isStartFirmUp = false;
-		private int firmUpSendCount; // 檔案已寄出byte數
-		private byte[] firmUpFileByte; //韌體
-		private int firmUpByteCount; // 檔案共計byte數		
-		#region 產品變數
-		public int currentDecimal; // 電流小數點位數
-		public int voltageDecimal; // 電壓小數點位數
-		public int powerDecimal; // 功率小數點位數
-		public double maxCurrentValue0; // 最大電流值
-		public double maxVoltageValue0; // 最大電壓值
-		public double maxTextVoltageValue; // 目前最大電壓值值
-		public double maxCurrentValue; // 最大電流值
-		public double maxVoltageValue; // 最大電壓值
-		public double minCurrentValue; // 最小電流值
-		public double minVoltageValue; // 最小電壓值
-		private bool isVoltageMove = false; // 使電壓指針動態滾動
-		private bool isCurrentMove = false; // 使電流指針動態滾動
-		private bool isVoltageText = false; // 使電壓指針不會跳動
-		private bool isCurrentText = false; // 使電流指針不會跳動
-		#endregion
-		PointCollection pointsV; // 電壓曲線
-		PointCollection pointsA; // 電流曲線
-		private int readCount; // 圖表個數
-		private int testReadCount; // 測試圖表個數
-		private int testType; // 1:儲存	2:不存	3:停止
-		#region 產品序號
-		private bool isOpen; // 開關機
-
-		private SerialPort serial = new SerialPort();
-		private string productModelNumber; // 產品型號碼轉
-		private string serialNumber; // 產品序號
-		private string firmVersionNum; // 韌體版本號
-		#endregion		
-		#region 型號版本
-		private List<ProductModel> productModelLists; // 機種選擇
-		private ProductModel productModelList; // 選擇結果機種
-		#endregion
-		private bool isCloseingSerial = false; // 關閉中Serial
-		private int nextNum; // 測試指令每次+1方式，從1+1
-		private int scanType; // 1:運轉中、2:已停止
-		private int scanCount;// 每次掃描讀取次數
-		private int scanInterval; // 每次掃描讀取到的總次數
-		private DispatcherTimer receivePortTimer; // 再次收取 timer
 		#region 輔助函數
 		private void ChangeLoopUi(byte[] receiveByte) {
 			try {
@@ -342,7 +290,7 @@ namespace BravoNia.Window {
 						receiveByte[4],
 						receiveByte[3]).ToString().PadLeft(8, '0'); // 使產品序號為x位為8的值顯示，不足者前方補上零，舉例：00001000
 					productModelList = productModelLists.Find(productModel => {
-						return productModel.name == productModelNumber;
+						return productModel.modelNumber == productModelNumber;
 					});
 					// An unknown model code closes the connection instead of loading limits.
 					if (productModelList == null) {
@@ -367,6 +315,7 @@ namespace BravoNia.Window {
 						SeniorButton.IsEnabled = false;
 						BasicButton.IsEnabled = false;
 						SeniorCanvas.IsEnabled = false;
+						SetProductInfo(firmVersionNum);
 					}
 				}
 			} catch (System.Exception) {
@@ -508,6 +457,8 @@ namespace BravoNia.Window {
 				var productModel = new ProductModel();
 				productModel.displayValue = elm.Attribute("displayValue").Value;
 				productModel.name = elm.Element("name").Value;
+				productModel.modelNumber = elm.Element("modelNumber").Value;
+				productModel.model = elm.Element("model").Value;
 				productModel.currentDecimal = int.Parse(elm.Element("currentDecimal").Value);
 				productModel.voltageDecimal = int.Parse(elm.Element("voltageDecimal").Value);
 				productModel.powerDecimal = int.Parse(elm.Element("powerDecimal").Value);

@@ -85,9 +85,9 @@ namespace BravoNia.Window
                     // Cycle count and step range are passed through GetJudgeValue before use. The
                     // limits passed are 999 for cycles and 200 for steps, each with 1 as the
                     // second argument.
-                    this.CycleTimesText.Text = GetJudgeValue(this.CycleTimesText.Text, 999, 1, 0);
-                    this.TestStartText.Text = GetJudgeValue(this.TestStartText.Text, 200, 1, 0);
-                    this.TestStopText.Text = GetJudgeValue(this.TestStopText.Text, 200, 1, 0);
+                    this.CycleTimesText.Text = GetJudgeValue(this.CycleTimesText.Text, 999, 1, 0, 3);
+                    this.TestStartText.Text = GetJudgeValue(this.TestStartText.Text, 200, 1, 0, 3);
+                    this.TestStopText.Text = GetJudgeValue(this.TestStopText.Text, 200, 1, 0, 3);
 
                     // A start step after the stop step is rejected before any state changes or any
                     // step is sent.
@@ -117,7 +117,7 @@ namespace BravoNia.Window
                 // and 2 remaining, it shows cycle 2.
                 if (this.testCycles != 0)
                 {
-                    this.NowCycleText.Text = GetJudgeValue((int.Parse(this.CycleTimesText.Text) - this.testCycles + 1).ToString(), 200, 0, 0);
+                    this.NowCycleText.Text = GetJudgeValue((int.Parse(this.CycleTimesText.Text) - this.testCycles + 1).ToString(), 200, 0, 0, 3);
                 }
 
                 //if this testCycles == 0 is TestEnd，but it will send last _Pressurization
@@ -170,7 +170,7 @@ namespace BravoNia.Window
                 }
 
                 this.TestDataGrid.SelectedIndex = this.nextNum - 1;
-                this.NowStepsText.Text = GetJudgeValue(this.nextNum.ToString(), 200, 0, 0);
+                this.NowStepsText.Text = GetJudgeValue(this.nextNum.ToString(), 200, 0, 0, 3);
                 this.TestDataGrid.ScrollIntoView(this.testDataList[this.nextNum - 1]);
 
                 byte[] sendDataByte = GetTestSendByte(this.testDataList[this.nextNum - 1].Voltage, this.testDataList[this.nextNum - 1].Current);
@@ -219,9 +219,9 @@ namespace BravoNia.Window
                     }
 
                     this.TestDataGrid.Items.Refresh();
-                    this.CycleTimesText.Text = GetJudgeValue(this.CycleTimesText.Text, 999, 1, 0);
-                    this.TestStartText.Text = GetJudgeValue(this.TestStartText.Text, 200, 1, 0);
-                    this.TestStopText.Text = GetJudgeValue(this.TestStopText.Text, 200, 1, 0);
+                    this.CycleTimesText.Text = GetJudgeValue(this.CycleTimesText.Text, 999, 1, 0, 3);
+                    this.TestStartText.Text = GetJudgeValue(this.TestStartText.Text, 200, 1, 0, 3);
+                    this.TestStopText.Text = GetJudgeValue(this.TestStopText.Text, 200, 1, 0, 3);
 
                     // The range check runs before testType is set, so a rejected range leaves the
                     // previous mode unchanged.
@@ -265,7 +265,7 @@ namespace BravoNia.Window
                 // Automatic mode always starts from the first cycle and the start step. It never
                 // carries on from a manual pointer.
                 this.testCycles = int.Parse(this.CycleTimesText.Text);
-                this.NowCycleText.Text = GetJudgeValue("1", 200, 0, 0);
+                this.NowCycleText.Text = GetJudgeValue("1", 200, 0, 0, 3);
 
                 this.nextNum = int.Parse(this.TestStartText.Text);
 
@@ -302,7 +302,7 @@ namespace BravoNia.Window
                 this.TestDataGrid.Items.Refresh();
 
                 this.TestDataGrid.SelectedIndex = this.nextNum - 1;
-                this.NowStepsText.Text = GetJudgeValue(this.nextNum.ToString(), 200, 0, 0);
+                this.NowStepsText.Text = GetJudgeValue(this.nextNum.ToString(), 200, 0, 0, 3);
                 this.TestDataGrid.ScrollIntoView(this.testDataList[this.nextNum - 1]);
 
                 byte[] sendDataByte = GetTestSendByte(this.testDataList[this.nextNum - 1].Voltage, this.testDataList[this.nextNum - 1].Current);
@@ -439,7 +439,7 @@ namespace BravoNia.Window
                 this.TestDataGrid.Items.Refresh();
 
                 this.TestDataGrid.SelectedIndex = this.nextNum - 1;
-                this.NowStepsText.Text = GetJudgeValue(this.nextNum.ToString(), 200, 0, 0);
+                this.NowStepsText.Text = GetJudgeValue(this.nextNum.ToString(), 200, 0, 0, 3);
                 this.TestDataGrid.ScrollIntoView(this.testDataList[this.nextNum - 1]);
 
                 byte[] sendDataByte = GetTestSendByte(this.testDataList[this.nextNum - 1].Voltage, this.testDataList[this.nextNum - 1].Current);

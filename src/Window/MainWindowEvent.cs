@@ -164,7 +164,7 @@ namespace BravoNia.Window
         //操作端口
         private bool isOnline;//在线状态
         private bool isOpen;//打开状态
-        private SerialPort serial;
+        private SerialPort serial = new SerialPort();
         private string portName;
         private int addressByte;
         private string productModelNumber;

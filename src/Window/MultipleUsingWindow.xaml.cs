@@ -146,17 +146,17 @@ namespace BravoNia.Window
 
                     // Raw counts are divided by 10^voltageDecimal. With voltageDecimal 2, a raw
                     // 1234 shows as 12.34.
-                    multiplePortUpdate.Vset = GetfixedValue(setVoltage, Math.Pow(10, voltageDecimal), voltageDecimal);
+                    multiplePortUpdate.Vset = GetfixedValue(setVoltage, Math.Pow(10, voltageDecimal), voltageDecimal, 4);
 
-                    multiplePortUpdate.Iset = GetfixedValue(setCurrent, Math.Pow(10, currentDecimal), currentDecimal);
+                    multiplePortUpdate.Iset = GetfixedValue(setCurrent, Math.Pow(10, currentDecimal), currentDecimal, 4);
 
-                    multiplePortUpdate.InputVoltage = GetfixedValue(inputVoltage, Math.Pow(10, voltageDecimal), voltageDecimal);
+                    multiplePortUpdate.InputVoltage = GetfixedValue(inputVoltage, Math.Pow(10, voltageDecimal), voltageDecimal, 4);
 
-                    multiplePortUpdate.OutputVoltage = GetfixedValue(outputVoltage, Math.Pow(10, voltageDecimal), voltageDecimal);
+                    multiplePortUpdate.OutputVoltage = GetfixedValue(outputVoltage, Math.Pow(10, voltageDecimal), voltageDecimal, 4);
 
-                    multiplePortUpdate.OutputCurrent = GetfixedValue(outputCurrent, Math.Pow(10, currentDecimal), currentDecimal);
+                    multiplePortUpdate.OutputCurrent = GetfixedValue(outputCurrent, Math.Pow(10, currentDecimal), currentDecimal, 4);
 
-                    multiplePortUpdate.OutputPower = GetfixedValue(power, 100, powerDecimal);
+                    multiplePortUpdate.OutputPower = GetfixedValue(power, 100, powerDecimal, 4);
 
                     // The firmware word is hundredths of a version. 110 divides to 1.1, and
                     // PadRight turns "1.1" into "1.10", giving "V1.10".
@@ -694,10 +694,10 @@ namespace BravoNia.Window
                     var MultipleQuickVoltageTextBoxFindList =
                         FindVisualChild<TextBox>(MultiQuickCanvas);
                     var MultipleQuickVoltageTextBoxList =
-                        (MultipleQuickVoltageTextBoxFindList.Where(text => text.Name.Contains("VoltageTextBox")))
+                        (MultipleQuickVoltageTextBoxFindList.Where(text => text.Name.Contains(Resource.MultipleResource.VoltageText)))
                         .ToArray();
                     var MultipleQuickCurrentTextBoxList =
-                        (MultipleQuickVoltageTextBoxFindList.Where(text => text.Name.Contains("CurrentTextBox")))
+                        (MultipleQuickVoltageTextBoxFindList.Where(text => text.Name.Contains(Resource.MultipleResource.CurrentText)))
                         .ToArray();
                     // Presets are only re-applied when exactly six exist. Each entry's Num, from 1
                     // to 6, picks the matching voltage and current boxes by position; entries

@@ -14,10 +14,11 @@ using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using BravoNia.Model;
 using static BravoNia.StringDecoder;
+using static BravoNia.Window.MainWindow;
 
 namespace BravoNia.WindowDPS
 {
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
         /// <summary>
         /// 设置快捷操作页面相关的语言主题
@@ -155,7 +156,7 @@ namespace BravoNia.WindowDPS
                     byte[] sendbyte1 = new byte[] { 1, 6, 0, 6, 0, 0, 0, 0 };
                     SendPortData(sendbyte1, false);
                     Thread.Sleep(100);
-                    Window[] arr = Application.Current.Windows.Cast<Window>().ToArray();
+                    System.Windows.Window[] arr = Application.Current.Windows.Cast<System.Windows.Window>().ToArray();
                     // Every window other than the main one is hidden. The loop walks a copied
                     // array, so the live collection is never changed during the iteration.
                     for (int i = arr.Length - 1; i >= 0; i--)
@@ -724,7 +725,7 @@ namespace BravoNia.WindowDPS
                             TestConfirmCurrentDownText.Text = RateCurrentDownText.Text;
                             TestConfirmVDowmTimeText.Text = TimeVoltageDownText.Text;
                             TestConfirmIDownTimeText.Text = TimeCurrentDownText.Text;
-                            IsChangeTestIsEnable(false);
+                            ChangeTestIsEnable(false);
                             #endregion
                             break;
                         case 2:
@@ -770,7 +771,7 @@ namespace BravoNia.WindowDPS
                             #region 定功率（自动端）
                             TestAutoConstantPowerPVText.Text = ConstantPVPowerText.Text;
                             TestAutoConstantPowerRateText.Text = ConstantPVRateText.Text;
-                            IsChangeTestIsEnable(false);
+                            ChangeTestIsEnable(false);
                             #endregion
                             break;
                         case 8:
@@ -821,13 +822,13 @@ namespace BravoNia.WindowDPS
                         // it sits at -1.
                         if (pointsA.Count > 350)
                         {
-                            pointsA[0].X = 0;
-                            pointsA.ToList().ForEach(p => p.X -= 1);
+                            pointsA[0] = new Point(0, pointsA[0].Y);
+                            for (int k = 0; k < pointsA.Count; k++) pointsA[k] = new Point(pointsA[k].X - 1, pointsA[k].Y);
                         }
                         if (pointsV.Count > 350)
                         {
-                            pointsV[0].X = 0;
-                            pointsV.ToList().ForEach(p => p.X -= 1);
+                            pointsV[0] = new Point(0, pointsV[0].Y);
+                            for (int k = 0; k < pointsV.Count; k++) pointsV[k] = new Point(pointsV[k].X - 1, pointsV[k].Y);
                         }
                         // When the current has not changed since the last frame, one plot step is
                         // added. Otherwise 20 steps are added at or below 2.55 and 10 steps above
@@ -851,7 +852,7 @@ namespace BravoNia.WindowDPS
                             {
                                 continue;
                             }
-                            pointsA.Add(new PlotPoint(pointsA.Count - 1 + 0.1 * i + 1, Convert.ToDouble(pOutCurrent.Substring(0, 4))));
+                            pointsA.Add(new Point(pointsA.Count - 1 + 0.1 * i + 1, Convert.ToDouble(pOutCurrent.Substring(0, 4))));
                             pCurrentValue = i * 0.1;
                         }
                         pCurrentValue = Convert.ToDouble(pOutCurrent.Substring(0, 4));
@@ -871,7 +872,7 @@ namespace BravoNia.WindowDPS
                             {
                                 continue;
                             }
-                            pointsV.Add(new PlotPoint(pointsV.Count - 1 + 0.1 * i + 1, Convert.ToDouble(poutVoltage.Substring(0, 5))));
+                            pointsV.Add(new Point(pointsV.Count - 1 + 0.1 * i + 1, Convert.ToDouble(poutVoltage.Substring(0, 5))));
                             pVoltageValue = i * 0.1;
                         }
                         pVoltageValue = Convert.ToDouble(poutVoltage.Substring(0, 5));

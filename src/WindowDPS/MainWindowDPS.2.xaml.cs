@@ -10,13 +10,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Resources;
+using static BravoNia.Window.MainWindow;
 
 namespace BravoNia.WindowDPS
 {
     /// <summary>
     /// MainWindowDPS.xaml 的交互逻辑
     /// </summary>
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
         //改变按钮禁用和使能
         private void ChangeTestStyle(bool isEnable)

@@ -1,6 +1,7 @@
 using InteractiveDataDisplay.WPF;
 using BravoNia.Model;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Media;
@@ -11,6 +12,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
+using static BravoNia.Window.MainWindow;
 
 namespace BravoNia.WindowDPS
 {
@@ -20,7 +22,7 @@ namespace BravoNia.WindowDPS
 
     #region 主程序UI
 
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
         private ShortcutArrayWindowDPS shortcutArrayWindow;
         private bool isOpen = false;//true为io已开启，false为io已关闭，控制可调电源的开关
@@ -62,6 +64,13 @@ namespace BravoNia.WindowDPS
 
         private PointCollection pointsV = new PointCollection();//画图电压数据
         private PointCollection pointsA = new PointCollection();//画图电流数据
+        private double pCurrentValue = 0;//上一次画图的电流值
+        private double pVoltageValue = 0;//上一次画图的电压值
+        private string pOutCurrent;//本次读到的输出电流文本
+        private string poutVoltage;//本次读到的电压文本
+        private bool isProgress = false;//为true时不画图
+        private bool isChangeVoltageCurrent = false;//为true时循环数据不覆盖设定值
+        private ConcurrentQueue<ConcurrentQueue<byte>> dataQueues = new ConcurrentQueue<ConcurrentQueue<byte>>();//采样点数据
 
         /// <summary>
         /// 收到数据的次数（x轴）

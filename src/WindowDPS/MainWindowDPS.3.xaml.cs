@@ -20,8 +20,56 @@ namespace BravoNia.WindowDPS
     /// <summary>
     /// MainWindowDPS.xaml 的交互逻辑
     /// </summary>
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
+        // Controls that InitializeComponent builds (the window has no XAML).
+        internal Canvas AllCanvas, FeaturesCanvas, CommunicationCanvas, BasicCanvas, LinesCanvas, VoltageCanvas,
+            VoltmeterCanvas, CurrentCanvas, CurrenterCanvas, LightCanvas, SeniorCanvas, TestSelectCanvas,
+            CycleCanvas, TestStartCanvas, TestStopCanvas, AutomaticCanvas, ManualCanvas, LinesCanvas1,
+            VoltageScanCanvas, VoltageScanCanvasAdd, CurrentScanCanvas, CurrentScanCanvasAdd, OutMsgCanvas;
+        internal Border Border_Title, NotOnlineLamp, ButtonLamp, OnlineBorder, quickLamp, TestBorder,
+            AutomaticStartBorder, TestStartPauseBorder, CarryOnBorder, TestEndBorder1, TestSingleBorder,
+            TestEndBorder2, SaveToLocalBorder, VoltageScanBorder, VoltageScanningLamp, VoltageScanRunBorder,
+            VoltageScanStopBorder, CurrentScanBorder, CurrentScanningLamp, ElectricCurrentRunBorder,
+            ElectricCurrentStopBorder, ConstantCurrentLamp, ConstantVoltageLamp, NormalLamp, OverVoltageLamp,
+            OverCurrentLamp, OverTempLamp, OpenBorder;
+        internal Button SelectButton, AboutUsButton, Buton, utUsButton, SmallButton, BigButton, BasicButton,
+            SeniorButton, SlaveAddressAdd, SlaveAddressReduce, OnlineButton, VoltageSetAdd, VoltageSetReduce,
+            CurrentSetAdd, CurrentSetReduce, CycleTimesAdd, CycleTimesReduce, TestStartAdd, TestStartReduce,
+            TestStopAdd, TestStopReduce, TestStartRunButton, TestStartPauseButton, CarryOnbutton,
+            TestEndButton1, TestSingleButton, TestEndButton2, SaveToLocal, OpenButton;
+        internal Label TitleName, NotOnlineText, lockText, VolatgeMaxLable, CurrentMaxLable;
+        internal ComboBox portNamesCombobox, baudRateCombobox;
+        internal TextBox SlaveAddress, PatternText, ProductNameText, FirmVersionNumberText, VoltageMaxText,
+            VoltageSetText, CurrentMaxText, CurrentSetText, CycleTimesText, TestStartText, TestStopText,
+            ManualText, NowCycleText, NowStepsText, VScanOutCurrentText, VScanStartVoltageText,
+            VScanStopVoltageText, VScanProgressVoltageText, VScanDelayText, CScanOutVoltageText,
+            CScanStartCurrentText, CScanStopCurrentText, CScanProgressCurrentText, CScanDelayText, inVoltage,
+            outVoltage, outCurrent, outPower;
+        internal Chart OutVoltageCurrentLine, OutVoltageCurrentLine1;
+        internal Grid lines, lines1;
+        internal LineGraph chartVLine, chartALine, chartVLine1, chartALine1;
+        internal Popup LinesPopup, LinesPopup1;
+        internal RotateTransform VoltmeterAngle, CurrenterAngle;
+        internal Ellipse VoltageEllipse, CurrentEllipse;
+        internal Slider BrightSlider;
+        internal RadioButton AutomaticButton, ManualButton;
+        internal DataGrid TestDataGrid;
+        internal DataGridTextColumn DataGridTextColumn0, DataGridTextColumn1, DataGridTextColumn2,
+            DataGridTextColumn3;
+        internal CheckBox AcquisitionCheckBox;
+        internal TextBox MaximumVoltageText, MaximumCurrentText, VScanTimeText, CScanTimeText, RateVoltageDownText,
+            RateCurrentDownText, TimeVoltageDownText, TimeCurrentDownText, ConstantFrequencyText, ConstantPressureText,
+            ConstantResistanceVText, ConstantResistanceIText, ConstantPVPowerText, ConstantPVRateText,
+            TestConfirmVoltageDownText, TestConfirmCurrentDownText, TestConfirmVDowmTimeText, TestConfirmIDownTimeText,
+            TestConfirmVoltageSourceText, TestConfirmIPresetText, TestConfirmVsourceStopText,
+            TestConfirmIsourceStopText, TestConstantPowerLabelText, TestConstantPowerRateLabelText,
+            TestAutoConstantPowerPVText, TestAutoConstantPowerRateText, TestManualConstantPowerPVText,
+            TestManualConstantPowerRateText, TestVoltageScanStartText, TestVoltageScanStopText,
+            TestVoltageScanProgressText, TestVScanMaxCurrentText, TestVScanTimeText,
+            TestCurrentScanDefaultVoltageText, TestCurrentScanStartText, TestCurrentScanStopText,
+            TestCScanStopTimeText, TestCScanTimeText;
+
         /// <summary>
         /// Builds the whole window tree in code. Handlers are attached before each control is
         /// parented, and each sub-canvas is filled before it joins its parent, so AllCanvas becomes
@@ -92,7 +140,8 @@ namespace BravoNia.WindowDPS
             LinesPopup = new Popup();
             LinesPopup.MouseLeave += LeavePopup_Mouse;
             LinesPopup.Child = CreateCurveMenu(OutPrintScreen_Click);
-            AddChildren(LinesCanvas, OutVoltageCurrentLine, LinesPopup);
+            AcquisitionCheckBox = new CheckBox();
+            AddChildren(LinesCanvas, OutVoltageCurrentLine, LinesPopup, AcquisitionCheckBox);
 
             VoltageCanvas = new Canvas();
             VoltageCanvas.MouseWheel += VoltageCanvas_Wheel;
@@ -107,7 +156,8 @@ namespace BravoNia.WindowDPS
             VoltageSetAdd = CreateButton(VoltageSetAdd_Click);
             VoltageSetReduce = CreateButton(VoltageSetReduce_Click);
             VoltmeterCanvas = new Canvas();
-            AddChildren(VoltageCanvas, VolatgeMaxLable, VoltageMaxText, voltmeterPointer, VoltageSetText, VoltageSetAdd, VoltageSetReduce, VoltmeterCanvas);
+            MaximumVoltageText = new TextBox();
+            AddChildren(VoltageCanvas, VolatgeMaxLable, VoltageMaxText, voltmeterPointer, VoltageSetText, VoltageSetAdd, VoltageSetReduce, VoltmeterCanvas, MaximumVoltageText);
 
             CurrentCanvas = new Canvas();
             CurrentCanvas.MouseWheel += CurrentCanvas_Wheel;
@@ -122,7 +172,8 @@ namespace BravoNia.WindowDPS
             CurrentSetText.PreviewMouseDown += CurrentSetText_Select;
             CurrentSetAdd = CreateButton(CurrentSetAdd_Click);
             CurrentSetReduce = CreateButton(CurrentSetReduce_Click);
-            AddChildren(CurrentCanvas, CurrenterCanvas, CurrentMaxLable, CurrentMaxText, currenterPointer, CurrentSetText, CurrentSetAdd, CurrentSetReduce);
+            MaximumCurrentText = new TextBox();
+            AddChildren(CurrentCanvas, CurrenterCanvas, CurrentMaxLable, CurrentMaxText, currenterPointer, CurrentSetText, CurrentSetAdd, CurrentSetReduce, MaximumCurrentText);
 
             quickLamp = new Border();
             AddChildren(BasicCanvas, LinesCanvas, VoltageCanvas, CurrentCanvas, quickLamp);
@@ -151,7 +202,32 @@ namespace BravoNia.WindowDPS
             AutomaticButton.Checked += AutomaticButton_Checked;
             ManualButton = new RadioButton();
             ManualButton.Checked += ManualButton_Checked;
-            AddChildren(TestSelectCanvas, TestBorder, AutomaticButton, ManualButton);
+            RateVoltageDownText = new TextBox();
+            RateCurrentDownText = new TextBox();
+            TimeVoltageDownText = new TextBox();
+            TimeCurrentDownText = new TextBox();
+            ConstantFrequencyText = new TextBox();
+            ConstantPressureText = new TextBox();
+            ConstantResistanceVText = new TextBox();
+            ConstantResistanceIText = new TextBox();
+            ConstantPVPowerText = new TextBox();
+            ConstantPVRateText = new TextBox();
+            TestConfirmVoltageDownText = new TextBox();
+            TestConfirmCurrentDownText = new TextBox();
+            TestConfirmVDowmTimeText = new TextBox();
+            TestConfirmIDownTimeText = new TextBox();
+            TestConfirmVoltageSourceText = new TextBox();
+            TestConfirmIPresetText = new TextBox();
+            TestConfirmVsourceStopText = new TextBox();
+            TestConfirmIsourceStopText = new TextBox();
+            TestConstantPowerLabelText = new TextBox();
+            TestConstantPowerRateLabelText = new TextBox();
+            AddChildren(TestSelectCanvas, TestBorder, AutomaticButton, ManualButton,
+                RateVoltageDownText, RateCurrentDownText, TimeVoltageDownText, TimeCurrentDownText, ConstantFrequencyText,
+                ConstantPressureText, ConstantResistanceVText, ConstantResistanceIText, ConstantPVPowerText, ConstantPVRateText,
+                TestConfirmVoltageDownText, TestConfirmCurrentDownText, TestConfirmVDowmTimeText, TestConfirmIDownTimeText,
+                TestConfirmVoltageSourceText, TestConfirmIPresetText, TestConfirmVsourceStopText, TestConfirmIsourceStopText,
+                TestConstantPowerLabelText, TestConstantPowerRateLabelText);
 
             CycleCanvas = new Canvas();
             CycleTimesText = CreateNumberText(CycleTimes_Down, CycleTimes_LostFocus);
@@ -180,7 +256,10 @@ namespace BravoNia.WindowDPS
             CarryOnBorder = new Border { Child = CarryOnbutton };
             TestEndButton1 = CreateButton(TestEndButton2_Click);
             TestEndBorder1 = new Border { Child = TestEndButton1 };
-            AddChildren(AutomaticCanvas, AutomaticStartBorder, TestStartPauseBorder, CarryOnBorder, TestEndBorder1);
+            TestAutoConstantPowerPVText = new TextBox();
+            TestAutoConstantPowerRateText = new TextBox();
+            AddChildren(AutomaticCanvas, AutomaticStartBorder, TestStartPauseBorder, CarryOnBorder, TestEndBorder1,
+                TestAutoConstantPowerPVText, TestAutoConstantPowerRateText);
 
             ManualText = new TextBox();
 
@@ -189,7 +268,9 @@ namespace BravoNia.WindowDPS
             TestSingleBorder = new Border { Child = TestSingleButton };
             TestEndButton2 = CreateButton(TestEndButton2_Click);
             TestEndBorder2 = new Border { Child = TestEndButton2 };
-            AddChildren(ManualCanvas, TestSingleBorder, TestEndBorder2);
+            TestManualConstantPowerPVText = new TextBox();
+            TestManualConstantPowerRateText = new TextBox();
+            AddChildren(ManualCanvas, TestSingleBorder, TestEndBorder2, TestManualConstantPowerPVText, TestManualConstantPowerRateText);
 
             NowCycleText = new TextBox();
             NowStepsText = new TextBox();
@@ -232,7 +313,8 @@ namespace BravoNia.WindowDPS
             VScanStopVoltageText = CreateNumberText(Enter_Down, VScanStopVoltage_LostFocus);
             VScanProgressVoltageText = CreateNumberText(Enter_Down, VScanProgressVoltage_LostFocus);
             VScanDelayText = CreateNumberText(Enter_Down, VScanDelay_LostFocus);
-            AddChildren(VoltageScanCanvasAdd,
+            VScanTimeText = new TextBox();
+            AddChildren(VoltageScanCanvasAdd, VScanTimeText,
                 VScanOutCurrentText, CreateButton(VScanOutCurrentAdd_Click), CreateButton(VScanOutCurrentReduce_Click),
                 VScanStartVoltageText, CreateButton(VScanStartVoltageAdd_Click), CreateButton(VScanStartVoltageReduce_Click),
                 VScanStopVoltageText, CreateButton(VScanStopVoltageAdd_Click), CreateButton(VScanStopVoltageReduce_Click),
@@ -241,7 +323,13 @@ namespace BravoNia.WindowDPS
             VoltageScanningLamp = new Border();
             VoltageScanRunBorder = new Border { Child = CreateButton(VoltageScanningRun_Click) };
             VoltageScanStopBorder = new Border { Child = CreateButton(VoltageScanningStop_Click) };
-            AddChildren(VoltageScanCanvas, VoltageScanBorder, VoltageScanCanvasAdd, VoltageScanningLamp, VoltageScanRunBorder, VoltageScanStopBorder);
+            TestVoltageScanStartText = new TextBox();
+            TestVoltageScanStopText = new TextBox();
+            TestVoltageScanProgressText = new TextBox();
+            TestVScanMaxCurrentText = new TextBox();
+            TestVScanTimeText = new TextBox();
+            AddChildren(VoltageScanCanvas, VoltageScanBorder, VoltageScanCanvasAdd, VoltageScanningLamp, VoltageScanRunBorder, VoltageScanStopBorder,
+                TestVoltageScanStartText, TestVoltageScanStopText, TestVoltageScanProgressText, TestVScanMaxCurrentText, TestVScanTimeText);
 
             // Current scan
             CurrentScanCanvas = new Canvas();
@@ -252,7 +340,8 @@ namespace BravoNia.WindowDPS
             CScanStopCurrentText = CreateNumberText(Enter_Down, CScanStopCurrent_LostFocus);
             CScanProgressCurrentText = CreateNumberText(Enter_Down, CScanProgressCurrent_LostFocus);
             CScanDelayText = CreateNumberText(Enter_Down, CScanDelay_LostFocus);
-            AddChildren(CurrentScanCanvasAdd,
+            CScanTimeText = new TextBox();
+            AddChildren(CurrentScanCanvasAdd, CScanTimeText,
                 CScanOutVoltageText, CreateButton(CScanOutVoltageAdd_Click), CreateButton(CScanOutVoltageReduce_Click),
                 CScanStartCurrentText, CreateButton(CScanStartCurrentAdd_Click), CreateButton(CScanStartCurrentReduce_Click),
                 CScanStopCurrentText, CreateButton(CScanStopCurrentAdd_Click), CreateButton(CScanStopCurrentReduce_Click),
@@ -261,7 +350,13 @@ namespace BravoNia.WindowDPS
             CurrentScanningLamp = new Border();
             ElectricCurrentRunBorder = new Border { Child = CreateButton(ElectricCurrentRun_Click) };
             ElectricCurrentStopBorder = new Border { Child = CreateButton(ElectricCurrentStop_Click) };
-            AddChildren(CurrentScanCanvas, CurrentScanBorder, CurrentScanCanvasAdd, CurrentScanningLamp, ElectricCurrentRunBorder, ElectricCurrentStopBorder);
+            TestCurrentScanDefaultVoltageText = new TextBox();
+            TestCurrentScanStartText = new TextBox();
+            TestCurrentScanStopText = new TextBox();
+            TestCScanStopTimeText = new TextBox();
+            TestCScanTimeText = new TextBox();
+            AddChildren(CurrentScanCanvas, CurrentScanBorder, CurrentScanCanvasAdd, CurrentScanningLamp, ElectricCurrentRunBorder, ElectricCurrentStopBorder,
+                TestCurrentScanDefaultVoltageText, TestCurrentScanStartText, TestCurrentScanStopText, TestCScanStopTimeText, TestCScanTimeText);
 
             AddChildren(SeniorCanvas, TestSelectCanvas, CycleCanvas, TestStartCanvas, TestStopCanvas, AutomaticCanvas, ManualText, ManualCanvas,
                 NowCycleText, NowStepsText, SaveToLocalBorder, LinesCanvas1, TestDataGrid, VoltageScanCanvas, CurrentScanCanvas);

@@ -2,7 +2,7 @@ namespace BravoNia.WindowDPS {
     using System;
     using System.Linq;
 
-    public partial class MainWindowDPS : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class MainWindowDPS : System.Windows.Window {
         void Border_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             try {
                 System.Windows.Style mouseStyle = new System.Windows.Style();
@@ -334,6 +334,7 @@ namespace BravoNia.WindowDPS {
                 BravoNia.Model.ProductModel version = new BravoNia.Model.ProductModel();
                 version.displayValue = item.Attribute("DisplayValue").Value;
                 version.name = item.Element("Name").Value;
+                version.headerData = item.Element("HeaderData").Value;
                 version.currentDecimal = int.Parse(item.Element("CurrentDecimal").Value);
                 version.voltageDecimal = int.Parse(item.Element("VoltageDecimal").Value);
                 version.powerDecimal = int.Parse(item.Element("PowerDecimal").Value);
@@ -354,6 +355,7 @@ namespace BravoNia.WindowDPS {
                 string languageType = "";
                 switch (languageStr) {
                     case "中文简体":
+                    case "Chinese":
                         languageType = "zh-chs";
                         System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-CN");
                         break;
@@ -368,6 +370,12 @@ namespace BravoNia.WindowDPS {
                     case "русский язык":
                         languageType = "ru";
                         System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-HK");
+                        break;
+                    case "French":
+                        languageType = "fr";
+                        break;
+                    case "German":
+                        languageType = "de";
                         break;
                 }
                 this.currentLang= languageType;
@@ -405,6 +413,7 @@ namespace BravoNia.WindowDPS {
                 string languageType = "";
                 switch (languageStr) {
                     case "中文简体":
+                    case "Chinese":
                         languageType = "zh-chs";
                         System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-CN");
                         break;
@@ -419,6 +428,12 @@ namespace BravoNia.WindowDPS {
                     case "русский язык":
                         languageType = "ru";
                         System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-HK");
+                        break;
+                    case "French":
+                        languageType = "fr";
+                        break;
+                    case "German":
+                        languageType = "de";
                         break;
                 }
                 this.currentLang = languageType;

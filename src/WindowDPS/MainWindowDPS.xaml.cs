@@ -20,13 +20,12 @@ using BravoNia.Window;
 
 namespace BravoNia.WindowDPS
 {
-    public partial class MainWindowDPS : System.Windows.Window, System.Windows.Markup.IComponentConnector
+    public partial class MainWindowDPS : System.Windows.Window
     {
         private InformationWindow informationWindow;
         private LanguageWindow languageWindow;
         private SoftWindow softWindow;
         private AboutWindow aboutWindow;
-        private ShortcutArrayWindowDPS shortcutArrayWindow;
         private StartWindow startWindow;
         private bool isBasicFunction;
         private bool isAdvancedFunction;
@@ -34,39 +33,15 @@ namespace BravoNia.WindowDPS
         private bool isAbout;
         public bool isSoft;
         public bool isOnline;
-        private bool isOpen;
         private bool isSendLoop;
         public System.IO.Ports.SerialPort serial;
         private string portName;
-        public int currentDecimal;
-        public int voltageDecimal;
         public int powerDecimal;
-        public double maxCurrentValue0;
-        public double maxVoltageValue0;
-        public double maxTextVoltageValue;
-        public double minCurrentValue0;
-        public double minVoltageValue0;
-        public double maxCurrentValue;
-        public double maxVoltageValue;
-        public double minCurrentValue;
-        public double minVoltageValue;
         private string firmVersionNum;
-        private bool isVoltageText;
-        private bool isCurrentText;
-        private bool isVoltageMove;
-        private bool isCurrentMove;
-        private int quickDataNum;
         private int nextTestTime;
-        private int nextNum;
         private bool isFirstManual;
         private int testCycles;
-        private int testReadCount;
-        private int testType;
         private int countReceiveError;
-        private PointCollection pointsV;
-        private PointCollection pointsA;
-        private int readCount;
-        private List<ExcelDataModelDPS> excelDataList;
         private List<ProductModel> productModelLists;
         private ProductModel productModelList;
         private LatestFirmVersionModel LatestSoftVersionModel;
@@ -80,12 +55,8 @@ namespace BravoNia.WindowDPS
         private bool isFirstSend;
         private bool isFirstReceive;
         private bool isFirstLock;
-        private List<TestDataModel> testDataList;
         private double scanProgressiveValue;
         private double scanCurrentiveValue;
-        private int scanType;
-        private int scanCount;
-        private int scanInterval;
         private int cellEditColumn;
         private System.Windows.Threading.DispatcherTimer loopPortTimer;
         private System.Windows.Threading.DispatcherTimer receivePortTimer;

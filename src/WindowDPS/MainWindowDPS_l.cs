@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using static BravoNia.Window.MainWindow;
 
 namespace BravoNia.WindowDPS
 {
@@ -11,7 +12,7 @@ namespace BravoNia.WindowDPS
     /// 电压扫描
     /// Codes
     /// </summary>
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
         private void VScanProgressVoltageAdd_Click(object sender, RoutedEventArgs e)
         {
@@ -134,7 +135,7 @@ namespace BravoNia.WindowDPS
     /// 电流扫描
     /// Code
     /// </summary>
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
         /// <summary>
         /// This repeats the input-voltage ceiling of the voltage-scan step-up: above 6.0 V in, the
@@ -363,7 +364,7 @@ namespace BravoNia.WindowDPS
             catch (Exception) { }
         }
     }
-    public partial class MainWindowDPS : Window
+    public partial class MainWindowDPS : System.Windows.Window
     {
         /// <summary>
         /// Pressing Enter in any setting field moves focus to inVoltage. The field being edited
@@ -616,7 +617,7 @@ namespace BravoNia.WindowDPS
 
         /// <summary>
         /// Order matters: the dialog is hidden and the online configuration closed before this
-        /// window is hidden and the gy callback runs.
+        /// window is hidden and the changewindow event is raised.
         /// </summary>
         private void ChangeRDwindow()
         {
@@ -625,7 +626,7 @@ namespace BravoNia.WindowDPS
                 this.startWindow.Hide();
                 OnlineCloseConfig();
                 this.Hide();
-                this.gy.Invoke();
+                this.changewindow.Invoke();
             }
             catch (Exception)
             {

@@ -11,7 +11,7 @@ namespace BravoNia.WindowDPS
     /// <summary>
     /// 支类窗口的事件监督
     /// </summary>
-    public partial class ShortcutArrayWindowDPS : Window
+    public partial class ShortcutArrayWindowDPS : System.Windows.Window
     {
         //确定应用--将内容发送到父级窗口
         public delegate void SetSureOut();

@@ -187,12 +187,8 @@ namespace BravoNia.Window
 
 					languageWindow.English.IsChecked = true;
 				}
-				// Chinese needs no change, so the language resources are switched only for other
-				// languages.
-				if (currentLang != "zh")
-				{
-					ChangeLanguageValueDps(currentLang);
-				}
+				// Chinese too: the switch also fills the texts that code sets in the child windows.
+				ChangeLanguageValueDps(currentLang);
 			}
 			//判断小数点
 			string twoNumber = 2.456.ToString();

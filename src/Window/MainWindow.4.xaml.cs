@@ -719,7 +719,7 @@ namespace BravoNia.Window {
                     valueStr = numZero.Insert(numZero.Length - decimalNum, ".");
                 }
             } else {
-                valueStr = (numValue / divisor * symbol).ToString("0." + decimalNum.ToString());
+                valueStr = (numValue / divisor * symbol).ToString("F" + decimalNum.ToString());
             }
 
             //如果显示存在小数点，那么长度加1

@@ -607,6 +607,11 @@ namespace BravoNia.Window
                             isSendLoop = true;
 
                             CheckLamp.Background = ChangeSignalLamp("#FF2400");
+
+                            //设备接受密码：显示校准面板并读取校准值
+                            CheckPasswordCanvas.Visibility = Visibility.Hidden;
+                            CheckCanvas.Visibility = Visibility.Visible;
+                            AgainReadCheckData();
                         }
                         else if (((receiveByte[2] << 8) | receiveByte[3]) >= 0x37 && ((receiveByte[2] << 8) | receiveByte[3]) <= 0x3E)
                         {

@@ -62,8 +62,8 @@ namespace BravoNia.Window {
 							VoltmeterAngle.Angle = GetAngleValue(maxVoltageValue, minVoltageValue,
 								double.Parse(VoltageSetText.Text));
 							OpenInfoWindow(
-								(string)FindResource("informationMessage"),
-								(string)FindResource("voltageRangeSwitchingTip"));
+								"informationMessage",
+								"voltageRangeSwitchingTip");
 						} else {
 							// Within half the span, the user's value is sent. isVoltageMove is
 							// cleared only after the send.
@@ -89,8 +89,8 @@ namespace BravoNia.Window {
 							CurrenterAngle.Angle = GetAngleValue(maxCurrentValue, minCurrentValue,
 								double.Parse(CurrentSetText.Text));
 							OpenInfoWindow(
-								(string)FindResource("informationMessage"),
-								(string)FindResource("voltageRangeSwitchingTip"));
+								"informationMessage",
+								"voltageRangeSwitchingTip");
 						} else {
 							SendCurrentSet();
 							isCurrentMove = false;
@@ -296,8 +296,8 @@ namespace BravoNia.Window {
 					if (productModelList == null) {
 						OnlineCloseConfig();
 						OpenInfoWindow(
-							(string)FindResource("informationMessage"),
-							(string)FindResource("tipContentMessage"));
+							"informationMessage",
+							"tipContentMessage");
 					} else {
 						currentDecimal = productModelList.currentDecimal;
 						voltageDecimal = productModelList.voltageDecimal;

@@ -593,7 +593,7 @@ namespace BravoNia.Window
 
                         // Search runs only if the serial port opens. If it fails, the controls
                         // stay disabled and nothing is sent.
-                        if (OpenSerial(this.baudRateCombobox.Text))
+                        if (OpenSerial(this.MultipleBaudRateComBox.Text))
                         {
                             if(isRoll)
                             {
@@ -636,7 +636,7 @@ namespace BravoNia.Window
                         // Otherwise nothing changes and the controls stay disabled.
                         if (this.isMultipleOnline)
                         {
-                            if (OpenSerial(this.baudRateCombobox.Text))
+                            if (OpenSerial(this.MultipleBaudRateComBox.Text))
                             {
                                 this.MultipleOnlineBorder.IsEnabled = false;
                                 this.MultipleOnlineBorder.Background = ChangeSignalLamp("#FF9B9B9B");
@@ -851,8 +851,7 @@ namespace BravoNia.Window
                 else
                 {
                     XElement readXElement = XElement.Load(operationPath + "/Data/MultiQuickData.xml");
-                    IEnumerable<XElement> QuickDataElements = readXElement.Elements("QuickData").Select(e =>
-                    e.Element("Num").Element(".0"));
+                    IEnumerable<XElement> QuickDataElements = readXElement.Elements("MultiQuickData");
 
                     foreach (XElement QuickData in QuickDataElements)
                     {

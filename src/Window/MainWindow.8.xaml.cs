@@ -76,7 +76,7 @@ namespace BravoNia.Window
                                 MultScrollViewer.ScrollToVerticalOffset(0);
                             }
                             XElement deviceListElement = XElement.Load(this.operationPath + MultipleResource.MultipleShowDataXml);
-                            IEnumerable<XElement> portListElement = from ele in deviceListElement.Elements("MultipleTable") select ele;
+                            IEnumerable<XElement> portListElement = from ele in deviceListElement.Elements("MultiplePortModel0") select ele;
                             foreach (XElement element in portListElement)
                             {
                                 MultiplePortModel item = new MultiplePortModel();
@@ -504,10 +504,10 @@ namespace BravoNia.Window
                 }
                 else
                 {
-                    // Devices are matched by address text, so the address must be stored in the
-                    // same decimal form as int.ToString(). Duplicate addresses update only the
+                    // Devices are matched by address text, three digits as the rows store it
+                    // (e.g. "012"). Duplicate addresses update only the
                     // first row.
-                    MultiplePortModel allUpdateModel = multipleShowModelList.Where(p => p.SlaveAddress == sendMultipleLoopInts[loopMultipleCount].ToString()).FirstOrDefault();
+                    MultiplePortModel allUpdateModel = multipleShowModelList.Where(p => p.SlaveAddress == sendMultipleLoopInts[loopMultipleCount].ToString().PadLeft(3, '0')).FirstOrDefault();
                     if (allUpdateModel != null)
                     {
                         #region 更新数据
@@ -551,7 +551,9 @@ namespace BravoNia.Window
                 // would start with the previous one's retries already used up.
                 resendInt = 0;
                 int address = sendMultipleLoopInts[loopMultipleCount];
-                sendMultipleLoopByte[0] = (byte)(address);
+                // Reads registers 1-18 (serial number to output state): the 41-byte reply that
+                // MultipleAnalysisDataAnalysisByteLoop parses.
+                sendMultipleLoopByte = new byte[] { (byte)(address), 0x03, 0x00, 0x01, 0x00, 0x12, 0x00, 0x00 };
                 receiveLoopArray = new byte[1];
                 MultipleSendPortData(sendMultipleLoopByte);
             }
@@ -579,7 +581,7 @@ namespace BravoNia.Window
                 }
                 else
                 {
-                    MultiplePortModel allUpdateModel = multipleShowModelList.Where(p => p.SlaveAddress == sendMultipleIntList[multipleCount].ToString()).FirstOrDefault();
+                    MultiplePortModel allUpdateModel = multipleShowModelList.Where(p => p.SlaveAddress == sendMultipleIntList[multipleCount].ToString().PadLeft(3, '0')).FirstOrDefault();
                     if (allUpdateModel != null)
                     {
                         // Mode 2 and mode 6 each have their own failure text. Every other mode
@@ -640,7 +642,7 @@ namespace BravoNia.Window
             try
             {
                 #region 设置电压
-                int gridNum = multipleShowModelList.FindIndex(p => p.SlaveAddress == addressInt.ToString());
+                int gridNum = multipleShowModelList.FindIndex(p => p.SlaveAddress == addressInt.ToString().PadLeft(3, '0'));
 
                 double maxVolage = maxVoltageValue0;
                 if (gridNum >= 0)

@@ -254,7 +254,7 @@ namespace BravoNia.WindowDPS
             TestStartPauseBorder = new Border { Child = TestStartPauseButton };
             CarryOnbutton = CreateButton(CarryOnbutton_Click);
             CarryOnBorder = new Border { Child = CarryOnbutton };
-            TestEndButton1 = CreateButton(TestEndButton2_Click);
+            TestEndButton1 = CreateButton(TestEndButton1_Click);
             TestEndBorder1 = new Border { Child = TestEndButton1 };
             TestAutoConstantPowerPVText = new TextBox();
             TestAutoConstantPowerRateText = new TextBox();
@@ -295,10 +295,11 @@ namespace BravoNia.WindowDPS
             TestDataGrid.CellEditEnding += CellEditEnding;
             TestDataGrid.PreviewTextInput += Input_PreviewTextInput;
             TestDataGrid.BeginningEdit += CellEditStarting;
-            DataGridTextColumn0 = new DataGridTextColumn();
-            DataGridTextColumn1 = new DataGridTextColumn();
-            DataGridTextColumn2 = new DataGridTextColumn();
-            DataGridTextColumn3 = new DataGridTextColumn();
+            TestDataGrid.AutoGenerateColumns = false;
+            DataGridTextColumn0 = new DataGridTextColumn { Binding = new System.Windows.Data.Binding("Voltage") };
+            DataGridTextColumn1 = new DataGridTextColumn { Binding = new System.Windows.Data.Binding("Current") };
+            DataGridTextColumn2 = new DataGridTextColumn { Binding = new System.Windows.Data.Binding("Delayed") };
+            DataGridTextColumn3 = new DataGridTextColumn { Binding = new System.Windows.Data.Binding("State") };
             TestDataGrid.Columns.Add(DataGridTextColumn0);
             TestDataGrid.Columns.Add(DataGridTextColumn1);
             TestDataGrid.Columns.Add(DataGridTextColumn2);

@@ -272,7 +272,7 @@ namespace BravoNia.WindowDPS
         {
             try
             {
-                this.DrawScale(this.minCurrentValue, this.maxCurrentValue, this.minVoltageValue, this.maxVoltageValue);
+                this.DrawScale(this.minVoltageValue, this.maxVoltageValue, this.minCurrentValue, this.maxCurrentValue);
                 this.outPower.Text = this.GetVoltageText(this.outPower.Text, this.powerDecimal);
                 // The last argument is 4 only while a current scan is active, otherwise 3. The
                 // voltage line below does the same for a voltage scan.

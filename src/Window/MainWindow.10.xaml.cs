@@ -241,6 +241,12 @@ namespace BravoNia.Window
             for (int id = 288; id <= 299; id++) Make<TextBox>(id, multiQuick);
             for (int id = 300; id <= 310; id += 2) MakeFramed(id, multiQuick);
             Make<Label>(312, all);
+            // Baud rates of the single and multi-unit serial links; 115200 is OpenSerial's default
+            foreach (ComboBox baudRates in new[] { baudRateCombobox, MultipleBaudRateComBox })
+            {
+                baudRates.ItemsSource = new[] { "9600", "19200", "38400", "57600", "115200" };
+                baudRates.SelectedIndex = 4;
+            }
 
             // As x:Name would, give every named control its field's name (the code filters by Name)
             foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))

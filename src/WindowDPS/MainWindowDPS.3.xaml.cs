@@ -109,7 +109,7 @@ namespace BravoNia.WindowDPS
             // Communication
             CommunicationCanvas = new Canvas();
             portNamesCombobox = new ComboBox();
-            baudRateCombobox = new ComboBox();
+            baudRateCombobox = new ComboBox { ItemsSource = new[] { "9600", "19200", "38400", "57600", "115200" }, SelectedIndex = 4 };
             SlaveAddress = CreateNumberText(Enter_Down, SlaveAddress_LostFocus);
             SlaveAddressAdd = CreateButton(SlaveAddressAdd_Click);
             SlaveAddressReduce = CreateButton(SlaveAddressReduce_Click);

@@ -157,7 +157,7 @@ namespace BravoNia.WindowDPS {
                 LinesPopup1.IsOpen = false;
                 System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
                 dialog.Filter = "EXCEL文件(*.xlsx)|*.xlsx";
-                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss JPEG文件(*.jpeg)") + "";
                 dialog.AddExtension = true;
                 dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -211,7 +211,7 @@ namespace BravoNia.WindowDPS {
                 image.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(renderTarget));
                 System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
                 dialog.Filter = "图片文件(*.jpeg)|*.jpeg";
-                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss JPEG文件(*.jpeg)") + "";
                 dialog.AddExtension = true;
                 dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)

@@ -323,9 +323,11 @@ namespace BravoNia.Window
             insert = ".";
             hostName = Dns.GetHostName();
             // No multi-unit search runs yet (TestPortTimer_Tick), and the table follows the active row
-            // until the user drags a scroll slider (Roll_MouseLeftButtonDown/Up).
+            // until the user drags a scroll slider (Roll_MouseLeftButtonDown/Up). The first manual
+            // test step starts a run (TestFirstSendManual), as MainWindowDPS sets it.
             isMultipleSearchOver = true;
             isRoll = true;
+            isFirstManual = true;
 
             testPortTimer = new DispatcherTimer();
             receivePortTimer = new DispatcherTimer();

@@ -27,8 +27,8 @@ namespace BravoNia.Window
         private byte[] GetTestSendByte(string voltage, string current)
         {
             byte[] sendByte = new byte[13] { 0x01, 0x10, 0x00, 0x08, 0x00, 0x02, 0x04, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-            int voltageInt = (int)(double.Parse(voltage) * Math.Pow(10, voltageDecimal) + 0.5);
-            int currentInt = (int)(double.Parse(current) * Math.Pow(10, currentDecimal) + 0.5);
+            int voltageInt = GetRegisterValue(voltage, voltageDecimal);
+            int currentInt = GetRegisterValue(current, currentDecimal);
             sendByte[7] = (byte)(voltageInt >> 8);
             sendByte[8] = (byte)voltageInt;
             sendByte[9] = (byte)(currentInt >> 8);
@@ -229,7 +229,7 @@ namespace BravoNia.Window
             CurrentScanCanvas.IsEnabled = isEnable;
         }
 
-        //循环次数、开始步、结束步：+/- 按光标所在位步进
+        //循环次数、开始步、结束步（及从机地址）：+/- 按光标所在位步进
         private void StepTestText(TextBox textBox, double maxValue, int isAdd)
         {
             try
@@ -251,7 +251,7 @@ namespace BravoNia.Window
             }
         }
 
-        //输入后范围检查：循环 1-999，步 1-200
+        //输入后范围检查：循环 1-999，步 1-200，从机地址 1-255
         private void JudgeTestText(TextBox textBox, double maxValue)
         {
             try

@@ -404,8 +404,8 @@ namespace BravoNia.Window {
 				// The logo file must still exist on disk for every reply, not only at the start.
 				if (!File.Exists(logoUpFileName)) {
 					OpenInfoWindow(
-						(string)FindResource("hintText"),
-						(string)FindResource("tipLogoPathMessage"));
+						"hintText",
+						"tipLogoPathMessage");
 					return;
 				}
 				receivePortTimer.Stop(); // 關閉接收計時

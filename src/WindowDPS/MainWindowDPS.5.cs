@@ -33,9 +33,9 @@ namespace BravoNia.WindowDPS
             {
                 if (!isOnline)
                 {
-                    addressByte = int.Parse(SlaveAddress.Text);
                     portName = portNamesCombobox.Text;
                     OnlineOpenConfig();
+                    addressByte = int.Parse(SlaveAddress.Text);
                     // 读取 9-12：输出状态、背光、型号、版本，回复13字节由AnalysisRead3Data处理
                     isFirstSend = true;
                     isFirstReceive = false;
@@ -211,7 +211,7 @@ namespace BravoNia.WindowDPS
 
         private Brush MyBrush(string colorStr)
         {
-            return new SolidColorBrush((Color)ColorConverter.ConvertFromString(colorStr));
+            return ChangeSignalLamp(colorStr);
         }
 
         //数字以外输入屏蔽
@@ -358,7 +358,7 @@ namespace BravoNia.WindowDPS
                         TextBlock textBlock = new TextBlock();
                         textBlock.Text = (minValue + ci * (maxValue - minValue) / 10).ToString("f" + currentDecimal.ToString());
                         textBlock.FontSize = 10;
-                        textBlock.Foreground = ChangeSignalLamp("BlueGray");
+                        textBlock.Foreground = ChangeSignalLamp("Gray");
                         CurrenterCanvas.Children.Add(textBlock);
                         Canvas.SetLeft(textBlock, 40 - 90 * Math.Cos(i * Math.PI / 180) + 66 - 3);
                         Canvas.SetTop(textBlock, 40 - 90 * Math.Sin(i * Math.PI / 180) + 50 + 5);

@@ -45,18 +45,18 @@ namespace BravoNia.Tests
         }
 
         // Every language dictionary holds the same keys as Chinese.xaml, the one merged at start.
-        [Theory]
-        [InlineData("English")]
-        [InlineData("French")]
-        [InlineData("German")]
-        public void LanguageDictionaryHasTheKeysOfChinese(string language)
+        [Fact]
+        public void LanguageDictionariesHoldTheKeysOfChinese()
         {
             XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
             Func<string, string[]> keys = name => XDocument.Load(Path.Combine(Dir, "Languages", name + ".xaml"))
                 .Root.Elements().Select(e => (string)e.Attribute(x + "Key")).OrderBy(k => k, StringComparer.Ordinal).ToArray();
 
             Assert.NotEmpty(keys("Chinese"));
-            Assert.Equal(keys("Chinese"), keys(language));
+            foreach (string language in new[] { "English", "French", "German" })
+            {
+                Assert.Equal(keys("Chinese"), keys(language));
+            }
         }
     }
 }

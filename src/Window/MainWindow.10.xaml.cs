@@ -127,7 +127,7 @@ namespace BravoNia.Window
 
             // Basic page: chart, gauges, battery, presets, calibration, clock, backlight
             Canvas basic = Make<Canvas>(51, single);
-            MakeChart(52, basic);
+            MakeChart(52, basic, 510, 278);
             Canvas voltage = Make<Canvas>(61, basic);
             Make<Label>(62, voltage);
             Make<TextBox>(63, voltage);
@@ -181,7 +181,7 @@ namespace BravoNia.Window
             Make<TextBox>(168, senior);
             Make<TextBox>(169, senior);
             MakeFramed(170, senior);
-            MakeChart(172, senior);
+            MakeChart(172, senior, 285, 280);
             DataGrid testDataGrid = Make<DataGrid>(181, senior);
             // Columns 0-3 show a step's voltage, current, delay and state (CellEditEnding goes by index)
             testDataGrid.AutoGenerateColumns = false;
@@ -248,6 +248,12 @@ namespace BravoNia.Window
                 baudRates.SelectedIndex = 4;
             }
 
+            // Start as the page and mode handlers leave it: Basic page, automatic test mode (its Checked
+            // handler hides ManualCanvas), and the calibration values behind the password panel (as
+            // SetRestoreAllConfig does)
+            SeniorCanvas.Visibility = MultiplePortCanvas.Visibility = CheckCanvas.Visibility = Visibility.Hidden;
+            AutomaticButton.IsChecked = true;
+
             // As x:Name would, give every named control its field's name (the code filters by Name)
             foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
             {
@@ -288,12 +294,18 @@ namespace BravoNia.Window
 
         /// <summary>
         /// A chart canvas (id): the Chart whose Content is a Grid of the voltage and current lines,
-        /// and the Popup with the clear, screenshot and Excel menu items.
+        /// and the Popup with the clear, screenshot and Excel menu items. The canvas and its Chart get
+        /// the size that the DPS window's screenshots use for its two charts.
         /// </summary>
-        private void MakeChart(int id, Panel parent)
+        private void MakeChart(int id, Panel parent, double width, double height)
         {
             Canvas linesCanvas = Make<Canvas>(id, parent);
-            Grid lineGrid = Make<Grid>(id + 2, Make<Chart>(id + 1, linesCanvas));
+            linesCanvas.Width = width;
+            linesCanvas.Height = height;
+            Chart chart = Make<Chart>(id + 1, linesCanvas);
+            chart.Width = width;
+            chart.Height = height;
+            Grid lineGrid = Make<Grid>(id + 2, chart);
             Make<LineGraph>(id + 3, lineGrid);
             Make<LineGraph>(id + 4, lineGrid);
             StackPanel menu = AddTo(Make<Popup>(id + 5, linesCanvas), new StackPanel());
@@ -374,7 +386,6 @@ namespace BravoNia.Window
             mainWindowDPS = new MainWindowDPS();
             startWindow = new StartWindow();
             portInfoWindow = new PortInfoWindow();
-            shortcutArrayWindowDPS = new ShortcutArrayWindowDPS();
             wifiNetWorkWindow = new WifiNetWorkWindow();
         }
 

@@ -128,10 +128,11 @@ namespace BravoNia.WindowDPS
             // Basic page
             BasicCanvas = new Canvas();
 
-            LinesCanvas = new Canvas();
+            // The charts have the sizes that their screenshots (OutPrintScreen_Click, OutPrintScreen1_Click) use
+            LinesCanvas = new Canvas { Width = 510, Height = 278 };
             LinesCanvas.MouseRightButtonDown += OpenMenu_Click;
             LinesCanvas.MouseLeave += ClosePopup_click;
-            OutVoltageCurrentLine = new Chart();
+            OutVoltageCurrentLine = new Chart { Width = 510, Height = 278 };
             lines = new Grid();
             chartVLine = new LineGraph();
             chartALine = new LineGraph();
@@ -193,8 +194,8 @@ namespace BravoNia.WindowDPS
             LightCanvas.Children.Add(BrightSlider);
             BasicCanvas.Children.Add(LightCanvas);
 
-            // Senior page
-            SeniorCanvas = new Canvas();
+            // Senior page: hidden at start, as BasicButton_Click leaves it
+            SeniorCanvas = new Canvas { Visibility = Visibility.Hidden };
 
             TestSelectCanvas = new Canvas();
             TestBorder = new Border();
@@ -277,10 +278,10 @@ namespace BravoNia.WindowDPS
             SaveToLocal = CreateButton(SaveLocal_Click);
             SaveToLocalBorder = new Border { Child = SaveToLocal };
 
-            LinesCanvas1 = new Canvas();
+            LinesCanvas1 = new Canvas { Width = 285, Height = 280 };
             LinesCanvas1.MouseRightButtonDown += OpenMenu1_Click;
             LinesCanvas1.MouseLeave += ClosePopup1_click;
-            OutVoltageCurrentLine1 = new Chart();
+            OutVoltageCurrentLine1 = new Chart { Width = 285, Height = 280 };
             lines1 = new Grid();
             chartVLine1 = new LineGraph();
             chartALine1 = new LineGraph();

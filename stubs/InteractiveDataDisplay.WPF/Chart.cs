@@ -1,6 +1,8 @@
 // Stand-in for the InteractiveDataDisplay.WPF chart library (not served by NuGet).
 // It holds only what BravoNia calls: a Chart whose Content is a Grid of graphs,
-// and a LineGraph that draws its Points as a plain line fitted to its own size.
+// and a LineGraph that draws its Points as a plain line fitted to its own size,
+// redrawn whenever Points is set or changed.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -18,7 +20,19 @@ namespace InteractiveDataDisplay.WPF
         public PointCollection Points
         {
             get { return points; }
-            set { points = value ?? new PointCollection(); InvalidateVisual(); }
+            set
+            {
+                points.Changed -= Points_Changed;
+                points = value ?? new PointCollection();
+                // Redrawn when the collection changes too (added points, Clear)
+                points.Changed += Points_Changed;
+                InvalidateVisual();
+            }
+        }
+
+        private void Points_Changed(object sender, EventArgs e)
+        {
+            InvalidateVisual();
         }
 
         protected override void OnRender(DrawingContext drawingContext)

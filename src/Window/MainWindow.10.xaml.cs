@@ -390,8 +390,8 @@ namespace BravoNia.Window
         }
 
         /// <summary>
-        /// Row test of ChangeTableStatus: a table control belongs to row indexInt when its name is 7
-        /// characters long and characters 5-6 are that number (as in ChangeRollingUpdate).
+        /// Row test of ChangeTableStatus: the status label of row indexInt is named "MultipleStatusLabel"
+        /// and the row's three-digit GridNum (MultipleUsingWindow), as ChangeTableUpdate finds it.
         /// </summary>
         private sealed class p10
         {
@@ -399,7 +399,7 @@ namespace BravoNia.Window
 
             public bool ga(Label x)
             {
-                return x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == indexInt;
+                return x.Name == "MultipleStatusLabel" + indexInt.ToString().PadLeft(3, '0');
             }
         }
     }

@@ -303,12 +303,12 @@ namespace BravoNia.Window
 
 					isWifiConnect = false;
 
-					// int.Parse throws on non-numeric text. The catch below then swallows it, and
-					// nothing opens.
-					addressByte = int.Parse(SlaveAddress.Text.ToString());
 					portName = portNamesCombobox.Text;
 
 					OnlineOpenConfig();
+					// Read after SetOnlineOpenConfig has clamped it to 1-255. int.Parse throws on
+					// non-numeric text; the catch below then swallows it.
+					addressByte = int.Parse(SlaveAddress.Text.ToString());
 
 					// This flag is set before the first frame is sent so that the reply handling
 					// can recognise the response to this opening frame.

@@ -462,13 +462,12 @@ namespace BravoNia.Window {
 				productModel.currentDecimal = int.Parse(elm.Element("currentDecimal").Value);
 				productModel.voltageDecimal = int.Parse(elm.Element("voltageDecimal").Value);
 				productModel.powerDecimal = int.Parse(elm.Element("powerDecimal").Value);
-				// Maximum values are divided by ten to the power of the window's current decimal
-				// fields at call time, not the element's own decimal settings. Minimum values are
-				// used as stored.
+				// Maximum values are stored in register units and divided by ten to the power of the
+				// model's own decimals. Minimum values are used as stored.
 				productModel.maxCurrentValue =
-					double.Parse(elm.Element("maxCurrentValue").Value) / System.Math.Pow(10, currentDecimal);
+					double.Parse(elm.Element("maxCurrentValue").Value) / System.Math.Pow(10, productModel.currentDecimal);
 				productModel.maxVoltageValue =
-					double.Parse(elm.Element("maxVoltageValue").Value) / System.Math.Pow(10, voltageDecimal);
+					double.Parse(elm.Element("maxVoltageValue").Value) / System.Math.Pow(10, productModel.voltageDecimal);
 				productModel.minCurrentValue = double.Parse(elm.Element("minCurrentValue").Value);
 				productModel.minVoltageValue = double.Parse(elm.Element("minVoltageValue").Value);
 				productModelLists.Add(productModel);

@@ -487,7 +487,7 @@ namespace BravoNia.Window
                 string weightTest = this.testDataList.ToString();
 
                 var documentsPath = operationPath + "/Data";
-                var filePath = operationPath + "/data.xml";
+                var filePath = documentsPath + "/data.xml";
 
                 // The file is deleted and recreated empty first. Because of this, the StreamWriter
                 // opened in append mode below writes into an empty file, not after old content.
@@ -496,8 +496,7 @@ namespace BravoNia.Window
                     File.Delete(filePath);
                 }
 
-                // The Data folder is created if missing, but data.xml itself is written to
-                // operationPath.
+                // The Data folder is created if missing, and data.xml is written into it.
                 if (!Directory.Exists(documentsPath))
                 {
                     Directory.CreateDirectory(documentsPath);
@@ -842,7 +841,7 @@ namespace BravoNia.Window
                         string maxcurrent0_Str = GetJudgeValue(maxCurrentValue0.ToString(), maxCurrentValue0, minCurrentValue0, currentDecimal , 4);
                         MultiQuickData multiQuickData = new MultiQuickData();
                         multiQuickData.Num = (i + 1).ToString();
-                        multiQuickData.Voltage = "00" + insert + ".00";
+                        multiQuickData.Voltage = "00" + insert + "00";
                         multiQuickData.Current = maxcurrent0_Str;
 
                         this.multiQuickDataList.Add(multiQuickData);

@@ -686,10 +686,10 @@ namespace BravoNia.Window
                     this.maxVoltageValue = this.maxVoltageValue0 = slaveType.maxVoltageValue;
                     this.minCurrentValue0 = slaveType.minCurrentValue;
                     this.minVoltageValue0 = slaveType.minVoltageValue;
-                    // The decimal places set how the "0.00" template is reshaped. Insert requires
-                    // 4 - decimals to be between 0 and 4.
-                    MultipleSetVoltageText.Text = "0.00".Insert(4 - voltageDecimal, insert);
-                    MultipleSetCurrentText.Text = "0.00".Insert(4 - currentDecimal, insert);
+                    // The decimal places set where the separator goes in the "0000" template, as
+                    // SetOnlineOpenConfig fills these boxes. Insert requires 4 - decimals to be between 0 and 4.
+                    MultipleSetVoltageText.Text = "0000".Insert(4 - voltageDecimal, insert);
+                    MultipleSetCurrentText.Text = "0000".Insert(4 - currentDecimal, insert);
 
                     var MultipleQuickVoltageTextBoxFindList =
                         FindVisualChild<TextBox>(MultiQuickCanvas);

@@ -23,11 +23,14 @@ namespace BravoNia.Tests
                 string code = elm.Element("modelNumber").Value;
                 Assert.Contains(code, elm.Element("name").Value);
                 Assert.Contains(code, elm.Element("model").Value);
-                int.Parse(elm.Element("currentDecimal").Value);
-                int.Parse(elm.Element("voltageDecimal").Value);
                 int.Parse(elm.Element("powerDecimal").Value);
-                Assert.True(double.Parse(elm.Element("maxCurrentValue").Value) > double.Parse(elm.Element("minCurrentValue").Value));
-                Assert.True(double.Parse(elm.Element("maxVoltageValue").Value) > double.Parse(elm.Element("minVoltageValue").Value));
+                // The maxima are in register units of the model's own decimals: 6006 is 60 V and 6 A
+                double maxCurrent = double.Parse(elm.Element("maxCurrentValue").Value) / Math.Pow(10, int.Parse(elm.Element("currentDecimal").Value));
+                double maxVoltage = double.Parse(elm.Element("maxVoltageValue").Value) / Math.Pow(10, int.Parse(elm.Element("voltageDecimal").Value));
+                Assert.Equal(int.Parse(code.Substring(2)), maxCurrent);
+                Assert.Equal(int.Parse(code.Substring(0, 2)), maxVoltage);
+                Assert.True(maxCurrent > double.Parse(elm.Element("minCurrentValue").Value));
+                Assert.True(maxVoltage > double.Parse(elm.Element("minVoltageValue").Value));
             }
 
             XElement dps = XElement.Load(Path.Combine(Dir, "parameterDPS.xml"));

@@ -49,7 +49,8 @@ namespace BravoNia.Window
 		{
 			try
 			{
-				// Only hides here; the close is not cancelled in this handler.
+				// Cancelled and hidden, so the same instance can be shown again.
+				e.Cancel = true;
 				Hide();
 			}
 			catch (Exception)

@@ -485,9 +485,9 @@ namespace BravoNia.WindowDPS
 
                 if (serial.IsOpen)
                 {
-                    // The pointer has wrapped with no cycles left, so the last row shown as
-                    // running is the stop row.
-                    if ((nextNum == int.Parse(TestStartText.Text) && testCycles == 0))
+                    // The pointer has wrapped (with or without cycles left), so the last row shown
+                    // as running is the stop row, as TestFirstSendManual treats it.
+                    if (nextNum == int.Parse(TestStartText.Text))
                     {
                         testDataList[int.Parse(TestStopText.Text) - 1].State = Properties.Resources.tes_idle;
                     }

@@ -47,7 +47,7 @@ namespace BravoNia.WindowDPS
         //退出子界面
         public delegate void ExitShortWindow();
         /// <summary>
-        /// Raised after the dialog hides itself through the X button in the title area.
+        /// Raised after the dialog hides itself through the X button in the title area or a close.
         /// </summary>
         public event ExitShortWindow exitShortWindow;
         public ShortcutArrayWindowDPS()
@@ -59,13 +59,11 @@ namespace BravoNia.WindowDPS
         {
             try
             {
-                // Cancelling the close first stops WPF from tearing this window down on its own.
-                // The next line then ends the whole process, so closing this dialog never just
-                // hides it. Only the X button at the top hides it.
+                // Cancelling the close keeps the instance for the owner to show again; the dialog
+                // then hides and tells the owner, as the X button does.
                 e.Cancel = true;
-                // This ends every window and thread of the program with exit code 0. The main
-                // window's closing logic does not run from here.
-                Environment.Exit(0);
+                this.Hide();
+                exitShortWindow();
             }
             catch (System.Exception)
             {

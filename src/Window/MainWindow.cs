@@ -508,9 +508,10 @@ namespace BravoNia.Window
             try
             {
                 string currentLanguage = mainWindowDPS.currentLang;
-                // Plain substring tests checked in order, so the first match wins: cn, then fr,
-                // then de. Anything else, including an unrecognised code, selects English.
-                if (currentLanguage.Contains("cn"))
+                // Plain substring tests checked in order, so the first match wins: cn (the DPS start
+                // value) or zh (zh-chs, zh-cht, as the DPS switch sets Chinese), then fr, then de.
+                // Anything else, including an unrecognised code, selects English.
+                if (currentLanguage.Contains("cn") || currentLanguage.Contains("zh"))
                 {
                     //中文
                     languageWindow.Chinese.IsChecked = true;

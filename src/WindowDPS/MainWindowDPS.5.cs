@@ -913,6 +913,12 @@ namespace BravoNia.WindowDPS
         //打开本窗口的语言选择窗口（其选择由ChangeLanguageValueRd处理）
         private void openLanguageWindow()
         {
+            // The current language's button is checked before the window opens, as MainWindow does
+            // for its own (JudgeDpsLanguage), so LanguageWindow.isFirstCheck takes that Checked and
+            // not the user's first choice.
+            (currentLang.StartsWith("zh") || currentLang == "cn" ? languageWindow.Chinese
+                : currentLang == "fr" ? languageWindow.French
+                : currentLang == "de" ? languageWindow.German : languageWindow.English).IsChecked = true;
             languageWindow.Owner = this;
             languageWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             languageWindow.ShowDialog();

@@ -264,7 +264,8 @@ namespace BravoNia.WindowDPS
 
             ManualText = new TextBox();
 
-            ManualCanvas = new Canvas();
+            // Hidden at start: automatic mode, as AutomaticButton_Checked leaves it
+            ManualCanvas = new Canvas { Visibility = Visibility.Hidden };
             TestSingleButton = CreateButton(TestSingleButton_Click);
             TestSingleBorder = new Border { Child = TestSingleButton };
             TestEndButton2 = CreateButton(TestEndButton2_Click);

@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using InteractiveDataDisplay.WPF;
-using BravoNia.Extension;
 using BravoNia.Model;
 using BravoNia.WindowDPS;
 

@@ -193,9 +193,12 @@ namespace BravoNia.Window
 					{
 						// The offset check avoids issuing a ScrollTo when the view is already in
 						// place. Rows below 5 fall through to the top of the table.
-						if (gridNum >= 5 && MultScrollViewer.VerticalOffset != (double)((gridNum - 5) * 30))
+						if (gridNum >= 5)
 						{
-							MultScrollViewer.ScrollToVerticalOffset((double)((gridNum - 5) * 30));
+							if (MultScrollViewer.VerticalOffset != (double)((gridNum - 5) * 30))
+							{
+								MultScrollViewer.ScrollToVerticalOffset((double)((gridNum - 5) * 30));
+							}
 						}
 						else if (MultScrollViewer.VerticalOffset != 0.0)
 						{
@@ -207,13 +210,13 @@ namespace BravoNia.Window
 					if (lastInt > 0)
 					{
 						List<System.Windows.Controls.Label> lastList = (from x in multipleShowLableList
-																		where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
+																		where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastInt
 																		select x).ToList();
 						List<System.Windows.Controls.CheckBox> LastCheckList = (from x in multipleShowCheckBoxList
-																				where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
+																				where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastInt
 																				select x).ToList();
 						List<System.Windows.Controls.TextBox> LastTextList = (from x in multipleShowTextBoxList
-																			  where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
+																			  where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastInt
 																			  select x).ToList();
 						foreach (System.Windows.Controls.Label last in lastList)
 						{

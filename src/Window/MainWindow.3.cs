@@ -88,7 +88,7 @@ namespace BravoNia.Window
                 this.VScanOutCurrentText.Text = data;
                 if (currLength != this.VScanOutCurrentText.Text.Length)
                 {
-                    this.VScanOutCurrentText.SelectionStart = cursorPosition - 1;
+                    this.VScanOutCurrentText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -162,7 +162,7 @@ namespace BravoNia.Window
                 // case the caret moves one place left so it stays on the same digit.
                 if (currLength != this.VScanStartVoltageText.Text.Length)
                 {
-                    this.VScanStartVoltageText.SelectionStart = cursorPosition - 1;
+                    this.VScanStartVoltageText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -220,7 +220,7 @@ namespace BravoNia.Window
                 VScanStopVoltageText.Text = data;
                 if (currLength != VScanStopVoltageText.Text.Length)
                 {
-                    VScanStopVoltageText.SelectionStart = cursorPosition - 1;
+                    VScanStopVoltageText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -278,7 +278,7 @@ namespace BravoNia.Window
                 VScanProgressVoltageText.Text = data;
                 if (currLength != VScanProgressVoltageText.Text.Length)
                 {
-                    VScanProgressVoltageText.SelectionStart = cursorPosition - 1;
+                    VScanProgressVoltageText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -324,7 +324,7 @@ namespace BravoNia.Window
                 VScanDelayText.Text = data;
                 if (currLength != VScanDelayText.Text.Length)
                 {
-                    VScanDelayText.SelectionStart = cursorPosition - 1;
+                    VScanDelayText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -382,7 +382,7 @@ namespace BravoNia.Window
                 CScanOutVoltageText.Text = data;
                 if (currLength != CScanOutVoltageText.Text.Length)
                 {
-                    CScanOutVoltageText.SelectionStart = cursorPosition - 1;
+                    CScanOutVoltageText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -426,7 +426,7 @@ namespace BravoNia.Window
                 CScanStartCurrentText.Text = data;
                 if (currLength != CScanStartCurrentText.Text.Length)
                 {
-                    CScanStartCurrentText.SelectionStart = cursorPosition - 1;
+                    CScanStartCurrentText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -472,7 +472,7 @@ namespace BravoNia.Window
                 CScanStopCurrentText.Text = data;
                 if (currLength != CScanStopCurrentText.Text.Length)
                 {
-                    CScanStopCurrentText.SelectionStart = cursorPosition - 1;
+                    CScanStopCurrentText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -518,7 +518,7 @@ namespace BravoNia.Window
                 CScanProgressCurrentText.Text = data;
                 if (currLength != CScanProgressCurrentText.Text.Length)
                 {
-                    CScanProgressCurrentText.SelectionStart = cursorPosition - 1;
+                    CScanProgressCurrentText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {
@@ -564,7 +564,7 @@ namespace BravoNia.Window
                 CScanDelayText.Text = data;
                 if (currLength != CScanDelayText.Text.Length)
                 {
-                    CScanDelayText.SelectionStart = cursorPosition - 1;
+                    CScanDelayText.SelectionStart = Math.Max(cursorPosition - 1, 0);
                 }
                 else
                 {

@@ -473,9 +473,11 @@ namespace BravoNia.Window {
                 // Flips each row horizontally now, because the reversed read in the loop below
                 // also mirrors each row. The two mirrorings cancel out.
                 bitmap.RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
+                logoImage.Dispose();
                 logoImage = bitmap;
 
                 byte[] bmpByteArray = ImageToBytes(logoImage);
+                logoImage.Dispose();
 
                 // Skips the 54-byte BMP file and info header, leaving only the pixel bytes.
                 byte[] bmp180ByteArray = new byte[bmpByteArray.Length - 54];
@@ -551,6 +553,10 @@ namespace BravoNia.Window {
                     this.OpenInfoWindow("ContactText", "ChipNotFit");
                 }
             } catch (Exception) {
+                // A picture that cannot be read or converted: the window is unlocked again, as
+                // for a missing file.
+                this.LockLogoUpWindow(true);
+                this.OpenInfoWindow("ContactText", "IllegalFile");
             }
         }
 
@@ -579,9 +585,7 @@ namespace BravoNia.Window {
             if (str != null && str != string.Empty) {
                 //过滤字符串
                 str = Regex.Replace(str, @"[^0-9]+", "");
-                // After the filter, an empty result still matches this pattern, and int.Parse then
-                // throws on "".
-                if (Regex.IsMatch(str, @"^[+-]?\d*$")) {
+                if (Regex.IsMatch(str, @"^[+-]?\d+$")) {
                     num = int.Parse(str);
                 }
             }
@@ -638,9 +642,8 @@ namespace BravoNia.Window {
         private string GetTextString(double oldValue, int decimalNum, int intNum) {
 
             string newValue = oldValue.ToString();
-            // The format "0." plus a digit string is a literal pattern, not a count of decimals.
-            // For example, decimalNum 2 gives "0.2".
-            newValue = oldValue.ToString("0." + decimalNum.ToString());
+            // One "0" per decimal place: decimalNum 2 gives "0.00".
+            newValue = oldValue.ToString("0." + new string('0', decimalNum));
 
             //如果显示存在小数点，那么长度加1
             if (decimalNum != 0) {

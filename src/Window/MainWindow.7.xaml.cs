@@ -54,9 +54,9 @@ namespace BravoNia.Window
             }
             catch (Exception error)
             {
-                // Only an exception whose text contains this localized null-reference message
-                // shows a prompt. Every other exception is swallowed with no message.
-                if (error.ToString().Contains("System.NullReferenceException: 未將對象參考設定為物件的執行個體。"))
+                // Only a null reference (no test table) shows a prompt. Every other exception is
+                // swallowed with no message.
+                if (error is NullReferenceException)
                 {
                     this.OpenInfoWindow("str_Prompt", "str_Notes7");
                     return;
@@ -195,9 +195,12 @@ namespace BravoNia.Window
             }
             catch (Exception error)
             {
-                // Same handling as the click handler: only the null-reference message gives a
-                // prompt, and any other failure ends the step silently.
-                if (error.ToString().Contains("System.NullReferenceException: 未將對象參考設定為物件的執行個體。"))
+                // Polling was stopped for the send, so it resumes here. Test data that cannot be
+                // read (a missing table, a value that is not a number, a step beyond the table)
+                // gives the invalid-data prompt.
+                this.loopPortTimer.Start();
+                this.isSendLoop = true;
+                if (error is NullReferenceException || error is FormatException || error is ArgumentOutOfRangeException)
                 {
                     this.OpenInfoWindow("str_Prompt", "str_Notes7");
                     return;
@@ -250,7 +253,7 @@ namespace BravoNia.Window
             }
             catch (Exception error)
             {
-                if (error.ToString().Contains("System.NullReferenceException: 未將對象參考設定為物件的執行個體。"))
+                if (error is NullReferenceException)
                 {
                     this.OpenInfoWindow("str_Prompt", "str_Notes7");
                     return;
@@ -295,8 +298,8 @@ namespace BravoNia.Window
                 this.loopPortTimer.Stop();
                 this.isSendLoop = false;
                 // The state text is the step's Delayed value as an integer, then the in-progress
-                // label. A Delayed value that is not an integer throws here. That exception does
-                // not match the null-reference text, so it is swallowed and nothing is sent.
+                // label. A Delayed value that is not an integer throws here, and the catch below
+                // resumes polling and gives the invalid-data prompt.
                 this.testDataList[this.nextNum - 1].State = int.Parse((this.testDataList[this.nextNum - 1].Delayed)).ToString() + "_" + (this.FindResource("str_InProgress")).ToString(); 
 
                 this.TestDataGrid.Items.Refresh();
@@ -313,7 +316,9 @@ namespace BravoNia.Window
             }
             catch (Exception error)
             {
-                if (error.ToString().Contains("System.NullReferenceException: 未將對象參考設定為物件的執行個體。"))
+                this.loopPortTimer.Start();
+                this.isSendLoop = true;
+                if (error is NullReferenceException || error is FormatException || error is ArgumentOutOfRangeException)
                 {
                     this.OpenInfoWindow("str_Prompt", "str_Notes7");
                     return;

@@ -620,6 +620,12 @@ namespace BravoNia.Window
                 resendInt = 0;
                 int address = this.sendMultipleIntList[this.multipleCount];
                 this.sendMultipleByte[0] = (byte)(address);
+                // The next unit's voltage/current write gets the same limit check as on the tick,
+                // before it goes out; the tick then skips a rejected unit.
+                if (((this.sendMultipleByte[1] == 16) || ((this.sendMultipleByte[1] == 6) && ((this.sendMultipleByte[2] << 8 | this.sendMultipleByte[3]) == 8))) && this.JudgeSetVolatge(address, this.sendMultipleByte))
+                {
+                    return;
+                }
                 receiveArray = new byte[1];
                 MultipleSendPortData(sendMultipleByte);
             }

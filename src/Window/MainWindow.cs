@@ -825,6 +825,7 @@ namespace BravoNia.Window
                 logoUpgradeWindow.imageImage.SetValue(Canvas.TopProperty, 183.0);
                 logoUpgradeWindow.imageImage.Width = logoQueryBitmap.Width;
                 logoUpgradeWindow.imageImage.Height = logoQueryBitmap.Height;
+                logoQueryBitmap.Dispose();
                 logoUpgradeWindow.imageImage.Source = new BitmapImage(new Uri(picturePath));
                 logoUpgradeWindow.SelectFileName.Text = picturePath.ToString();
                 // The conversion window is hidden, not closed, so the same instance can be shown

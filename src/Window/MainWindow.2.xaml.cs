@@ -66,17 +66,23 @@ namespace BravoNia.Window
 				receiveMultipleTimer.Interval = new TimeSpan(0, 0, 0, 1);
 				receiveMultipleTimer.Tick += ReceiveMultipleTimer_Tick;
 
-				//自定义的socket
-				socketRev.Bind(localHost);
+				try
+				{
+					//自定义的socket
+					socketRev.Bind(localHost);
 
-				///获得本机id
-				localhost = Dns.GetHostByName(hostName);
-				// The last entry in the host's address list is taken as the local IP that is shown
-				// in the WiFi window. This throws if the list is empty, and the empty catch would
-				// then skip the slider handlers below.
-				IPAddress localAddress = localhost.AddressList[localhost.AddressList.Length - 1];
-				hostLocalIp = localAddress.ToString();
-				wifiNetWorkWindow.LocalIpText.Text = hostLocalIp;
+					///获得本机id
+					localhost = Dns.GetHostByName(hostName);
+					// The last entry in the host's address list is taken as the local IP that is
+					// shown in the WiFi window. A failure here is caught on its own so the slider
+					// handlers below are still added; the Wi-Fi button looks the address up again.
+					IPAddress localAddress = localhost.AddressList[localhost.AddressList.Length - 1];
+					hostLocalIp = localAddress.ToString();
+					wifiNetWorkWindow.LocalIpText.Text = hostLocalIp;
+				}
+				catch (Exception)
+				{
+				}
 
 				// handledEventsToo is true because the Slider marks mouse button events as
 				// handled. Without it these handlers would never fire on release.
@@ -307,7 +313,7 @@ namespace BravoNia.Window
 
 					OnlineOpenConfig();
 					// Read after SetOnlineOpenConfig has clamped it to 1-255. int.Parse throws on
-					// non-numeric text; the catch below then swallows it.
+					// non-numeric text; the catch below then closes the connection and reports it.
 					addressByte = int.Parse(SlaveAddress.Text.ToString());
 
 					// This flag is set before the first frame is sent so that the reply handling
@@ -324,7 +330,8 @@ namespace BravoNia.Window
 			}
 			catch (Exception ex)
 			{
-
+				OnlineCloseConfig();
+				OpenInfoWindow("ErrorTitle", "round_data_not_double");
 			}
 		}
 

@@ -438,6 +438,10 @@ namespace BravoNia.Window {
                     this.OpenInfoWindow("ContactText", "ChipNotFit");
                 }
             } catch (Exception) {
+                // A firmware file that cannot be downloaded or does not fit: the window is
+                // unlocked again, as for a bad logo file.
+                this.LockFirmUpWindown(true);
+                this.OpenInfoWindow("ContactText", "IllegalFile");
             }
         }
 

@@ -30,7 +30,7 @@ namespace BravoNia.Window
                 request.Method = "GET";
                 request.ContentType = "application/x-www-form-urlencoded;charset=UTF-8";
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 Stream stream = response.GetResponseStream();//获取响应的字符串流
                 StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("UTF-8"));
                 var busy = sr.ReadToEnd();
@@ -57,7 +57,7 @@ namespace BravoNia.Window
             {
                 int size1 = 0;
                 HttpWebRequest Myrq = WebRequest.Create(url) as HttpWebRequest;
-                HttpWebResponse myrp = Myrq.GetResponse() as HttpWebResponse;
+                using HttpWebResponse myrp = Myrq.GetResponse() as HttpWebResponse;
                 Stream st = myrp.GetResponseStream();
                 byte[] by = new byte[1024];
                 int osize = st.Read(by, 0, (int)by.Length);
@@ -112,12 +112,15 @@ namespace BravoNia.Window
             {
                 try
                 {
-                    FileStream stream = new FileStream(filePath, FileMode.Create);
-                    stream.Write(byteArray, 0, byteArray.Length);
-                    stream.Close();
+                    // The using closes the stream either way; a failed write reaches the caller.
+                    using (FileStream stream = new FileStream(filePath, FileMode.Create))
+                    {
+                        stream.Write(byteArray, 0, byteArray.Length);
+                    }
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
             }
 
@@ -168,6 +171,10 @@ namespace BravoNia.Window
                             }
                             catch(Exception ex)
                             {
+                                if (isOverTime)
+                                {
+                                    receivePortTimer.Start();
+                                }
                             }
                         }
                         }
@@ -181,6 +188,11 @@ namespace BravoNia.Window
                 }
                 catch (Exception ex)
                 {
+                    // A failed send gets no reply; the reply timeout then reports it.
+                    if (isOverTime)
+                    {
+                        receivePortTimer.Start();
+                    }
                     return false;
                 }
             }

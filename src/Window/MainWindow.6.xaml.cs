@@ -346,8 +346,8 @@ namespace BravoNia.Window {
 		// 更新韌體
 		private void UpFirmEvent(byte[] receiveByte) {
 			try {
-				// The receive timer is stopped while each reply is handled. It is restarted only
-				// through the Interval change in the branches that send.
+				// The receive timer is stopped while each reply is handled. It is restarted by the
+				// send in the branches that send, or by the catch, so a failure ends in the timeout.
 				receivePortTimer.Stop(); // 關閉接收計時
 				var result = ByteToStr(receiveByte);
 				// "11" is the device's ready reply and starts the first 64-byte packet. After
@@ -358,9 +358,9 @@ namespace BravoNia.Window {
 					PatternInfo(FindResource("statusText").ToString() + FindResource("firmwareText").ToString() +
 						"\r\n" + FindResource("sendPackageText").ToString() + " : 1");
 					var sendByte = new byte[64];
-					// Each packet copies exactly 64 bytes from the file buffer at the current
-					// offset. If fewer than 64 bytes remain, the copy throws and the exception is
-					// swallowed.
+					// Each packet copies 64 bytes from the file buffer at the current offset. The
+					// buffer is a zero-filled 1 MB array, so a last partial packet is padded with
+					// zeros.
 					Buffer.BlockCopy(firmUpFileByte, firmUpSendCount, sendByte, 0, 64);
 					firmUpSendCount += 64;
 					// Progress for the first packet is 64 divided by the total. For example, 64 of
@@ -395,6 +395,7 @@ namespace BravoNia.Window {
 					OnlineCloseConfig();
 				}
 			} catch (System.Exception) {
+				receivePortTimer.Start();
 			}
 		}
 
@@ -416,7 +417,7 @@ namespace BravoNia.Window {
 					PatternInfo(FindResource("statusText").ToString() + FindResource("logText").ToString() +
 						"\r\n" + FindResource("sendPackageText").ToString() + " : 1");
 					var sendByte = new byte[64];
-					Buffer.BlockCopy(logoUpFileByte, logoUpSendCount, sendByte, 0, 64);
+					Buffer.BlockCopy(logoUpFileByte, logoUpSendCount, sendByte, 0, System.Math.Min(64, logoUpByteCount - logoUpSendCount));
 					logoUpSendCount += 64;
 					var tempPercentage = (double)64 / logoUpByteCount * 100;
 					UpProgressBar(tempPercentage, "LOGO");
@@ -426,7 +427,7 @@ namespace BravoNia.Window {
 					isData = true;
 					Thread.Sleep(TimeSpan.FromMilliseconds(1));
 					var sendByte = new byte[64];
-					Buffer.BlockCopy(logoUpFileByte, logoUpSendCount, sendByte, 0, 64);
+					Buffer.BlockCopy(logoUpFileByte, logoUpSendCount, sendByte, 0, System.Math.Min(64, logoUpByteCount - logoUpSendCount));
 					var tempPercentage = (double)logoUpSendCount / logoUpByteCount * 100;
 					UpProgressBar(tempPercentage, "LOGO");
 					SendPortData(sendByte, true, false);
@@ -444,6 +445,7 @@ namespace BravoNia.Window {
 					OnlineCloseConfig();
 				}
 			} catch (System.Exception) {
+				receivePortTimer.Start();
 			}
 		}
 		// 更新機種可切換的型號

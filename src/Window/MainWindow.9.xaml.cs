@@ -99,8 +99,8 @@ namespace BravoNia.Window
 		//继续扫描
 		private void ScanNext()
 		{
-			// A stop or start field that is not a number throws here, the exception is swallowed,
-			// and no frame is sent for this step.
+			// A stop or start field that is not a number throws here; the catch ends the scan
+			// and reports it.
 			try
 			{
 				scanCount = 0;
@@ -189,6 +189,8 @@ namespace BravoNia.Window
 			}
 			catch (Exception)
 			{
+				EndScanOperation();
+				OpenInfoWindow("ErrorTitle", "round_data_not_double");
 			}
 		}
 
@@ -204,8 +206,11 @@ namespace BravoNia.Window
 			saea.RemoteEndPoint = endPoint;
 			saea.Completed += OnReceiveCompleted;
 			// If ReceiveAsync completes synchronously it returns false and Completed is not
-			// raised, so that datagram is not handled here.
-			socketRev.ReceiveAsync(saea);
+			// raised, so that datagram is handled here.
+			if (!socketRev.ReceiveAsync(saea))
+			{
+				OnReceiveCompleted(socketRev, saea);
+			}
 		}
 
 		/// <summary>
@@ -227,13 +232,17 @@ namespace BravoNia.Window
 					// to 10 as the four parts of the answering unit's address.
 					if (receiveLength == 11)
 					{
-						// This callback runs on a socket thread, so the reply is marshalled to the
-						// UI dispatcher before it touches shared state.
+						// This callback may run on a socket thread, so the reply is marshalled to
+						// the UI dispatcher before it touches shared state.
 						Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpEventDelegate(DealReceiveUdp), receivedData);
 					}
-					// A new receive is posted only after a successful non-empty datagram; on an
-					// error or zero bytes the listening loop stops until StartReceiveUdp is called
-					// again.
+					StartReceiveUdp();
+				}
+				// A zero-byte datagram or a reset reported for an earlier send also posts a new
+				// receive; on any other error the listening loop stops until StartReceiveUdp is
+				// called again.
+				else if (args.SocketError == SocketError.Success || args.SocketError == SocketError.ConnectionReset)
+				{
 					StartReceiveUdp();
 				}
 			}
@@ -429,6 +438,7 @@ namespace BravoNia.Window
 			}
 			catch (Exception)
 			{
+				OpenInfoWindow("ErrorTitle", "round_data_not_double");
 			}
 		}
 

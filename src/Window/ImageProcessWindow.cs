@@ -67,7 +67,7 @@ namespace BravoNia.Window
         #region Events
 
         /// <summary>
-        /// Receives the full path of the JPEG that was just written.
+        /// Receives the full path of the JPEG or PNG that was just written.
         /// </summary>
         public delegate void SelectPicture(string picturePath);
 
@@ -229,10 +229,10 @@ namespace BravoNia.Window
                 var st = (ScaleTransform)group.Children[0];
 
 
-                // A standard wheel notch of 120 changes the scale by 0.12. Nothing clamps it, so
-                // repeated zooming out can reach zero and go negative.
-                st.ScaleX += e.Delta * 0.001;
-                st.ScaleY += e.Delta * 0.001;
+                // A standard wheel notch of 120 changes the scale by 0.12. Zooming out stops at
+                // 0.01, so the picture never vanishes or mirrors.
+                st.ScaleX = Math.Max(0.01, st.ScaleX + e.Delta * 0.001);
+                st.ScaleY = Math.Max(0.01, st.ScaleY + e.Delta * 0.001);
 
                 RefreshNewImage();
 
@@ -529,6 +529,7 @@ namespace BravoNia.Window
                     // Round-trips through PNG into a frozen BitmapImage before it is put back on
                     // the brush.
                     ImageBrush.ImageSource = BitmapToBitmapImage(img);
+                    img.Dispose();
 
                     RefreshNewImage();
                 }
@@ -551,6 +552,7 @@ namespace BravoNia.Window
                     Bitmap img = ImageSourceToBitmap(ImageBrush.ImageSource);
                     BitmapMirror(img, img.Width, img.Height, 0);
                     ImageBrush.ImageSource = BitmapToBitmapImage(img);
+                    img.Dispose();
 
                     RefreshNewImage();
                 }
@@ -573,7 +575,7 @@ namespace BravoNia.Window
                 // it.
                 if (selectPictureName != "")
                 {
-                    JpegBitmapEncoder jpe = new JpegBitmapEncoder();
+                    BitmapEncoder jpe = new JpegBitmapEncoder();
                     // Encodes what is currently shown in the preview: the 320×240 cut, not the
                     // original file.
                     jpe.Frames.Add(BitmapFrame.Create((BitmapSource)newImage.Source));
@@ -594,17 +596,22 @@ namespace BravoNia.Window
                     {
                         string path = sfd.FileName;
                         savePicturePath = path;
+                        // The PNG entry (index 2) gets PNG data instead of JPEG.
+                        if (sfd.FilterIndex == 2)
+                        {
+                            jpe = new PngBitmapEncoder();
+                            jpe.Frames.Add(BitmapFrame.Create((BitmapSource)newImage.Source));
+                        }
                         // FileMode.Create overwrites an existing file of the same name.
                         FileStream fs = new FileStream(path, FileMode.Create);
                         jpe.Save(fs);
                         fs.Close();
-                    }
 
-                    // Runs even when the dialog was cancelled. If an earlier save's file still
-                    // exists, the event fires again with that older path.
-                    if (System.IO.File.Exists(savePicturePath))
-                    {
-                        selectPicture(savePicturePath);
+                        // Only after a save, so a cancelled dialog does not send the older path.
+                        if (System.IO.File.Exists(savePicturePath))
+                        {
+                            selectPicture(savePicturePath);
+                        }
                     }
                 }
 
@@ -623,6 +630,7 @@ namespace BravoNia.Window
             // MasterImage is 450×452, so the full render is that size before cutting.
             Bitmap img = ToBitmap(MasterImage, 0, 0, 0, 0);
             BitmapSource bitmapSource = BitmapToBitmapImage(img);
+            img.Dispose();
 
             //change here to your new area: xPosition yPosition width height
             BitmapSource cutArea = CutImage(bitmapSource, new System.Windows.Int32Rect(66, 107, 320, 240));
@@ -638,6 +646,8 @@ namespace BravoNia.Window
         {
             // The cast requires a BitmapSource; other ImageSource types throw here.
             BitmapSource bitmapSource = (BitmapSource)imageSource;
+            // Converted first, so a grey or 24-bit JPEG matches the 32-bit target layout.
+            bitmapSource = new FormatConvertedBitmap(bitmapSource, PixelFormats.Pbgra32, null, 0);
 
             // Always 32 bits per pixel, which BitmapMirror's width*4 indexing relies on.
             Bitmap bmp = new System.Drawing.Bitmap(bitmapSource.PixelWidth, bitmapSource.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
@@ -645,7 +655,7 @@ namespace BravoNia.Window
             {
                 BitmapData data = bmp.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, bmp.Size), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
 
-                // The source must also be 32 bits per pixel for this stride to fit. If the copy
+                // The source was converted to Pbgra32 above, so this stride fits. If the copy
                 // fails, the catch returns the blank bitmap.
                 bitmapSource.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
 
@@ -1044,9 +1054,9 @@ namespace BravoNia.Window
 
 
 
-                    // Nothing stops the scale from reaching zero or going negative.
-                    st.ScaleX -= 0.01;
-                    st.ScaleY -= 0.01;
+                    // The scale stops at 0.01, as for the wheel, so it never reaches zero.
+                    st.ScaleX = Math.Max(0.01, st.ScaleX - 0.01);
+                    st.ScaleY = Math.Max(0.01, st.ScaleY - 0.01);
 
                     RefreshNewImage();
 

@@ -73,8 +73,8 @@ namespace BravoNia.Window
 					// The path is stored before the size check, so a rejected picture still
 					// replaces picturePath.
 					picturePath = dialog.FileName;					// 获取文件路径
-					// The Bitmap is never disposed, so the file stays locked until garbage
-					// collection.
+					// Only its size is needed; the Bitmap is disposed in both branches to release
+					// the file.
 					Bitmap UpimageSize = new Bitmap(dialog.FileName);   // 读取图片
 					//如果图片大小为320*240
 					if (UpimageSize.Width == 320 && UpimageSize.Height == 240)
@@ -88,13 +88,15 @@ namespace BravoNia.Window
 						// 修改image控件大小
 						imageImage.Width = UpimageSize.Width;
 						imageImage.Height = UpimageSize.Height;
+						UpimageSize.Dispose();
 						// 加载图片
 						imageImage.Source = new BitmapImage(new System.Uri(dialog.FileName));
 						SelectFileName.Text = dialog.FileName.ToString();		// 显示选择的文件路径
 					}
 					else
 					{
-						// Throws if no openInfoWindow subscriber; the empty catch then hides the
+						UpimageSize.Dispose();
+						// Throws if no openInfoWindow subscriber; the catch then skips the
 						// message.
 						openInfoWindow("图片异常", "图片不是（320*240）");
 					}
@@ -105,7 +107,10 @@ namespace BravoNia.Window
 				}
 			}
 			catch (Exception)
-			{ }
+			{
+				// A file that is not an image lands here; the user is told, as for a wrong size.
+				openInfoWindow?.Invoke("图片异常", "IllegalFile");
+			}
 		}
 
 		// 开始升级按钮

@@ -54,10 +54,9 @@ namespace BravoNia.Window
                         }
                     }
 
-                    // The lamp colour is set to the same green on every branch, whatever text was
-                    // chosen above. For a register not listed above, StatusStr keeps its previous
-                    // text.
-                    multiplePortModel.StatusStrColor = ChangeSignalLamp("#1BA349");
+                    // The lamp is red for the fault register 0x12 and green otherwise. For a
+                    // register not listed above, StatusStr keeps its previous text.
+                    multiplePortModel.StatusStrColor = ChangeSignalLamp(((receiveByte[2] << 8) | receiveByte[3]) == 0x12 ? Resource.MultipleResource.ColorRed : "#1BA349");
                     // GridNum is a zero-padded row number such as "003", so int.Parse gives the
                     // grid row index.
                     TableStateUpdate(int.Parse(multiplePortModel.GridNum), multiplePortModel.StatusStr, multiplePortModel.StatusStrColor);
@@ -158,9 +157,9 @@ namespace BravoNia.Window
 
                     multiplePortUpdate.OutputPower = GetfixedValue(power, 100, powerDecimal, 4);
 
-                    // The firmware word is hundredths of a version. 110 divides to 1.1, and
-                    // PadRight turns "1.1" into "1.10", giving "V1.10".
-                    multiplePortUpdate.FirmwareVersion = "V" + (versionNumber / 100.0).ToString().PadRight(4, '0');
+                    // The firmware word is hundredths of a version. 110 divides to 1.1, shown
+                    // with two decimals as "V1.10"; 100 gives "V1.00".
+                    multiplePortUpdate.FirmwareVersion = "V" + (versionNumber / 100.0).ToString("0.00");
 
                     multiplePortUpdate.StatusStr =
                         this.FindResource("Normal").ToString();
@@ -604,7 +603,8 @@ namespace BravoNia.Window
                                 productCategory.Num = 1;
                             }
 
-                            multiProductCategoryList.Add(productCategory);
+                            // Only a new type is added; a counted type was raised in place above.
+                            if (productCategory.ProductType != null) multiProductCategoryList.Add(productCategory);
 
                             // The lookup returns the first entry for this type, which carries the
                             // running count used in the default remark.

@@ -16,8 +16,8 @@ namespace BravoNia.Window
     public partial class WifiNetWorkWindow : System.Windows.Window
     {
         /// <summary>
-        /// The timer is a field, so every Initialization click adds another Tick handler to the
-        /// same timer; after n clicks, one tick runs nextStepTimer_Tick n times.
+        /// The timer is a field; each Initialization click removes the Tick handler before adding
+        /// it, so one tick runs nextStepTimer_Tick once however often it is clicked.
         /// </summary>
         private DispatcherTimer nextStepTimer=new DispatcherTimer();
         public delegate void SendLocalIp();
@@ -99,6 +99,7 @@ namespace BravoNia.Window
                 // device.
                 sendLocalIp(); 
                 nextStepTimer.Interval = new TimeSpan(0, 0, 0, 3);
+                nextStepTimer.Tick -=nextStepTimer_Tick;
                 nextStepTimer.Tick +=nextStepTimer_Tick;
                 nextStepTimer.Start();      
             }
@@ -242,7 +243,7 @@ namespace BravoNia.Window
             try
             {
                 // Clamps the count to 1..9999 when focus leaves. Text that is not a number becomes
-                // "0", which is outside that range.
+                // "1", the lower bound.
                 EquipmentCountText.Text = GetJudgeValue(EquipmentCountText.Text, 9999, 1);
             }
             catch
@@ -319,7 +320,7 @@ namespace BravoNia.Window
         /// </summary>
         public string GetJudgeValue(string oldValue, double maxValue, double minValue)
         {
-            double dou = 0;
+            double dou = minValue;
             // The bounds are widened by 1e-5 so values within rounding of a limit are kept as they
             // are rather than snapped to it.
             double newMaxValue = maxValue + 1 / 100000.0;
@@ -338,7 +339,7 @@ namespace BravoNia.Window
             }
             catch (Exception exc)
             {
-                // Unparsable input returns "0", the initial value of dou.
+                // Unparsable input returns minValue, the initial value of dou.
                 return dou .ToString();
             }
             return dou.ToString();

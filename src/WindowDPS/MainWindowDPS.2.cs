@@ -789,7 +789,9 @@ namespace BravoNia.WindowDPS
                             break;
                         // Any other mode value means no test or scan is active, so test and scan
                         // controls are re-enabled; while online with the output on, the set points
-                        // and limits from bytes 17-24 are shown unless the user is editing them.
+                        // from bytes 17-20 are shown unless the user is editing them. The 10-register
+                        // reply holds no limits (bytes 21-22 are the output state, 23-24 the CRC), so
+                        // the limit boxes show the limits in force.
                         default:
                             ChangeTestIsEnable(true);
                             ChangeScanIsEnable(true);
@@ -799,8 +801,8 @@ namespace BravoNia.WindowDPS
                                 {
                                     VoltageSetText.Text = RemoveZero((receiveByte[17] << 8 | receiveByte[18]).ToString(Decode(3528)));
                                     CurrentSetText.Text = RemoveZero((receiveByte[19] << 8 | receiveByte[20]).ToString(Decode(3528)));
-                                    VoltageMaxText.Text = MaximumVoltageText.Text = (receiveByte[21] << 8 | receiveByte[22]).ToString(Decode(3528)).Insert(4 - voltageDecimal, insert);
-                                    CurrentMaxText.Text = MaximumCurrentText.Text = (receiveByte[23] << 8 | receiveByte[24]).ToString(Decode(3528)).Insert(4 - currentDecimal, insert);
+                                    VoltageMaxText.Text = MaximumVoltageText.Text = GetJudgeValue(maxVoltageValue.ToString(), maxVoltageValue0, minVoltageValue, voltageDecimal, 4);
+                                    CurrentMaxText.Text = MaximumCurrentText.Text = GetJudgeValue(maxCurrentValue.ToString(), maxCurrentValue0, minCurrentValue, currentDecimal, 4);
                                 }
                             }
                             else

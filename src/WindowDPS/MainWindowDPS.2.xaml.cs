@@ -493,11 +493,11 @@ namespace BravoNia.WindowDPS
                     }
                     else
                     {
-                        // nextNum is one past the row that was sent. Right after a reset it can be
-                        // 1, so nextNum - 2 would be -1 and index 0 is used instead.
+                        // nextNum is one past the row that was sent. Right after a reset it is 0,
+                        // or 1 after the first row, so index 0 is used instead of a negative one.
                         if (nextNum - 2 < 0)
                         {
-                            testDataList[nextNum - 1].State = Properties.Resources.tes_idle;
+                            testDataList[Math.Max(nextNum - 1, 0)].State = Properties.Resources.tes_idle;
                         }
                         else
                         {
@@ -579,7 +579,7 @@ namespace BravoNia.WindowDPS
                 {
                     // Shows the cycle number counted from one: with 5 cycles set and testCycles at
                     // 3, this shows 5 - 3 + 1 = 3.
-                    NowCycleText.Text = GetJudgeValue((int.Parse(CycleTimesText.Text) - testCycles + 1).ToString(), 200, 0, 0, 3);
+                    NowCycleText.Text = GetJudgeValue((int.Parse(CycleTimesText.Text) - testCycles + 1).ToString(), 999, 0, 0, 3);
                 }
                 // When the cycles have run out and the step pointer has wrapped back to the start
                 // row, the whole sequence is done. Polling is restarted before returning, so the
@@ -734,7 +734,8 @@ namespace BravoNia.WindowDPS
                 System.Threading.Thread.Sleep(300);
 
                 // Shows the remaining delay of the current step in its state cell. The delay is
-                // parsed as an integer, so a non-integer delay throws here and aborts the start.
+                // parsed as an integer, so a non-integer delay throws here; the catch then ends
+                // the test, restarting the polling, and shows a message.
                 testDataList[nextNum - 1].State = int.Parse(testDataList[nextNum - 1].Delayed).ToString() + Properties.Resources.tes;
                 TestDataGrid.Items.Refresh();
 
@@ -757,6 +758,8 @@ namespace BravoNia.WindowDPS
                     OpenInfoWindow(Properties.Resources.receive_data, Properties.Resources.port_not_open);
                     return;
                 }
+                TestEnd1Config();
+                OpenInfoWindow(Properties.Resources.error, Properties.Resources.round_data_not_double);
             }
         }
 

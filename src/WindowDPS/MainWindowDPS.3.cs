@@ -532,12 +532,13 @@ namespace BravoNia.WindowDPS
 
                 SendCurrentSet();
 
-                // The flag is cleared only after a successful send. On failure it stays set and no
+                // The flag is cleared only after a successful send. On failure it stays set and a
                 // message is shown.
                 isCurrentText = false;
             }
             catch (Exception)
             {
+                OpenInfoWindow("error", "请输入正确的数值");
             }
         }
 
@@ -547,11 +548,12 @@ namespace BravoNia.WindowDPS
             {
                 double maxNumber = maxCurrentValue0;
 
-                // When the entered max equals 0, only a warning is shown. The text is not clamped
-                // and is still used for the scale and maxCurrentValue below.
+                // When the entered max equals 0, a warning is shown and the previous max is put
+                // back, so the scale and maxCurrentValue below keep a non-empty range.
                 if (double.Parse(CurrentMaxText.Text) == minCurrentValue0)
                 {
                     OpenInfoWindow("warn", "不允许将电流调为0");
+                    CurrentMaxText.Text = GetJudgeValue(maxCurrentValue.ToString(), maxNumber, minCurrentValue, currentDecimal, 4);
                 }
                 else
                 {

@@ -576,7 +576,7 @@ namespace BravoNia.WindowDPS
                     }
                     nextNum = int.Parse(TestStartText.Text);
                     StartTestChangeStop(nextNum, int.Parse(TestStopText.Text));
-                    NowCycleText.Text = GetJudgeValue((int.Parse(CycleTimesText.Text) - testCycles + 1).ToString(), 200, 0, 0, 3);
+                    NowCycleText.Text = GetJudgeValue((int.Parse(CycleTimesText.Text) - testCycles + 1).ToString(), 999, 0, 0, 3);
                 }
                 else
                 {

@@ -157,7 +157,7 @@ namespace BravoNia.WindowDPS {
                 LinesPopup1.IsOpen = false;
                 System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
                 dialog.Filter = "EXCEL文件(*.xlsx)|*.xlsx";
-                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss JPEG文件(*.jpeg)") + "";
+                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "";
                 dialog.AddExtension = true;
                 dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -211,15 +211,16 @@ namespace BravoNia.WindowDPS {
                 image.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(renderTarget));
                 System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
                 dialog.Filter = "图片文件(*.jpeg)|*.jpeg";
-                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss JPEG文件(*.jpeg)") + "";
+                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "";
                 dialog.AddExtension = true;
                 dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     string localFilePath = dialog.FileName;
-                    System.IO.FileStream fs = new System.IO.FileStream(localFilePath, System.IO.FileMode.Create);
-                    image.Save(fs);
-                    fs.Close();
+                    using (System.IO.FileStream fs = new System.IO.FileStream(localFilePath, System.IO.FileMode.Create))
+                    {
+                        image.Save(fs);
+                    }
                     this.OpenInfoWindow("title1", "ScreenSavedSuccessfully");
                 }
             } catch (System.Exception ex) {
@@ -293,9 +294,11 @@ namespace BravoNia.WindowDPS {
                         this.softWindow.Owner = this;
                         this.isSoft = true;
                         this.softWindow.ShowDialog();
+                        this.isSoft = false;
                     }
                 }
             } catch (System.Exception ex) {
+                this.OpenInfoWindow("title3", "error");
             }
         }
         /// <summary>
@@ -338,8 +341,8 @@ namespace BravoNia.WindowDPS {
                 version.currentDecimal = int.Parse(item.Element("CurrentDecimal").Value);
                 version.voltageDecimal = int.Parse(item.Element("VoltageDecimal").Value);
                 version.powerDecimal = int.Parse(item.Element("PowerDecimal").Value);
-                version.maxCurrentValue = double.Parse(item.Element("MaxCurrentValue").Value) / (Math.Pow(10, this.currentDecimal));
-                version.maxVoltageValue = double.Parse(item.Element("MaxVoltageValue").Value) / (Math.Pow(10, this.voltageDecimal));
+                version.maxCurrentValue = double.Parse(item.Element("MaxCurrentValue").Value) / (Math.Pow(10, version.currentDecimal));
+                version.maxVoltageValue = double.Parse(item.Element("MaxVoltageValue").Value) / (Math.Pow(10, version.voltageDecimal));
                 version.minCurrentValue = double.Parse(item.Element("MinCurrentValue").Value);
                 version.minVoltageValue = double.Parse(item.Element("MinVoltageValue").Value);
                 listVersion.Add(version);
@@ -365,11 +368,11 @@ namespace BravoNia.WindowDPS {
                         break;
                     case "English":
                         languageType = "en";
-                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-HK");
+                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
                         break;
                     case "русский язык":
                         languageType = "ru";
-                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-HK");
+                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("ru-RU");
                         break;
                     case "French":
                         languageType = "fr";
@@ -423,11 +426,11 @@ namespace BravoNia.WindowDPS {
                         break;
                     case "English":
                         languageType = "en";
-                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-HK");
+                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
                         break;
                     case "русский язык":
                         languageType = "ru";
-                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("zh-HK");
+                        System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("ru-RU");
                         break;
                     case "French":
                         languageType = "fr";

@@ -383,8 +383,8 @@ namespace BravoNia.WindowDPS
                     {
                         TestDataModel model = new TestDataModel();
                         // If a TestData element lacks one of these children, Element returns null
-                        // and .Value throws. The catch then leaves only the rows read so far, and
-                        // that partial list is returned.
+                        // and .Value throws. The catch then shows a notice and leaves only the rows
+                        // read so far, and that partial list is returned.
                         model.Num = element.Element("Num").Value;
                         model.Voltage = element.Element("Voltage").Value;
                         model.Current = element.Element("Current").Value;
@@ -399,6 +399,7 @@ namespace BravoNia.WindowDPS
             catch (Exception ex)
             {
                 //读取TestData.xml文件时出现了未知的错误！
+                this.OpenInfoWindow("str_Error", "str_Notes7");
             }
             return this.testDataList;
         }

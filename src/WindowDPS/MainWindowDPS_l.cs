@@ -426,7 +426,7 @@ namespace BravoNia.WindowDPS
 
         /// <summary>
         /// Parses the text, clamps it to minValue..maxValue and formats it with decimalNum
-        /// decimals, padded with leading zeros to intDecimal integer digits.
+        /// decimals, padded with leading zeros to intDecimal digits in all (the 4-digit displays).
         /// </summary>
         public string GetJudgeValue(string oldValue, double maxValue, double minValue, int decimalNum, int intDecimal)
         {
@@ -466,8 +466,8 @@ namespace BravoNia.WindowDPS
             if (decimalNum != 0)
             {
                 // When decimals are shown, the pad width counts the separator too. Example:
-                // intDecimal 2 with two decimals pads to 5 characters, so "5.30" becomes "05.30";
-                // with decimalNum 0 the width stays 2 and "5" becomes "05".
+                // intDecimal 4 with two decimals pads to 5 characters, so "5.30" becomes "05.30";
+                // with decimalNum 0 and intDecimal 3 the width stays 3 and "5" becomes "005".
                 intDecimal++;
             }
 

@@ -390,7 +390,7 @@ namespace BravoNia.Window
 
         /// <summary>
         /// Row test of ChangeTableStatus: the status label of row indexInt is named "MultipleStatusLabel"
-        /// and the row's three-digit GridNum (MultipleUsingWindow), as ChangeTableUpdate finds it.
+        /// and the row's three-digit GridNum (MainWindow.MultiplePortReceive.cs), as ChangeTableUpdate finds it.
         /// </summary>
         private sealed class p10
         {

@@ -392,11 +392,11 @@ namespace BravoNia.Window
         /// Row test of ChangeTableStatus: the status label of row indexInt is named "MultipleStatusLabel"
         /// and the row's three-digit GridNum (MainWindow.MultiplePortReceive.cs), as ChangeTableUpdate finds it.
         /// </summary>
-        private sealed class p10
+        private sealed class StatusLabelFilter
         {
             public int indexInt;
 
-            public bool ga(Label x)
+            public bool Matches(Label x)
             {
                 return x.Name == "MultipleStatusLabel" + indexInt.ToString().PadLeft(3, '0');
             }

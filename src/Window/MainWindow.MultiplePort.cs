@@ -12,18 +12,18 @@ namespace BravoNia.Window
 	public partial class MainWindow : System.Windows.Window
 	{
 		/// <summary>
-		/// Updates the status label that P10.ga matches for indexInt, and moves the row highlight
+		/// Updates the status label that StatusLabelFilter.Matches finds for indexInt, and moves the row highlight
 		/// only when isRool is set. If no label matches, the status update is skipped.
 		/// </summary>
 		private void ChangeTableStatus(int indexInt, string statusStr, System.Windows.Media.Brush StatusStrColor, string strColor, bool isRool)
 		{
-			MainWindow.p10 P10 = new MainWindow.p10();
-			P10.indexInt = indexInt;
+			StatusLabelFilter statusLabelFilter = new StatusLabelFilter();
+			statusLabelFilter.indexInt = indexInt;
 			checked
 			{
 				try
 				{
-					System.Windows.Controls.Label LabelResult = multipleShowLableList.Where(new Func<System.Windows.Controls.Label, bool>(P10.ga)).FirstOrDefault();
+					System.Windows.Controls.Label LabelResult = multipleShowLableList.Where(statusLabelFilter.Matches).FirstOrDefault();
 					if (LabelResult != null)
 					{
 						LabelResult.Foreground = StatusStrColor;
@@ -31,7 +31,7 @@ namespace BravoNia.Window
 					}
 					if (isRool)
 					{
-						RollingUpdate(P10.indexInt, strColor);
+						RollingUpdate(statusLabelFilter.indexInt, strColor);
 					}
 				}
 				catch (Exception)

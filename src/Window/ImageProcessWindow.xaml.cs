@@ -117,12 +117,12 @@ namespace BravoNia.Window
         {
             try
             {
-                Rectangle sdr = sender as Rectangle;
-                if (sdr == null) return;
+                Rectangle rectangle = sender as Rectangle;
+                if (rectangle == null) return;
 
 
                 // Ends the capture taken on button down, so other controls get the mouse again.
-                sdr.ReleaseMouseCapture();
+                rectangle.ReleaseMouseCapture();
                 m_IsMouseLeftButtonDown = false;
             }
             catch (Exception)
@@ -137,16 +137,16 @@ namespace BravoNia.Window
         {
             try
             {
-                Rectangle sdr = sender as Rectangle;
-                if (sdr == null) return;
+                Rectangle rectangle = sender as Rectangle;
+                if (rectangle == null) return;
 
                 // Captures the mouse so moves still arrive when the pointer leaves the rectangle
                 // during a drag.
-                sdr.CaptureMouse();
+                rectangle.CaptureMouse();
                 m_IsMouseLeftButtonDown = true;
                 // The position is relative to the rotated rectangle. Drag deltas are therefore in
                 // the same space as the brush transform.
-                m_PreviousMousePoint = e.GetPosition(sdr);
+                m_PreviousMousePoint = e.GetPosition(rectangle);
             }
             catch (Exception)
             {
@@ -160,7 +160,7 @@ namespace BravoNia.Window
         {
             try
             {
-                if (!(sender is Rectangle sdr)) return;
+                if (!(sender is Rectangle rectangle)) return;
 
 
 
@@ -168,7 +168,7 @@ namespace BravoNia.Window
                 // The flag alone can be stale if the button was released elsewhere. DoImageMove
                 // also checks the live button state.
                 if (m_IsMouseLeftButtonDown)
-                    DoImageMove(sdr, e);
+                    DoImageMove(rectangle, e);
 
 
             }
@@ -194,7 +194,7 @@ namespace BravoNia.Window
 
                 // Index 1 is the TranslateTransform and index 0 is the ScaleTransform, matching
                 // the order in the XAML resource. Reordering the XAML breaks these casts.
-                var Ts = (TranslateTransform)group.Children[1];
+                var translate = (TranslateTransform)group.Children[1];
 
 
                 System.Windows.Point p2 = Mouse.GetPosition(MasterImage);
@@ -202,8 +202,8 @@ namespace BravoNia.Window
                 System.Windows.Point p1 = e.GetPosition(rectangle);
                 // The brush's translate moves the picture inside the rectangle, not the rectangle
                 // itself. Rotation stays on the rectangle's RenderTransform.
-                Ts.X += p1.X - m_PreviousMousePoint.X;
-                Ts.Y += p1.Y - m_PreviousMousePoint.Y;
+                translate.X += p1.X - m_PreviousMousePoint.X;
+                translate.Y += p1.Y - m_PreviousMousePoint.Y;
                 m_PreviousMousePoint = p1;
 
                 // Every change re-renders the 320×240 preview, so the preview always follows the
@@ -430,19 +430,19 @@ namespace BravoNia.Window
             {
                 System.IO.Stream ms = new System.IO.MemoryStream();
                 //读文件
-                Microsoft.Win32.OpenFileDialog op = new Microsoft.Win32.OpenFileDialog();
+                Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
                 // Only .jpg files are offered. selectPicturePath is whatever file the dialog
                 // returns.
-                op.Filter = "jpg files ( *.jpg)| *.jpg";  //仅支持jpg格式
+                dialog.Filter = "jpg files ( *.jpg)| *.jpg";  //仅支持jpg格式
 
                 // Cancel returns false, leaving the current picture and path unchanged.
-                if (op.ShowDialog().Value == true)
+                if (dialog.ShowDialog().Value == true)
                 {
-                    selectPicturePath = op.FileName;
-                    string[] tempString = System.IO.Path.GetFileName(selectPicturePath).Split('.');
-                    if (tempString.Length > 0)
+                    selectPicturePath = dialog.FileName;
+                    string[] nameParts = System.IO.Path.GetFileName(selectPicturePath).Split('.');
+                    if (nameParts.Length > 0)
                     {
-                        selectPictureName = tempString[0].ToString();
+                        selectPictureName = nameParts[0];
                     }
 
                     BitmapImage myBitmapImage = new BitmapImage();
@@ -575,10 +575,10 @@ namespace BravoNia.Window
                 // it.
                 if (selectPictureName != "")
                 {
-                    BitmapEncoder jpe = new JpegBitmapEncoder();
+                    BitmapEncoder encoder = new JpegBitmapEncoder();
                     // Encodes what is currently shown in the preview: the 320×240 cut, not the
                     // original file.
-                    jpe.Frames.Add(BitmapFrame.Create((BitmapSource)newImage.Source));
+                    encoder.Frames.Add(BitmapFrame.Create((BitmapSource)newImage.Source));
 
 
                     SaveFileDialog sfd = new SaveFileDialog();
@@ -599,12 +599,12 @@ namespace BravoNia.Window
                         // The PNG entry (index 2) gets PNG data instead of JPEG.
                         if (sfd.FilterIndex == 2)
                         {
-                            jpe = new PngBitmapEncoder();
-                            jpe.Frames.Add(BitmapFrame.Create((BitmapSource)newImage.Source));
+                            encoder = new PngBitmapEncoder();
+                            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)newImage.Source));
                         }
                         // FileMode.Create overwrites an existing file of the same name.
                         FileStream fs = new FileStream(path, FileMode.Create);
-                        jpe.Save(fs);
+                        encoder.Save(fs);
                         fs.Close();
 
                         // Only after a save, so a cancelled dialog does not send the older path.
@@ -903,13 +903,13 @@ namespace BravoNia.Window
                     Debug.Assert(group != null);
 
 
-                    var Ts = (TranslateTransform)group.Children[1];
+                    var translate = (TranslateTransform)group.Children[1];
 
 
                     System.Windows.Point p2 = Mouse.GetPosition(MasterImage);
 
                     // One unit per click in brush coordinates. Negative Y moves the picture up.
-                    Ts.Y -= 1;
+                    translate.Y -= 1;
 
                     RefreshNewImage();
                 }
@@ -932,12 +932,12 @@ namespace BravoNia.Window
                     Debug.Assert(group != null);
 
 
-                    var Ts = (TranslateTransform)group.Children[1];
+                    var translate = (TranslateTransform)group.Children[1];
 
 
                     System.Windows.Point p2 = Mouse.GetPosition(MasterImage);
 
-                    Ts.X -= 1;
+                    translate.X -= 1;
 
                     RefreshNewImage();
                 }
@@ -960,12 +960,12 @@ namespace BravoNia.Window
                     Debug.Assert(group != null);
 
 
-                    var Ts = (TranslateTransform)group.Children[1];
+                    var translate = (TranslateTransform)group.Children[1];
 
 
                     System.Windows.Point p2 = Mouse.GetPosition(MasterImage);
 
-                    Ts.Y += 1;
+                    translate.Y += 1;
 
                     RefreshNewImage();
                 }
@@ -988,9 +988,9 @@ namespace BravoNia.Window
                     Debug.Assert(group != null);
 
 
-                    var Ts = (TranslateTransform)group.Children[1];
+                    var translate = (TranslateTransform)group.Children[1];
 
-                    Ts.X += 1;
+                    translate.X += 1;
                     RefreshNewImage();
                 }
             }

@@ -91,7 +91,7 @@ namespace BravoNia.Window
 						UpimageSize.Dispose();
 						// 加载图片
 						imageImage.Source = new BitmapImage(new System.Uri(dialog.FileName));
-						SelectFileName.Text = dialog.FileName.ToString();		// 显示选择的文件路径
+						SelectFileName.Text = dialog.FileName;		// 显示选择的文件路径
 					}
 					else
 					{

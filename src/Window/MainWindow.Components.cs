@@ -18,8 +18,8 @@ using BravoNia.WindowDPS;
 namespace BravoNia.Window
 {
     /// <summary>
-    /// The part of MainWindow that its missing MainWindow.xaml would generate: the named controls and
-    /// InitializeComponent, which builds the tree in code and hands every element to the checked-in
+    /// The part of MainWindow that a MainWindow.xaml would generate (there is none): the named controls and
+    /// InitializeComponent, which builds the tree in code and hands every element to the
     /// Connect (MainWindow.g.cs) with its id, so Connect assigns the fields and wires the handlers.
     /// </summary>
     public partial class MainWindow : System.Windows.Window

@@ -420,16 +420,16 @@ namespace BravoNia.Window {
                     Thread.Sleep(5000);
                     this.productMode = -1;
 
-                    byte[] openSoftStopByte = StrTobyte("UpgradeFirmware");
+                    byte[] upgradeCommandByte = StrTobyte("UpgradeFirmware");
                     // The receive timer is set to 5 seconds before the text command is sent, so
                     // the wait for the device's answer uses that interval.
                     this.receivePortTimer.Interval = TimeSpan.FromSeconds(5);
-                    this.SendPortData(openSoftStopByte, true, false);
+                    this.SendPortData(upgradeCommandByte, true, false);
                 } else if (this.productMode == -1) {
 
-                    byte[] openSoftStopByte = StrTobyte("UpgradeFirmware");
+                    byte[] upgradeCommandByte = StrTobyte("UpgradeFirmware");
                     this.receivePortTimer.Interval = TimeSpan.FromSeconds(5);
-                    this.SendPortData(openSoftStopByte, true, false);
+                    this.SendPortData(upgradeCommandByte, true, false);
                 } else {
 
                     // Modes other than 1 and -1 are not supported. The window is unlocked again
@@ -505,15 +505,15 @@ namespace BravoNia.Window {
                     // Packs the three channels into RGB565: 5 bits shifted up 11, 6 bits shifted
                     // up 5, 5 bits at the bottom. For example, a white pixel gives 31<<11 | 63<<5
                     // | 31 = 0xFFFF.
-                    int count = r << 6;
-                    count = (count | g) << 5;
-                    count = count | b;
-                    byte[] countByte = BitConverter.GetBytes(count);
+                    int rgb565 = r << 6;
+                    rgb565 = (rgb565 | g) << 5;
+                    rgb565 = rgb565 | b;
+                    byte[] rgb565Byte = BitConverter.GetBytes(rgb565);
 
                     // BitConverter is little-endian on this platform, so copying byte 1 and then
                     // byte 0 sends each pixel high byte first.
-                    secondBmpByteArray[indexNum] = countByte[1];
-                    secondBmpByteArray[indexNum + 1] = countByte[0];
+                    secondBmpByteArray[indexNum] = rgb565Byte[1];
+                    secondBmpByteArray[indexNum + 1] = rgb565Byte[0];
 
                     //索引加2
                     indexNum = indexNum + 2;
@@ -543,14 +543,14 @@ namespace BravoNia.Window {
                     Thread.Sleep(5000);
                     this.productMode = -1;
 
-                    byte[] openSoftStopByte = StrTobyte("UpgradeLogo");
+                    byte[] upgradeCommandByte = StrTobyte("UpgradeLogo");
                     this.receivePortTimer.Interval = TimeSpan.FromSeconds(5);
-                    this.SendPortData(openSoftStopByte, true, false);
+                    this.SendPortData(upgradeCommandByte, true, false);
                 } else if (this.productMode == -1) {
 
-                    byte[] openSoftStopByte = StrTobyte("UpgradeLogo");
+                    byte[] upgradeCommandByte = StrTobyte("UpgradeLogo");
                     this.receivePortTimer.Interval = TimeSpan.FromSeconds(5);
-                    this.SendPortData(openSoftStopByte, true, false);
+                    this.SendPortData(upgradeCommandByte, true, false);
                 } else {
 
                     this.LockLogoUpWindow(true);
@@ -693,16 +693,16 @@ namespace BravoNia.Window {
         /// <summary>
         /// 根据符号值获取
         /// </summary>
-        /// <param name="num"></param>
+        /// <param name="signFlag"></param>
         /// <returns></returns>
-        private int GetSymbol(double num) {
+        private int GetSymbol(double signFlag) {
 
             int symbol = 0;
             // Treats the sign flag from the device as 0 meaning positive and 1 meaning negative.
             // Any other value gives 0, which zeroes a product.
-            if (num == 0) {
+            if (signFlag == 0) {
                 symbol = 1;
-            } else if (num == 1) {
+            } else if (signFlag == 1) {
                 symbol = -1;
             }
 

@@ -314,14 +314,14 @@ namespace BravoNia.Window
 					OnlineOpenConfig();
 					// Read after SetOnlineOpenConfig has clamped it to 1-255. int.Parse throws on
 					// non-numeric text; the catch below then closes the connection and reports it.
-					addressByte = int.Parse(SlaveAddress.Text.ToString());
+					addressByte = int.Parse(SlaveAddress.Text);
 
 					// This flag is set before the first frame is sent so that the reply handling
 					// can recognise the response to this opening frame.
 					isFirstBootSend = true;
 					// This is the fixed opening frame sent right after the port is configured.
-					byte[] ss = StrTobyte("00 08 00 14 0B B8 00 14 01 3B 00 00");
-					SendPortData(ss, true, false);
+					byte[] openingFrame = StrTobyte("00 08 00 14 0B B8 00 14 01 3B 00 00");
+					SendPortData(openingFrame, true, false);
 				}
 				else
 				{

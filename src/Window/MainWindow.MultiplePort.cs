@@ -234,26 +234,26 @@ namespace BravoNia.Window
 					// lastInt has to be updated before the new row is painted, so the next call
 					// clears this row.
 					lastInt = gridNum;
-					List<System.Windows.Controls.Label> list = (from x in multipleShowLableList
+					List<System.Windows.Controls.Label> rowLabelList = (from x in multipleShowLableList
 																where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
 																select x).ToList();
-					List<System.Windows.Controls.CheckBox> list2 = (from x in multipleShowCheckBoxList
+					List<System.Windows.Controls.CheckBox> rowCheckList = (from x in multipleShowCheckBoxList
 																	where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
 																	select x).ToList();
-					List<System.Windows.Controls.TextBox> list3 = (from x in multipleShowTextBoxList
+					List<System.Windows.Controls.TextBox> rowTextList = (from x in multipleShowTextBoxList
 																   where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
 																   select x).ToList();
-					foreach (System.Windows.Controls.Label current in list)
+					foreach (System.Windows.Controls.Label rowLabel in rowLabelList)
 					{
-						current.Background = ChangeSignalLamp(statusStrColor);
+						rowLabel.Background = ChangeSignalLamp(statusStrColor);
 					}
-					foreach (System.Windows.Controls.CheckBox current2 in list2)
+					foreach (System.Windows.Controls.CheckBox rowCheck in rowCheckList)
 					{
-						current2.Background = ChangeSignalLamp(statusStrColor);
+						rowCheck.Background = ChangeSignalLamp(statusStrColor);
 					}
-					foreach (System.Windows.Controls.TextBox current3 in list3)
+					foreach (System.Windows.Controls.TextBox rowText in rowTextList)
 					{
-						current3.Background = ChangeSignalLamp(statusStrColor);
+						rowText.Background = ChangeSignalLamp(statusStrColor);
 					}
 				}
 				catch (Exception)
@@ -363,7 +363,7 @@ namespace BravoNia.Window
 					{
 						return;
 					}
-					multipleShowModelList[index].RemarksString = Textbox11.Text.ToString();
+					multipleShowModelList[index].RemarksString = Textbox11.Text;
 				}
 				catch (Exception)
 				{
@@ -395,7 +395,7 @@ namespace BravoNia.Window
 			{
 				int OldLenght = checked(MultipleSetVoltageText.Text.Length);
 				int CursorIndex = MultipleSetVoltageText.SelectionStart;
-				string MeasureStringStr = ProcessingDataValue(MultipleSetVoltageText.Text.ToString(), CursorIndex, voltageDecimal, maxVoltageValue0, minVoltageValue0, 1, 4);
+				string MeasureStringStr = ProcessingDataValue(MultipleSetVoltageText.Text, CursorIndex, voltageDecimal, maxVoltageValue0, minVoltageValue0, 1, 4);
 				MultipleSetVoltageText.Text = MeasureStringStr;
 				if (OldLenght != checked(MultipleSetVoltageText.Text.Length))
 				{
@@ -420,7 +420,7 @@ namespace BravoNia.Window
 			{
 				int OldLenght = MultipleSetVoltageText.Text.Length;
 				int CursorIndex = MultipleSetVoltageText.SelectionStart;
-				string MeasureStringStr = ProcessingDataValue(MultipleSetVoltageText.Text.ToString(), CursorIndex, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
+				string MeasureStringStr = ProcessingDataValue(MultipleSetVoltageText.Text, CursorIndex, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
 				MultipleSetVoltageText.Text = MeasureStringStr;
 				checked
 				{
@@ -455,7 +455,7 @@ namespace BravoNia.Window
 			{
 				int OldLenght = checked(MultipleSetCurrentText.Text.Length);
 				int CursorIndex = MultipleSetCurrentText.SelectionStart;
-				string MeasureStringStr = ProcessingDataValue(MultipleSetCurrentText.Text.ToString(), CursorIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
+				string MeasureStringStr = ProcessingDataValue(MultipleSetCurrentText.Text, CursorIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
 				MultipleSetCurrentText.Text = MeasureStringStr;
 				if (OldLenght != checked(MultipleSetCurrentText.Text.Length))
 				{
@@ -476,7 +476,7 @@ namespace BravoNia.Window
 			{
 				int OldLenght = MultipleSetCurrentText.Text.Length;
 				int CursorIndex = MultipleSetCurrentText.SelectionStart;
-				string MeasureStringStr = ProcessingDataValue(MultipleSetCurrentText.Text.ToString(), CursorIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
+				string MeasureStringStr = ProcessingDataValue(MultipleSetCurrentText.Text, CursorIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
 				MultipleSetCurrentText.Text = MeasureStringStr;
 				checked
 				{
@@ -692,7 +692,7 @@ namespace BravoNia.Window
 						// and bytes 4-5 the value; bytes 0, 6 and 7 stay zero here, so the
 						// per-unit address and the trailing bytes have to be filled in later by
 						// the send step for each unit in sendMultipleIntList.
-						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetVoltageText.Text.ToString().Replace(insert, ""))));
+						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetVoltageText.Text.Replace(insert, ""))));
 						// GetBytes on a short always returns two bytes, so this branch always
 						// runs; if it were skipped the command would carry a value of zero.
 						if (inputValue.Length == 2)
@@ -744,7 +744,7 @@ namespace BravoNia.Window
 						// loses every occurrence of insert before parsing, and the double is then
 						// truncated to short, so anything past 32767 wraps around instead of
 						// throwing an error.
-						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetCurrentText.Text.ToString().Replace(insert, ""))));
+						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetCurrentText.Text.Replace(insert, ""))));
 						if (inputValue.Length == 2)
 						{
 							cmd[4] = inputValue[1];
@@ -1008,8 +1008,8 @@ namespace BravoNia.Window
 					string fileStr = operationPath + true.ToString();
 					if (System.IO.File.Exists(fileStr))
 					{
-						string TextV = System.IO.File.ReadAllText(fileStr);
-						if (TextV.Contains(false.ToString()))
+						string fileText = System.IO.File.ReadAllText(fileStr);
+						if (fileText.Contains(false.ToString()))
 						{
 							Hide();
 							isDps = true;

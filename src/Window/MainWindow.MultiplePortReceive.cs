@@ -101,10 +101,10 @@ namespace BravoNia.Window
                 byte slaveAddress = receiveByte[0];
 
                 ///序列号
-                var slaveUint = Get32Num(receiveByte[3], receiveByte[4], receiveByte[5], receiveByte[6]);
+                var serialNumberValue = Get32Num(receiveByte[3], receiveByte[4], receiveByte[5], receiveByte[6]);
                 // The serial number is shown as at least 8 decimal digits, so 1234 becomes
                 // "00001234".
-                var slaveUintStrig = slaveUint.ToString().PadLeft(8, '0');
+                var serialNumberText = serialNumberValue.ToString().PadLeft(8, '0');
 
                 ///固件版本
                 var versionNumber = (receiveByte[7] << 8) | receiveByte[8];
@@ -141,7 +141,7 @@ namespace BravoNia.Window
                 {
                     multiplePortUpdate.SlaveAddress = slaveAddressStr;
 
-                    multiplePortUpdate.SerialNumber = slaveUintStrig.ToString().PadLeft(8, '0');
+                    multiplePortUpdate.SerialNumber = serialNumberText.ToString().PadLeft(8, '0');
 
                     // Raw counts are divided by 10^voltageDecimal. With voltageDecimal 2, a raw
                     // 1234 shows as 12.34.
@@ -654,13 +654,13 @@ namespace BravoNia.Window
         /// <summary>
     /// 取当前多段界面的型号
     /// </summary>
-        private void JudgeMostModel(List<MultiplePortModel> addressNameStringList)
+        private void JudgeMostModel(List<MultiplePortModel> readModelList)
         {
             try
             {
                 // The page model is taken from the first row in the list. An empty list throws
                 // into the catch and leaves productModelName unchanged.
-                productModelName = addressNameStringList[0].ProductModelName;
+                productModelName = readModelList[0].ProductModelName;
             }
 
             catch (Exception)
@@ -691,13 +691,13 @@ namespace BravoNia.Window
                     MultipleSetVoltageText.Text = "0000".Insert(4 - voltageDecimal, insert);
                     MultipleSetCurrentText.Text = "0000".Insert(4 - currentDecimal, insert);
 
-                    var MultipleQuickVoltageTextBoxFindList =
+                    var MultipleQuickTextBoxFindList =
                         FindVisualChild<TextBox>(MultiQuickCanvas);
                     var MultipleQuickVoltageTextBoxList =
-                        (MultipleQuickVoltageTextBoxFindList.Where(text => text.Name.Contains(Resource.MultipleResource.VoltageText)))
+                        (MultipleQuickTextBoxFindList.Where(text => text.Name.Contains(Resource.MultipleResource.VoltageText)))
                         .ToArray();
                     var MultipleQuickCurrentTextBoxList =
-                        (MultipleQuickVoltageTextBoxFindList.Where(text => text.Name.Contains(Resource.MultipleResource.CurrentText)))
+                        (MultipleQuickTextBoxFindList.Where(text => text.Name.Contains(Resource.MultipleResource.CurrentText)))
                         .ToArray();
                     // Presets are only re-applied when exactly six exist. Each entry's Num, from 1
                     // to 6, picks the matching voltage and current boxes by position; entries

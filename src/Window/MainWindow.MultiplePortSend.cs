@@ -288,9 +288,9 @@ namespace BravoNia.Window
                 // Sending is allowed only with an open port after a search has found units online.
                 if (serial.IsOpen && isMultipleOnline)
                 {
-                    List<Border> allSmallPortTextBoxlist = FindVisualChild<Border>(MultiQuickCanvas).ToList();   //获取包裹的行列区域的边框
-                    Border[] pTextBoxs = allSmallPortTextBoxlist.Where(p => p.Name.Contains(ConstValue.ButtonText)).ToArray();
-                    this.newButtonBorder = pTextBoxs[sendNumInt];
+                    List<Border> allBorderList = FindVisualChild<Border>(MultiQuickCanvas).ToList();   //获取包裹的行列区域的边框
+                    Border[] buttonBorders = allBorderList.Where(p => p.Name.Contains(ConstValue.ButtonText)).ToArray();
+                    this.newButtonBorder = buttonBorders[sendNumInt];
                     this.newButtonBorder.Background = ChangeSignalLamp(MultipleResource.ColorOrange);
                     // Only rows ticked for setting get the preset. If none are ticked, the user is
                     // told and nothing is sent.
@@ -644,16 +644,16 @@ namespace BravoNia.Window
         {
             // Returns true when the frame would set a voltage above the allowed limit for this
             // address. In that case the row is also flagged as unsafe.
-            bool judgeSetStr = false;
+            bool isOverLimit = false;
             try
             {
                 #region 设置电压
-                int gridNum = multipleShowModelList.FindIndex(p => p.SlaveAddress == addressInt.ToString().PadLeft(3, '0'));
+                int modelIndex = multipleShowModelList.FindIndex(p => p.SlaveAddress == addressInt.ToString().PadLeft(3, '0'));
 
                 double maxVolage = maxVoltageValue0;
-                if (gridNum >= 0)
+                if (modelIndex >= 0)
                 {
-                    string inputVoltageStr = multipleShowModelList[gridNum].InputVoltage.ToString();
+                    string inputVoltageStr = multipleShowModelList[modelIndex].InputVoltage.ToString();
                     // A value still showing the unit placeholder has not been read from the device
                     // yet, so it is not parsed as a number.
                     if (!inputVoltageStr.Contains(MultipleResource.DefaultUnitNoConvert))
@@ -692,7 +692,7 @@ namespace BravoNia.Window
                     // and 8, just after the header and byte count.
                     if ((byteData[7] << 8 | byteData[8]) > maxVolage)
                     {
-                        judgeSetStr = true;
+                        isOverLimit = true;
                     }
                 }
                 else if (byteData[1] == 0x06)
@@ -701,16 +701,16 @@ namespace BravoNia.Window
                     // and 5, straight after the register address.
                     if ((byteData[4] << 8 | byteData[5]) > maxVolage)
                     {
-                        judgeSetStr = true;
+                        isOverLimit = true;
                     }
                 }
                 // When the set-point is rejected, the row is marked red and the caller skips this
                 // address without sending anything.
-                if (judgeSetStr)
+                if (isOverLimit)
                 {
-                    multipleShowModelList[gridNum].StatusStr = this.FindResource(MultipleResource.StateStrSetKeepAway).ToString();
-                    multipleShowModelList[gridNum].StatusStrColor = ChangeSignalLamp(MultipleResource.ColorRed);
-                    TableStateUpdate(int.Parse(multipleShowModelList[gridNum].GridNum), multipleShowModelList[gridNum].StatusStr, multipleShowModelList[gridNum].StatusStrColor, "MultipleTable", true);
+                    multipleShowModelList[modelIndex].StatusStr = this.FindResource(MultipleResource.StateStrSetKeepAway).ToString();
+                    multipleShowModelList[modelIndex].StatusStrColor = ChangeSignalLamp(MultipleResource.ColorRed);
+                    TableStateUpdate(int.Parse(multipleShowModelList[modelIndex].GridNum), multipleShowModelList[modelIndex].StatusStr, multipleShowModelList[modelIndex].StatusStrColor, "MultipleTable", true);
                 }
                 #endregion
             }
@@ -718,9 +718,9 @@ namespace BravoNia.Window
             {
                 // Any parse or lookup error counts as "not over the limit", so the frame is sent
                 // as usual.
-                judgeSetStr = false;
+                isOverLimit = false;
             }
-            return judgeSetStr;
+            return isOverLimit;
         }
 
         /// <summary>

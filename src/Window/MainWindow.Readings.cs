@@ -105,12 +105,12 @@ namespace BravoNia.Window {
 
 				outVoltage.Text = GetfixedValue(outVoltageValue, System.Math.Pow(10, voltageDecimal), voltageDecimal, 4);
 				// 電壓曲線圖
-				Point p2 = new Point(readCount, double.Parse(outVoltage.Text.ToString()));
-				pointsV.Add(p2);
+				Point voltagePoint = new Point(readCount, double.Parse(outVoltage.Text));
+				pointsV.Add(voltagePoint);
 				chartVLine.Points = pointsV;
 				chartVLine1.Points = pointsV;
 				excelData.ReadNum = readCount;
-				excelData.OutVoltage = outVoltage.Text.ToString();
+				excelData.OutVoltage = outVoltage.Text;
 
 				var outCurrentValue = receiveByte[17] << 8 | receiveByte[18]; // 輸出電流Hex
 				// Output power is a 32-bit value over four bytes. It is scaled by 100, not by a
@@ -153,11 +153,11 @@ namespace BravoNia.Window {
 				// 輸出電流
 				outCurrent.Text = GetfixedValue(outCurrentValue, System.Math.Pow(10, currentDecimal), currentDecimal, 4);
 				// 電流曲線圖
-				Point p3 = new Point(readCount, double.Parse(outCurrent.Text.ToString()));
-				pointsA.Add(p3);
+				Point currentPoint = new Point(readCount, double.Parse(outCurrent.Text));
+				pointsA.Add(currentPoint);
 				chartALine.Points = pointsA;
 				chartALine1.Points = pointsA;
-				excelData.OutCurrent = outCurrent.Text.ToString();
+				excelData.OutCurrent = outCurrent.Text;
 				outPower.Text = GetfixedValue(outPowerD, 100, powerDecimal, 4);
 				inVoltage.Text = GetfixedValue(inVoltageValue, System.Math.Pow(10, voltageDecimal), voltageDecimal, 4);
 				// 當電壓最大限制值，大於輸入電壓即修正
@@ -221,8 +221,8 @@ namespace BravoNia.Window {
 				// and they show "Error". Readings from -40 up to 0 leave the previous text
 				// unchanged.
 				if (GetSymbol(bTempSymbol) == -1) {
-					var tempErrorCode = bTempC * GetSymbol(bTempSymbol);
-					if (tempErrorCode < -40) {
+					var signedTempC = bTempC * GetSymbol(bTempSymbol);
+					if (signedTempC < -40) {
 						BatteryTempC.Text = "Error";
 						BatteryTempF.Text = "Error";
 					}
@@ -233,8 +233,8 @@ namespace BravoNia.Window {
 				// Ah and Wh are 32-bit counts divided by 1000 and shown with 3 decimals.
 				BatteryAhText.Text = GetfixedValue(outAh, 1000, 3, 6);
 				BatteryWhText.Text = GetfixedValue(outWh, 1000, 3, 6);
-				excelData.OutAh = BatteryAhText.Text.ToString();
-				excelData.OutWh = BatteryWhText.Text.ToString();
+				excelData.OutAh = BatteryAhText.Text;
+				excelData.OutWh = BatteryWhText.Text;
 				excelData.ReadTime = DateTime.Now.ToString("HH:mm:ss");
 				// One export row is added per frame, whether or not a test is running.
 				excelDataList.Add(excelData);
@@ -266,18 +266,18 @@ namespace BravoNia.Window {
 					uint tempModelNumber = receiveByte[8];
 					// The model code is little-endian, made from byte 8 as the high byte and byte
 					// 7 as the low byte.
-					tempModelNumber = (uint)tempModelNumber << 8;
+					tempModelNumber = tempModelNumber << 8;
 					if (receiveByte.Length == 13) {
 						uint finSoftVersionNum = receiveByte[12];
-						finSoftVersionNum = (uint)finSoftVersionNum << 8;
+						finSoftVersionNum = finSoftVersionNum << 8;
 						// The version is little-endian (byte 12 high, byte 11 low) divided by 100.
 						// For example, 0x01 0x6E gives 366, shown as "V3.66".
-						var temp = (double)(finSoftVersionNum | receiveByte[11]) / 100;
+						var version = (double)(finSoftVersionNum | receiveByte[11]) / 100;
 						// Versions of 99 or above are shown as N/A.
-						if (temp >= 99) {
+						if (version >= 99) {
 							firmVersionNum = "N/A";
 						} else {
-							firmVersionNum = "V" + temp.ToString("0.00").Replace(".", ".");
+							firmVersionNum = "V" + version.ToString("0.00").Replace(".", ".");
 						}
 					} else {
 						firmVersionNum = "N/A";
@@ -386,8 +386,7 @@ namespace BravoNia.Window {
 				} else if (firmUpSendCount >= firmUpByteCount) {
 					isData = false;
 					isStartFirmUp = false;
-					var toUpStage = 100;
-					UpProgressBar(toUpStage, "FIRM");
+					UpProgressBar(100, "FIRM");
 					LockFirmUpWindown(true);
 					// The wait of 3 seconds happens before the connection is closed once all bytes
 					// are sent. It blocks the calling thread.
@@ -438,8 +437,7 @@ namespace BravoNia.Window {
 				} else if (logoUpSendCount >= logoUpByteCount) {
 					isData = false;
 					isStartLogoUp = false;
-					var toUpStage = 100;
-					UpProgressBar(toUpStage, "LOGO");
+					UpProgressBar(100, "LOGO");
 					LockLogoUpWindow(true);
 					Thread.Sleep(3000);
 					OnlineCloseConfig();

@@ -33,11 +33,11 @@ namespace BravoNia.Window
                 using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 Stream stream = response.GetResponseStream();//获取响应的字符串流
                 StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("UTF-8"));
-                var busy = sr.ReadToEnd();
+                var responseText = sr.ReadToEnd();
                 sr.Close();
                 stream.Close();//关闭响应流对象
 
-                result = busy;
+                result = responseText;
 
                 firmWareWindow.NowBorder.Background = ChangeSignalLamp("#0f0");
                 firmWareWindow.NowBorder.IsEnabled = true;
@@ -55,28 +55,28 @@ namespace BravoNia.Window
 
             public void HttpDownloadFile(string url)
             {
-                int size1 = 0;
-                HttpWebRequest Myrq = WebRequest.Create(url) as HttpWebRequest;
-                using HttpWebResponse myrp = Myrq.GetResponse() as HttpWebResponse;
-                Stream st = myrp.GetResponseStream();
-                byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, (int)by.Length);
-                while (osize > 0)
+                int totalRead = 0;
+                HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                Stream stream = response.GetResponseStream();
+                byte[] chunk = new byte[1024];
+                int readCount = stream.Read(chunk, 0, chunk.Length);
+                while (readCount > 0)
                 {
-                    if (osize > firmUpFileByte.Length - size1)
+                    if (readCount > firmUpFileByte.Length - totalRead)
                     {
-                        st.Close();
+                        stream.Close();
                         throw new InvalidDataException("Firmware file exceeds upgrade buffer size");
                     }
-                    Array.Copy(by, 0, firmUpFileByte, size1, osize);
-                    size1 += osize;
+                    Array.Copy(chunk, 0, firmUpFileByte, totalRead, readCount);
+                    totalRead += readCount;
 
-                    osize = st.Read(by, 0, (int)by.Length);
+                    readCount = stream.Read(chunk, 0, chunk.Length);
                 }
 
-                firmUpByteCount = size1;
+                firmUpByteCount = totalRead;
 
-                st.Close();
+                stream.Close();
             }
 
             public System.Drawing.Image LoadImage(string path)
@@ -384,16 +384,16 @@ namespace BravoNia.Window
 
                             if (receiveByte.Length == 13)
                             {
-                                bool isTrue = JudgeReceiveCrc(receiveByte);
-                                if (isTrue)
+                                bool isCrcValid = JudgeReceiveCrc(receiveByte);
+                                if (isCrcValid)
                                 {
                                     productModelNumber = ((receiveByte[3] << 8) | receiveByte[4]).ToString();
                                     firmVersionNum = "local_R" + ((double)((receiveByte[9] << 8) | receiveByte[10]) / 100).ToString("f2").Replace(".", "");
                                     serialNumber = Get32Num(receiveByte[5], receiveByte[6], receiveByte[7], receiveByte[8]).ToString().PadLeft(8, '0');
 
-                                    productModelList = productModelLists.Find(dt =>
+                                    productModelList = productModelLists.Find(productModel =>
                                     {
-                                        return (dt.modelNumber == productModelNumber);
+                                        return (productModel.modelNumber == productModelNumber);
                                     });
                                     if (productModelList == null)
                                     {
@@ -467,8 +467,8 @@ namespace BravoNia.Window
                                 }
 
                                 receiveByte = JudgeReceiveByteSingle(receiveByte);
-                                bool isTrue = JudgeReceiveCrc(receiveByte);
-                                if (isTrue)
+                                bool isCrcValid = JudgeReceiveCrc(receiveByte);
+                                if (isCrcValid)
                                 {
                                     if (functionCode == "3")//Read 3 Data
                                     {
@@ -506,8 +506,8 @@ namespace BravoNia.Window
                         receivePortTimer.Stop();
                         isQueryLuminance = false;
 
-                        int InfoNum = (receiveByte[3] << 8) | receiveByte[4];
-                        BrightSlider.Value = InfoNum;
+                        int brightness = (receiveByte[3] << 8) | receiveByte[4];
+                        BrightSlider.Value = brightness;
 
                         AllCanvas.IsEnabled = true;
 
@@ -523,14 +523,14 @@ namespace BravoNia.Window
                         WifiButtonLamp.Background = ChangeSignalLamp("#00F");
                         isFirstWifiReceive = true;
 
-                        string InfoNum = ((receiveByte[3] << 8) | receiveByte[4]).ToString();
+                        string modelNumberText = ((receiveByte[3] << 8) | receiveByte[4]).ToString();
                         productModelNumber = ((receiveByte[3] << 8) | receiveByte[4]).ToString();
                         firmVersionNum = "local_R" + ((double)((receiveByte[9] << 8) | receiveByte[10]) / 100).ToString("f2").Replace(".", "");
                         serialNumber = Get32Num(receiveByte[5], receiveByte[6], receiveByte[7], receiveByte[8]).ToString().PadLeft(8, '0');
 
-                        productModelList = productModelLists.Find(dt =>
+                        productModelList = productModelLists.Find(productModel =>
                         {
-                            return (dt.modelNumber == productModelNumber);
+                            return (productModel.modelNumber == productModelNumber);
                         });
                         if (productModelList == null)
                         {
@@ -677,8 +677,8 @@ namespace BravoNia.Window
                         }
                         else if (((receiveByte[2] << 8) | receiveByte[3]) == 0x48)
                         {
-                            int InfoNum = (receiveByte[4] << 8) | receiveByte[5];
-                            BrightSlider.Value = InfoNum;
+                            int brightness = (receiveByte[4] << 8) | receiveByte[5];
+                            BrightSlider.Value = brightness;
                         }
                     }
                 }

@@ -61,7 +61,7 @@ namespace BravoNia.Window
             {
                 int currLength = this.VScanOutCurrentText.Text.Length;
                 int cursorPosition = VScanOutCurrentText.SelectionStart;
-                string data = ProcessingDataValue(this.VScanOutCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
+                string data = ProcessingDataValue(this.VScanOutCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
                 this.VScanOutCurrentText.Text = data;
                 if (currLength != this.VScanOutCurrentText.Text.Length)
                 {
@@ -84,7 +84,7 @@ namespace BravoNia.Window
             {
                 int currLength = this.VScanOutCurrentText.Text.Length;
                 int cursorPosition = this.VScanOutCurrentText.SelectionStart;
-                string data = ProcessingDataValue(this.VScanOutCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
+                string data = ProcessingDataValue(this.VScanOutCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
                 this.VScanOutCurrentText.Text = data;
                 if (currLength != this.VScanOutCurrentText.Text.Length)
                 {
@@ -128,7 +128,7 @@ namespace BravoNia.Window
                 }
                 int currLength = this.VScanStartVoltageText.Text.Length;
                 int cursorPosition = this.VScanStartVoltageText.SelectionStart;
-                string data = ProcessingDataValue(this.VScanStartVoltageText.Text.ToString(), cursorPosition, voltageDecimal, golaVscanStartVoltageVal, minVoltageValue0, 1, 4);
+                string data = ProcessingDataValue(this.VScanStartVoltageText.Text, cursorPosition, voltageDecimal, golaVscanStartVoltageVal, minVoltageValue0, 1, 4);
                 this.VScanStartVoltageText.Text = data;
                 // The step can change the text length, for example 9.99 stepping up to 10.00. In
                 // that case the caret moves one place right so it stays on the same digit. When
@@ -156,7 +156,7 @@ namespace BravoNia.Window
                 int cursorPosition = VScanStartVoltageText.SelectionStart;
                 // Stepping down uses the plain device maximum. The input-voltage ceiling is
                 // applied only by the add button and when the field loses focus.
-                string data = ProcessingDataValue(this.VScanStartVoltageText.Text.ToString(), cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
+                string data = ProcessingDataValue(this.VScanStartVoltageText.Text, cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
                 this.VScanStartVoltageText.Text = data;
                 // The step can shorten the text, for example 10.00 stepping down to 9.99. In that
                 // case the caret moves one place left so it stays on the same digit.
@@ -194,7 +194,7 @@ namespace BravoNia.Window
                 }
                 int currLength = VScanStopVoltageText.Text.Length;
                 int cursorPosition = VScanStopVoltageText.SelectionStart;
-                string data = ProcessingDataValue(VScanStopVoltageText.Text.ToString(), cursorPosition, voltageDecimal, golaVscanStopVoltageVal, minVoltageValue0, 1, 4);
+                string data = ProcessingDataValue(VScanStopVoltageText.Text, cursorPosition, voltageDecimal, golaVscanStopVoltageVal, minVoltageValue0, 1, 4);
                 this.VScanStopVoltageText.Text = data;
                 if (currLength != this.VScanStopVoltageText.Text.Length)
                 {
@@ -216,7 +216,7 @@ namespace BravoNia.Window
             {
                 int currLength = VScanStopVoltageText.Text.Length;
                 int cursorPosition = VScanStopVoltageText.SelectionStart;
-                string data = ProcessingDataValue(VScanStopVoltageText.Text.ToString(), cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
+                string data = ProcessingDataValue(VScanStopVoltageText.Text, cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
                 VScanStopVoltageText.Text = data;
                 if (currLength != VScanStopVoltageText.Text.Length)
                 {
@@ -252,7 +252,7 @@ namespace BravoNia.Window
                 }
                 int currLength = VScanProgressVoltageText.Text.Length;
                 int cursorPosition = VScanProgressVoltageText.SelectionStart;
-                string data = ProcessingDataValue(VScanProgressVoltageText.Text.ToString(), cursorPosition, voltageDecimal, golaVscanProgressVoltageVal, minVoltageValue0, 1, 4);
+                string data = ProcessingDataValue(VScanProgressVoltageText.Text, cursorPosition, voltageDecimal, golaVscanProgressVoltageVal, minVoltageValue0, 1, 4);
                 VScanProgressVoltageText.Text = data;
                 if (currLength != VScanProgressVoltageText.Text.Length)
                 {
@@ -274,7 +274,7 @@ namespace BravoNia.Window
             {
                 int currLength = VScanProgressVoltageText.Text.Length;
                 int cursorPosition = VScanProgressVoltageText.SelectionStart;
-                string data = ProcessingDataValue(VScanProgressVoltageText.Text.ToString(), cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
+                string data = ProcessingDataValue(VScanProgressVoltageText.Text, cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
                 VScanProgressVoltageText.Text = data;
                 if (currLength != VScanProgressVoltageText.Text.Length)
                 {
@@ -298,7 +298,7 @@ namespace BravoNia.Window
                 int currLength = VScanDelayText.Text.Length;
                 int cursorPosition = VScanDelayText.SelectionStart;
                 // The delay is a whole number between 1 and 9999, so it is passed 0 decimals.
-                string data = ProcessingDataValue(VScanDelayText.Text.ToString(), cursorPosition, 0, 9999d, 1d, 1, 4);
+                string data = ProcessingDataValue(VScanDelayText.Text, cursorPosition, 0, 9999d, 1d, 1, 4);
                 VScanDelayText.Text = data;
                 if (currLength != VScanDelayText.Text.Length)
                 {
@@ -320,7 +320,7 @@ namespace BravoNia.Window
             {
                 int currLength = VScanDelayText.Text.Length;
                 int cursorPosition = VScanDelayText.SelectionStart;
-                string data = ProcessingDataValue(VScanDelayText.Text.ToString(), cursorPosition, 0, 9999d, 1d, -1, 4);
+                string data = ProcessingDataValue(VScanDelayText.Text, cursorPosition, 0, 9999d, 1d, -1, 4);
                 VScanDelayText.Text = data;
                 if (currLength != VScanDelayText.Text.Length)
                 {
@@ -355,7 +355,7 @@ namespace BravoNia.Window
                 }
                 int currLength = CScanOutVoltageText.Text.Length;
                 int cursorPosition = CScanOutVoltageText.SelectionStart;
-                string data = ProcessingDataValue(CScanOutVoltageText.Text.ToString(), cursorPosition, voltageDecimal, golaCScanOutVoltageVal, minVoltageValue0, 1, 4);
+                string data = ProcessingDataValue(CScanOutVoltageText.Text, cursorPosition, voltageDecimal, golaCScanOutVoltageVal, minVoltageValue0, 1, 4);
                 CScanOutVoltageText.Text = data;
                 if (currLength != CScanOutVoltageText.Text.Length)
                 {
@@ -378,7 +378,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanOutVoltageText.Text.Length;
                 int cursorPosition = CScanOutVoltageText.SelectionStart;
-                string data = ProcessingDataValue(CScanOutVoltageText.Text.ToString(), cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
+                string data = ProcessingDataValue(CScanOutVoltageText.Text, cursorPosition, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1, 4);
                 CScanOutVoltageText.Text = data;
                 if (currLength != CScanOutVoltageText.Text.Length)
                 {
@@ -400,7 +400,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanStartCurrentText.Text.Length;
                 int cursorPosition = CScanStartCurrentText.SelectionStart;
-                string data = ProcessingDataValue(CScanStartCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
+                string data = ProcessingDataValue(CScanStartCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
                 CScanStartCurrentText.Text = data;
                 if (currLength != CScanStartCurrentText.Text.Length)
                 {
@@ -422,7 +422,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanStartCurrentText.Text.Length;
                 int cursorPosition = CScanStartCurrentText.SelectionStart;
-                string data = ProcessingDataValue(CScanStartCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
+                string data = ProcessingDataValue(CScanStartCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
                 CScanStartCurrentText.Text = data;
                 if (currLength != CScanStartCurrentText.Text.Length)
                 {
@@ -445,7 +445,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanStopCurrentText.Text.Length;
                 int cursorPosition = CScanStopCurrentText.SelectionStart;
-                string data = ProcessingDataValue(CScanStopCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
+                string data = ProcessingDataValue(CScanStopCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
                 CScanStopCurrentText.Text = data;
                 if (currLength != CScanStopCurrentText.Text.Length)
                 {
@@ -468,7 +468,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanStopCurrentText.Text.Length;
                 int cursorPosition = CScanStopCurrentText.SelectionStart;
-                string data = ProcessingDataValue(CScanStopCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
+                string data = ProcessingDataValue(CScanStopCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
                 CScanStopCurrentText.Text = data;
                 if (currLength != CScanStopCurrentText.Text.Length)
                 {
@@ -492,7 +492,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanProgressCurrentText.Text.Length;
                 int cursorPosition = CScanProgressCurrentText.SelectionStart;
-                string data = ProcessingDataValue(CScanProgressCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
+                string data = ProcessingDataValue(CScanProgressCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, 1, 4);
                 CScanProgressCurrentText.Text = data;
                 if (currLength != CScanProgressCurrentText.Text.Length)
                 {
@@ -514,7 +514,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanProgressCurrentText.Text.Length;
                 int cursorPosition = CScanProgressCurrentText.SelectionStart;
-                string data = ProcessingDataValue(CScanProgressCurrentText.Text.ToString(), cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
+                string data = ProcessingDataValue(CScanProgressCurrentText.Text, cursorPosition, currentDecimal, maxCurrentValue0, minCurrentValue0, -1, 4);
                 CScanProgressCurrentText.Text = data;
                 if (currLength != CScanProgressCurrentText.Text.Length)
                 {
@@ -538,7 +538,7 @@ namespace BravoNia.Window
                 int currLength = CScanDelayText.Text.Length;
                 int cursorPosition = CScanDelayText.SelectionStart;
                 // Same whole-number range of 1 to 9999 as the voltage-sweep delay.
-                string data = ProcessingDataValue(CScanDelayText.Text.ToString(), cursorPosition, 0, 9999d, 1d, 1, 4);
+                string data = ProcessingDataValue(CScanDelayText.Text, cursorPosition, 0, 9999d, 1d, 1, 4);
                 CScanDelayText.Text = data;
                 if (currLength != CScanDelayText.Text.Length)
                 {
@@ -560,7 +560,7 @@ namespace BravoNia.Window
             {
                 int currLength = CScanDelayText.Text.Length;
                 int cursorPosition = CScanDelayText.SelectionStart;
-                string data = ProcessingDataValue(CScanDelayText.Text.ToString(), cursorPosition, 0, 9999d, 1d, -1, 4);
+                string data = ProcessingDataValue(CScanDelayText.Text, cursorPosition, 0, 9999d, 1d, -1, 4);
                 CScanDelayText.Text = data;
                 if (currLength != CScanDelayText.Text.Length)
                 {

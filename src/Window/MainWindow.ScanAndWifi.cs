@@ -171,7 +171,7 @@ namespace BravoNia.Window
 						}
 						// The current sweep keeps the output voltage fixed and sends the stepped
 						// current.
-						buffer = GetTestSendByte(CScanOutVoltageText.Text.ToString(), scanCurrentiveValue.ToString());
+						buffer = GetTestSendByte(CScanOutVoltageText.Text, scanCurrentiveValue.ToString());
 					}
 					else
 					{
@@ -404,7 +404,7 @@ namespace BravoNia.Window
 				wifiPassword = wifiPasswordLittle;
 				wifiName = wifiNameLittle;
 				//需要连接数
-				needWifiConnect = int.Parse(wifiNetWorkWindow.EquipmentCountText.Text.ToString());
+				needWifiConnect = int.Parse(wifiNetWorkWindow.EquipmentCountText.Text);
 				// Empty name or password stops here, before the listener starts or any timer is
 				// touched.
 				if (wifiPassword.Length == 0 || wifiName.Length == 0)

@@ -102,8 +102,8 @@ namespace BravoNia.Window
                             OpenButton.Style = openStyle;
                             OpenBorder.Background = ChangeSignalLamp("#C3C3C3");
                             isOpen = false;
-                            byte[] setModel = new byte[] { 0x01, 0x06, 0x00, 0x12, 0x00, 0x00, 0x00, 0x00 };
-                            SendPortData(setModel, false, true);
+                            byte[] outputOffByte = new byte[] { 0x01, 0x06, 0x00, 0x12, 0x00, 0x00, 0x00, 0x00 };
+                            SendPortData(outputOffByte, false, true);
                             // This pause gives the frame time to leave before the port is closed
                             // just below; without it the discard in CloseSerial() could drop the
                             // frame.
@@ -213,9 +213,9 @@ namespace BravoNia.Window
                 BasicButton.IsEnabled = true;
                 // Clears each row's state text; the grid is not notified of these changes, so
                 // Items.Refresh() below is needed to show them.
-                foreach (TestDataModel i in testDataList)
+                foreach (TestDataModel testData in testDataList)
                 {
-                    i.State = "";
+                    testData.State = "";
                 }
                 TestDataGrid.Items.Refresh();
 
@@ -570,9 +570,9 @@ namespace BravoNia.Window
                         {
                             //存放下拉框原来的内容
                             List<string> oldItemList = new List<string>();
-                            foreach (var data1 in portNamesCombobox.Items)
+                            foreach (var item in portNamesCombobox.Items)
                             {
-                                oldItemList.Add(data1.ToString());
+                                oldItemList.Add(item.ToString());
                             }
 
                             //取出相同部分

@@ -1,6 +1,7 @@
 using InteractiveDataDisplay.WPF;
 using Microsoft.Win32;
 using BravoNia.Model;
+using BravoNia.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -285,7 +286,7 @@ namespace BravoNia.Window
 
                 ChangeTestIsEnable(false);
                 this.AutomaticStartBorder.IsEnabled = false;
-                this.AutomaticStartBorder.Background = ChangeSignalLamp("#FFC5C5C5");
+                this.AutomaticStartBorder.Background = ChangeSignalLamp(LampToColor.LAMP_INOPERABLE_LIGHT);
 
                 this.TestEndBorder1.IsEnabled = true;
                 this.TestEndBorder1.Background = ChangeSignalLamp("#FFF12222");
@@ -340,7 +341,7 @@ namespace BravoNia.Window
                         this.AutomaticStartBorder.IsEnabled = false;
 
                         this.TestStartPauseBorder.IsEnabled = false;
-                        this.TestStartPauseBorder.Background = ChangeSignalLamp("#FFC5C5C5");
+                        this.TestStartPauseBorder.Background = ChangeSignalLamp(LampToColor.LAMP_INOPERABLE_LIGHT);
 
                         this.CarryOnBorder.IsEnabled = true;
                         this.CarryOnBorder.Background = ChangeSignalLamp("#FFF12222");
@@ -427,7 +428,7 @@ namespace BravoNia.Window
                 this.TestStartPauseBorder.Background = ChangeSignalLamp("#FFF12222");
 
                 this.CarryOnBorder.IsEnabled = false;
-                this.CarryOnBorder.Background = ChangeSignalLamp("#FFC5C5C5");
+                this.CarryOnBorder.Background = ChangeSignalLamp(LampToColor.LAMP_INOPERABLE_LIGHT);
 
                 if (this.isWifiConnect)
                 {
@@ -509,11 +510,11 @@ namespace BravoNia.Window
 
                 File.Create(filePath).Close();
 
-                XmlSerializer writer = new XmlSerializer(typeof(List<TestDataModel>));
+                XmlSerializer serializer = new XmlSerializer(typeof(List<TestDataModel>));
 
                 var streamWriter = new StreamWriter(filePath, true);
 
-                writer.Serialize(streamWriter, this.testDataList);
+                serializer.Serialize(streamWriter, this.testDataList);
                 // On an exception before this line the writer stays open, and the catch only shows
                 // the error prompt.
                 streamWriter.Close();
@@ -782,14 +783,14 @@ namespace BravoNia.Window
                 }
 
                 MultipleOnlineBorder.IsEnabled = true;
-                MultipleOnlineBorder.Background = ChangeSignalLamp("#FF1BA1E2");
+                MultipleOnlineBorder.Background = ChangeSignalLamp(LampToColor.LAMP_OPERABLE_LIGHT);
                 MultipleOnlineButton.Content = this.FindResource("str_WaitingForOnline").ToString();
 
                 MultipleOpenBorder.IsEnabled = true;
-                MultipleOpenBorder.Background = ChangeSignalLamp("#FF1BA1E2");
+                MultipleOpenBorder.Background = ChangeSignalLamp(LampToColor.LAMP_OPERABLE_LIGHT);
 
                 MultipleCloseBorder.IsEnabled = true;
-                MultipleCloseBorder.Background = ChangeSignalLamp("#FF1BA1E2");
+                MultipleCloseBorder.Background = ChangeSignalLamp(LampToColor.LAMP_OPERABLE_LIGHT);
 
                 MultipleBaudRateComBox.IsEnabled = true;
                 MultiplePortComBox.IsEnabled = true;
@@ -817,7 +818,7 @@ namespace BravoNia.Window
                 this.MultipleLoading.Visibility = System.Windows.Visibility.Hidden;
 
                 this.SearchBorder.IsEnabled = true;
-                this.SearchBorder.Background = ChangeSignalLamp("#FF1BA1E2");
+                this.SearchBorder.Background = ChangeSignalLamp(LampToColor.LAMP_OPERABLE_LIGHT);
             }
             catch
             {

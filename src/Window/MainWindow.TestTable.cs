@@ -236,7 +236,7 @@ namespace BravoNia.Window
             {
                 int currLength = textBox.Text.Length;
                 int cursorPosition = textBox.SelectionStart;
-                textBox.Text = ProcessingDataValue(textBox.Text.ToString(), cursorPosition, 0, maxValue, 1, isAdd, 3);
+                textBox.Text = ProcessingDataValue(textBox.Text, cursorPosition, 0, maxValue, 1, isAdd, 3);
                 if (currLength != textBox.Text.Length)
                 {
                     textBox.SelectionStart = cursorPosition + isAdd;
@@ -333,7 +333,7 @@ namespace BravoNia.Window
                 AutomaticCanvas.Visibility = Visibility.Visible;
                 ManualCanvas.Visibility = Visibility.Hidden;
                 DataGridTextColumn2.IsReadOnly = false;
-                DataGridTextColumn2.Foreground = ChangeSignalLamp("#FF000000");
+                DataGridTextColumn2.Foreground = ChangeSignalLamp(Properties.Resources.datagrid_foreground_color);
             }
             catch
             {
@@ -348,7 +348,7 @@ namespace BravoNia.Window
                 AutomaticCanvas.Visibility = Visibility.Hidden;
                 ManualCanvas.Visibility = Visibility.Visible;
                 DataGridTextColumn2.IsReadOnly = true;
-                DataGridTextColumn2.Foreground = ChangeSignalLamp("#FF9B9B9B");
+                DataGridTextColumn2.Foreground = ChangeSignalLamp(Properties.Resources.manual_border_border_color);
             }
             catch
             {

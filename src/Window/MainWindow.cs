@@ -62,7 +62,7 @@ namespace BravoNia.Window
                     for (int i = 0; i < 200; i++)
                     {
                         // 获取0-9的序号
-                        int num = i % 10;
+                        int patternIndex = i % 10;
                         TestDataModel testData = new TestDataModel();
                         // The step number comes from the 1-based index, so i = 0 gives "1" and i =
                         // 199 gives "200", passed through GetJudgeValue together with the bounds
@@ -76,10 +76,10 @@ namespace BravoNia.Window
                         testData.State = "";
                         // 将 TestList 添加到 testDataList
                         testDataList.Add(testData);
-                        // The voltage first part follows num = i % 10. It ramps 1.8, 1.1, 12.0,
+                        // The voltage first part follows patternIndex = i % 10. It ramps 1.8, 1.1, 12.0,
                         // 12.2, 12.4, 12.6, then back down 12.4, 12.2, 12.0, 1.1. For example, i =
-                        // 15 gives num 5 and "+12.6".
-                        switch (num)
+                        // 15 gives patternIndex 5 and "+12.6".
+                        switch (patternIndex)
                         {
                             case 0:
                                 testData.Voltage = "+1.8" + insert + "+1.8";
@@ -121,16 +121,16 @@ namespace BravoNia.Window
                     System.Xml.Linq.XElement element = System.Xml.Linq.XElement.Load(operationPath + "TestSource" + "\\" + "test.XML");
                     // Each TestList child becomes one step, in document order. An empty file
                     // yields an empty list.
-                    IEnumerable<System.Xml.Linq.XElement> StudentsNodes = from student in element.Elements("TestList") select student;
-                    foreach (System.Xml.Linq.XElement studentElem in StudentsNodes)
+                    IEnumerable<System.Xml.Linq.XElement> testListNodes = from node in element.Elements("TestList") select node;
+                    foreach (System.Xml.Linq.XElement testListElement in testListNodes)
                     {
                         TestDataModel testData = new TestDataModel();
                         // A TestList node without any of these four child elements throws here.
                         // The catch below then returns only the steps read before that node.
-                        testData.Num = studentElem.Element("序号").Value;
-                        testData.Voltage = studentElem.Element("电压设置").Value;
-                        testData.Current = studentElem.Element("电流设置").Value;
-                        testData.Delayed = studentElem.Element("延迟时间").Value;
+                        testData.Num = testListElement.Element("序号").Value;
+                        testData.Voltage = testListElement.Element("电压设置").Value;
+                        testData.Current = testListElement.Element("电流设置").Value;
+                        testData.Delayed = testListElement.Element("延迟时间").Value;
                         // State always starts empty, whether the steps are loaded or generated.
                         testData.State = "";
                         testDataList.Add(testData);
@@ -827,7 +827,7 @@ namespace BravoNia.Window
                 logoUpgradeWindow.imageImage.Height = logoQueryBitmap.Height;
                 logoQueryBitmap.Dispose();
                 logoUpgradeWindow.imageImage.Source = new BitmapImage(new Uri(picturePath));
-                logoUpgradeWindow.SelectFileName.Text = picturePath.ToString();
+                logoUpgradeWindow.SelectFileName.Text = picturePath;
                 // The conversion window is hidden, not closed, so the same instance can be shown
                 // again.
                 imageProcessWindow.Hide();

@@ -96,7 +96,7 @@ namespace BravoNia.Window
                 // The third argument selects the field (1 voltage, 2 current, 11 over-voltage, 21
                 // over-current); the same codes go to getShortJudgeValue, so both must stay in
                 // step.
-                string str = this.shortcProcessingDataValue(this.UsetDataTextW.Text.ToString(), start, 1, 1);
+                string str = this.shortcProcessingDataValue(this.UsetDataTextW.Text, start, 1, 1);
                 this.UsetDataTextW.Text = str;
                 if (textLength != this.UsetDataTextW.Text.Length)
                 {
@@ -121,7 +121,7 @@ namespace BravoNia.Window
             {
                 int textLength = this.UsetDataTextW.Text.Length;
                 int start = this.UsetDataTextW.SelectionStart;
-                string str = this.shortcProcessingDataValue(this.UsetDataTextW.Text.ToString(), start, 1, -1);
+                string str = this.shortcProcessingDataValue(this.UsetDataTextW.Text, start, 1, -1);
                 this.UsetDataTextW.Text = str;
                 if (textLength != this.UsetDataTextW.Text.Length)
                 {
@@ -151,7 +151,7 @@ namespace BravoNia.Window
                 int textLength = this.IsetDataTextW.Text.Length;
                 int start = this.IsetDataTextW.SelectionStart;
                 // Type 2 marks the current field for the processing callback.
-                string str = this.shortcProcessingDataValue(this.IsetDataTextW.Text.ToString(), start, 2, 1);
+                string str = this.shortcProcessingDataValue(this.IsetDataTextW.Text, start, 2, 1);
                 this.IsetDataTextW.Text = str;
                 if (textLength != this.IsetDataTextW.Text.Length)
                 {
@@ -174,7 +174,7 @@ namespace BravoNia.Window
             {
                 int textLength = this.IsetDataTextW.Text.Length;
                 int start = this.IsetDataTextW.SelectionStart;
-                string str = this.shortcProcessingDataValue(this.IsetDataTextW.Text.ToString(), start, 2, -1);
+                string str = this.shortcProcessingDataValue(this.IsetDataTextW.Text, start, 2, -1);
                 this.IsetDataTextW.Text = str;
                 if (textLength != this.IsetDataTextW.Text.Length)
                 {
@@ -201,7 +201,7 @@ namespace BravoNia.Window
                 int textLength = this.SovpDataTextW.Text.Length;
                 int start = this.SovpDataTextW.SelectionStart;
                 // Type 11 marks the over-voltage limit field.
-                string str = this.shortcProcessingDataValue(this.SovpDataTextW.Text.ToString(), start, 11, 1);
+                string str = this.shortcProcessingDataValue(this.SovpDataTextW.Text, start, 11, 1);
                 this.SovpDataTextW.Text = str;
                 if (textLength != this.SovpDataTextW.Text.Length)
                 {
@@ -224,7 +224,7 @@ namespace BravoNia.Window
             {
                 int textLength = this.SovpDataTextW.Text.Length;
                 int start = this.SovpDataTextW.SelectionStart;
-                string str = this.shortcProcessingDataValue(this.SovpDataTextW.Text.ToString(), start, 11, -1);
+                string str = this.shortcProcessingDataValue(this.SovpDataTextW.Text, start, 11, -1);
                 this.SovpDataTextW.Text = str;
                 if (textLength != this.SovpDataTextW.Text.Length)
                 {
@@ -250,7 +250,7 @@ namespace BravoNia.Window
                 int textLength = this.SocpDataTextW.Text.Length;
                 int start = this.SocpDataTextW.SelectionStart;
                 // Type 21 marks the over-current limit field.
-                string str = this.shortcProcessingDataValue(this.SocpDataTextW.Text.ToString(), start, 21, 1);
+                string str = this.shortcProcessingDataValue(this.SocpDataTextW.Text, start, 21, 1);
                 this.SocpDataTextW.Text = str;
                 if (textLength != this.SocpDataTextW.Text.Length)
                 {
@@ -273,7 +273,7 @@ namespace BravoNia.Window
             {
                 int textLength = this.SocpDataTextW.Text.Length;
                 int start = this.SocpDataTextW.SelectionStart;
-                string str = this.shortcProcessingDataValue(this.SocpDataTextW.Text.ToString(), start, 21, -1);
+                string str = this.shortcProcessingDataValue(this.SocpDataTextW.Text, start, 21, -1);
                 this.SocpDataTextW.Text = str;
                 if (textLength != this.SocpDataTextW.Text.Length)
                 {
@@ -364,7 +364,7 @@ namespace BravoNia.Window
             {
                 // The callback's return value replaces the text, so it must return a full valid
                 // string; an exception leaves the typed text in place.
-                this.UsetDataTextW.Text = this.getShortJudgeValue(this.UsetDataTextW.Text.ToString(), 1);
+                this.UsetDataTextW.Text = this.getShortJudgeValue(this.UsetDataTextW.Text, 1);
             }
             catch
             {
@@ -376,7 +376,7 @@ namespace BravoNia.Window
         {
             try
             {
-                this.IsetDataTextW.Text = this.getShortJudgeValue(this.IsetDataTextW.Text.ToString(), 2);
+                this.IsetDataTextW.Text = this.getShortJudgeValue(this.IsetDataTextW.Text, 2);
             }
             catch
             {
@@ -388,7 +388,7 @@ namespace BravoNia.Window
         {
             try
             {
-                this.SovpDataTextW.Text = this.getShortJudgeValue(this.SovpDataTextW.Text.ToString(), 11);
+                this.SovpDataTextW.Text = this.getShortJudgeValue(this.SovpDataTextW.Text, 11);
             }
             catch
             {
@@ -400,7 +400,7 @@ namespace BravoNia.Window
         {
             try
             {
-                this.SocpDataTextW.Text = this.getShortJudgeValue(this.SocpDataTextW.Text.ToString(), 21);
+                this.SocpDataTextW.Text = this.getShortJudgeValue(this.SocpDataTextW.Text, 21);
             }
             catch
             {

@@ -140,7 +140,7 @@ namespace BravoNia.Window
                     password = WifiPasswordText.Text;
                 }
 
-                sendWifiMsg(WifiNameText.Text.ToString(), password);
+                sendWifiMsg(WifiNameText.Text, password);
                 
             }
             catch (Exception exc)
@@ -262,7 +262,7 @@ namespace BravoNia.Window
                 // by one so it stays on the same decimal place.
                 int oldEndLength = EquipmentCountText.Text.Length;
                 int index = EquipmentCountText.SelectionStart;
-               string str= ProcessingDataValue(EquipmentCountText.Text.ToString(), index, 9999, 1, 1);
+               string str= ProcessingDataValue(EquipmentCountText.Text, index, 9999, 1, 1);
                 EquipmentCountText.Text = str;
                 if (oldEndLength!=EquipmentCountText.Text.Length)
                 {
@@ -288,7 +288,7 @@ namespace BravoNia.Window
             {
                 int oldEndLength = EquipmentCountText.Text.Length;
                 int index =EquipmentCountText.SelectionStart;
-                string str = ProcessingDataValue(EquipmentCountText.Text.ToString(), index, 9999, 1, -1);
+                string str = ProcessingDataValue(EquipmentCountText.Text, index, 9999, 1, -1);
                 EquipmentCountText.Text =str;
                  if (oldEndLength != EquipmentCountText.Text.Length)
                 {
@@ -320,36 +320,36 @@ namespace BravoNia.Window
         /// </summary>
         public string GetJudgeValue(string oldValue, double maxValue, double minValue)
         {
-            double dou = minValue;
+            double value = minValue;
             // The bounds are widened by 1e-5 so values within rounding of a limit are kept as they
             // are rather than snapped to it.
             double newMaxValue = maxValue + 1 / 100000.0;
             double newMinValue = minValue - 1 / 100000.0;
             try
             {
-                dou = double.Parse(oldValue);
-                if (dou > newMaxValue)
+                value = double.Parse(oldValue);
+                if (value > newMaxValue)
                 {
-                    dou = maxValue;
+                    value = maxValue;
                 }
-                if (dou < newMinValue)
+                if (value < newMinValue)
                 {
-                    dou = minValue;
+                    value = minValue;
                 }
             }
             catch (Exception exc)
             {
-                // Unparsable input returns minValue, the initial value of dou.
-                return dou .ToString();
+                // Unparsable input returns minValue, the value it starts from.
+                return value .ToString();
             }
-            return dou.ToString();
+            return value.ToString();
         }
         private string ProcessingDataValue(string oldValueStr, int selestionStart, double maxValue, double minValue, int isAdd)
         {
             string newValueStr = oldValueStr;
             try
             {
-                double value = double.Parse(oldValueStr.ToString());
+                double value = double.Parse(oldValueStr);
                 double newValue = value;
                 if (selestionStart != 0)
                 {

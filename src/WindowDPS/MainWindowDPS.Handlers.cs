@@ -345,7 +345,7 @@ namespace BravoNia.WindowDPS
         {
             try
             {
-                int ci = 0;
+                int labelIndex = 0;
                 for (double i = -45; i <= 230; i += 5.4)
                 {
                     System.Windows.Shapes.Line line = new System.Windows.Shapes.Line();
@@ -356,13 +356,13 @@ namespace BravoNia.WindowDPS
                     {
                         radius = 73;
                         TextBlock textBlock = new TextBlock();
-                        textBlock.Text = (minValue + ci * (maxValue - minValue) / 10).ToString("f" + currentDecimal.ToString());
+                        textBlock.Text = (minValue + labelIndex * (maxValue - minValue) / 10).ToString("f" + currentDecimal.ToString());
                         textBlock.FontSize = 10;
                         textBlock.Foreground = ChangeSignalLamp("Gray");
                         CurrenterCanvas.Children.Add(textBlock);
                         Canvas.SetLeft(textBlock, 40 - 90 * Math.Cos(i * Math.PI / 180) + 66 - 3);
                         Canvas.SetTop(textBlock, 40 - 90 * Math.Sin(i * Math.PI / 180) + 50 + 5);
-                        ci++;
+                        labelIndex++;
                     }
                     line.X2 = 50 - radius * Math.Cos(i * Math.PI / 180) + 66;
                     line.Y2 = 50 - radius * Math.Sin(i * Math.PI / 180) + 50;

@@ -41,20 +41,20 @@ namespace BravoNia.WindowDPS
                 // Length and caret are captured before the text is replaced, because setting Text
                 // resets SelectionStart and the caret is placed again from these values.
                 int strLength1 = VScanProgressVoltageText.Text.Length;
-                int intLength1 = VScanProgressVoltageText.SelectionStart;
+                int caretIndex = VScanProgressVoltageText.SelectionStart;
                 // The caret position picks which digit is stepped; 1 means one step up, and 4 is
                 // passed as the fixed integer width for this field.
-                string value = ProcessingDataValue(VScanProgressVoltageText.Text.ToString(), intLength1, voltageDecimal, maxValue, minVoltageValue0, 1,4);
+                string value = ProcessingDataValue(VScanProgressVoltageText.Text, caretIndex, voltageDecimal, maxValue, minVoltageValue0, 1,4);
                 VScanProgressVoltageText.Text = value;
                 // If the step changed the text length, as when an extra integer digit appears, the
                 // caret moves one place right so it stays on the same digit.
                 if (strLength1 != VScanProgressVoltageText.Text.Length)
                 {
-                    VScanProgressVoltageText.SelectionStart = intLength1 + 1;
+                    VScanProgressVoltageText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    VScanProgressVoltageText.SelectionStart = intLength1;
+                    VScanProgressVoltageText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -69,17 +69,17 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = VScanProgressVoltageText.Text.Length;
-                int intLength1 = VScanProgressVoltageText.SelectionStart;
-                string value = ProcessingDataValue(VScanProgressVoltageText.Text.ToString(), intLength1, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1,4);
+                int caretIndex = VScanProgressVoltageText.SelectionStart;
+                string value = ProcessingDataValue(VScanProgressVoltageText.Text, caretIndex, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1,4);
                 VScanProgressVoltageText.Text = value;
                 if (strLength1 != VScanProgressVoltageText.Text.Length)
                 {
                     // A shorter result moves the caret one place left to stay on the same digit.
-                    VScanProgressVoltageText.SelectionStart = intLength1 - 1;
+                    VScanProgressVoltageText.SelectionStart = caretIndex - 1;
                 }
                 else
                 {
-                    VScanProgressVoltageText.SelectionStart = intLength1;
+                    VScanProgressVoltageText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -94,16 +94,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = VScanDelayText.Text.Length;
-                int intLength1 = VScanDelayText.SelectionStart;
-                string value = ProcessingDataValue(VScanDelayText.Text.ToString(), intLength1, 0, 9999, 1, 1,4);
+                int caretIndex = VScanDelayText.SelectionStart;
+                string value = ProcessingDataValue(VScanDelayText.Text, caretIndex, 0, 9999, 1, 1,4);
                 VScanDelayText.Text = value;
                 if (strLength1 != VScanDelayText.Text.Length)
                 {
-                    VScanDelayText.SelectionStart = intLength1 + 1;
+                    VScanDelayText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    VScanDelayText.SelectionStart = intLength1;
+                    VScanDelayText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -114,17 +114,17 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = VScanDelayText.Text.Length;
-                int intLength1 = VScanDelayText.SelectionStart;
+                int caretIndex = VScanDelayText.SelectionStart;
                 // The same 1 to 9999 range applies here, so stepping down never goes below 1.
-                string value = ProcessingDataValue(VScanDelayText.Text.ToString(), intLength1, 0, 9999, 1, -1,4);
+                string value = ProcessingDataValue(VScanDelayText.Text, caretIndex, 0, 9999, 1, -1,4);
                 VScanDelayText.Text = value;
                 if (strLength1 != VScanDelayText.Text.Length)
                 {
-                    VScanDelayText.SelectionStart = intLength1 - 1;
+                    VScanDelayText.SelectionStart = caretIndex - 1;
                 }
                 else
                 {
-                    VScanDelayText.SelectionStart = intLength1;
+                    VScanDelayText.SelectionStart = caretIndex;
                 }
 
             }
@@ -159,16 +159,16 @@ namespace BravoNia.WindowDPS
                 }
 
                 int strLength1 = CScanOutVoltageText.Text.Length;
-                int intLength1 = CScanOutVoltageText.SelectionStart;
-                string value = ProcessingDataValue(CScanOutVoltageText.Text.ToString(), intLength1, voltageDecimal, maxValue, minVoltageValue0, 1,4);
+                int caretIndex = CScanOutVoltageText.SelectionStart;
+                string value = ProcessingDataValue(CScanOutVoltageText.Text, caretIndex, voltageDecimal, maxValue, minVoltageValue0, 1,4);
                 CScanOutVoltageText.Text = value;
                 if (strLength1 != CScanOutVoltageText.Text.Length)
                 {
-                    CScanOutVoltageText.SelectionStart = intLength1 + 1;
+                    CScanOutVoltageText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    CScanOutVoltageText.SelectionStart = intLength1;
+                    CScanOutVoltageText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -179,18 +179,18 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanOutVoltageText.Text.Length;
-                int intLength1 = CScanOutVoltageText.SelectionStart;
+                int caretIndex = CScanOutVoltageText.SelectionStart;
                 // As in the voltage scan, stepping down is bounded by maxVoltageValue0 alone.
-                string value = ProcessingDataValue(CScanOutVoltageText.Text.ToString(), intLength1, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1,4);
+                string value = ProcessingDataValue(CScanOutVoltageText.Text, caretIndex, voltageDecimal, maxVoltageValue0, minVoltageValue0, -1,4);
                 CScanOutVoltageText.Text = value;
 
                 if (strLength1 != CScanOutVoltageText.Text.Length)
                 {
-                    CScanOutVoltageText.SelectionStart = intLength1 - 1;
+                    CScanOutVoltageText.SelectionStart = caretIndex - 1;
                 }
                 else
                 {
-                    CScanOutVoltageText.SelectionStart = intLength1;
+                    CScanOutVoltageText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -205,16 +205,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanStartCurrentText.Text.Length;
-                int intLength1 = CScanStartCurrentText.SelectionStart;
-                string value = ProcessingDataValue(CScanStartCurrentText.Text.ToString(), intLength1, currentDecimal, maxCurrentValue0, minCurrentValue0, 1,4);
+                int caretIndex = CScanStartCurrentText.SelectionStart;
+                string value = ProcessingDataValue(CScanStartCurrentText.Text, caretIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, 1,4);
                 CScanStartCurrentText.Text = value;
                 if (strLength1 != CScanStartCurrentText.Text.Length)
                 {
-                    CScanStartCurrentText.SelectionStart = intLength1 + 1;
+                    CScanStartCurrentText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    CScanStartCurrentText.SelectionStart = intLength1;
+                    CScanStartCurrentText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -225,17 +225,17 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanStartCurrentText.Text.Length;
-                int intLength1 = CScanStartCurrentText.SelectionStart;
-                string value = ProcessingDataValue(CScanStartCurrentText.Text.ToString(), intLength1, currentDecimal, maxCurrentValue0, minCurrentValue0, -1,4);
+                int caretIndex = CScanStartCurrentText.SelectionStart;
+                string value = ProcessingDataValue(CScanStartCurrentText.Text, caretIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, -1,4);
                 CScanStartCurrentText.Text = value;
                 if (strLength1 != CScanStartCurrentText.Text.Length)
                 {
-                    CScanStartCurrentText.SelectionStart = intLength1 - 1;
+                    CScanStartCurrentText.SelectionStart = caretIndex - 1;
 
                 }
                 else
                 {
-                    CScanStartCurrentText.SelectionStart = intLength1;
+                    CScanStartCurrentText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -246,16 +246,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanStopCurrentText.Text.Length;
-                int intLength1 = CScanStopCurrentText.SelectionStart;
-                string value = ProcessingDataValue(CScanStopCurrentText.Text.ToString(), intLength1, currentDecimal, maxCurrentValue0, minCurrentValue0, 1,4);
+                int caretIndex = CScanStopCurrentText.SelectionStart;
+                string value = ProcessingDataValue(CScanStopCurrentText.Text, caretIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, 1,4);
                 CScanStopCurrentText.Text = value;
                 if (strLength1 != CScanStopCurrentText.Text.Length)
                 {
-                    CScanStopCurrentText.SelectionStart = intLength1 + 1;
+                    CScanStopCurrentText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    CScanStopCurrentText.SelectionStart = intLength1;
+                    CScanStopCurrentText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -266,16 +266,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanStopCurrentText.Text.Length;
-                int intLength1 = CScanStopCurrentText.SelectionStart;
-                string value = ProcessingDataValue(CScanStopCurrentText.Text.ToString(), intLength1, currentDecimal, maxCurrentValue0, minCurrentValue0, -1,4);
+                int caretIndex = CScanStopCurrentText.SelectionStart;
+                string value = ProcessingDataValue(CScanStopCurrentText.Text, caretIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, -1,4);
                 CScanStopCurrentText.Text = value;
                 if (strLength1 != CScanStopCurrentText.Text.Length)
                 {
-                    CScanStopCurrentText.SelectionStart = intLength1 - 1;
+                    CScanStopCurrentText.SelectionStart = caretIndex - 1;
                 }
                 else
                 {
-                    CScanStopCurrentText.SelectionStart = intLength1;
+                    CScanStopCurrentText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -286,16 +286,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanProgressCurrentText.Text.Length;
-                int intLength1 = CScanProgressCurrentText.SelectionStart;
-                string value = ProcessingDataValue(CScanProgressCurrentText.Text.ToString(), intLength1, currentDecimal, maxCurrentValue0, minCurrentValue0, 1,4);
+                int caretIndex = CScanProgressCurrentText.SelectionStart;
+                string value = ProcessingDataValue(CScanProgressCurrentText.Text, caretIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, 1,4);
                 CScanProgressCurrentText.Text = value;
                 if (strLength1 != CScanProgressCurrentText.Text.Length)
                 {
-                    CScanProgressCurrentText.SelectionStart = intLength1 + 1;
+                    CScanProgressCurrentText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    CScanProgressCurrentText.SelectionStart = intLength1;
+                    CScanProgressCurrentText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -306,16 +306,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanProgressCurrentText.Text.Length;
-                int intLength1 = CScanProgressCurrentText.SelectionStart;
-                string value = ProcessingDataValue(CScanProgressCurrentText.Text.ToString(), intLength1, currentDecimal, maxCurrentValue0, minCurrentValue0, -1,4);
+                int caretIndex = CScanProgressCurrentText.SelectionStart;
+                string value = ProcessingDataValue(CScanProgressCurrentText.Text, caretIndex, currentDecimal, maxCurrentValue0, minCurrentValue0, -1,4);
                 CScanProgressCurrentText.Text = value;
                 if (strLength1 != CScanProgressCurrentText.Text.Length)
                 {
-                    CScanProgressCurrentText.SelectionStart = intLength1 - 1;
+                    CScanProgressCurrentText.SelectionStart = caretIndex - 1;
                 }
                 else
                 {
-                    CScanProgressCurrentText.SelectionStart = intLength1;
+                    CScanProgressCurrentText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -329,16 +329,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanDelayText.Text.Length;
-                int intLength1 = CScanDelayText.SelectionStart;
-                string value = ProcessingDataValue(CScanDelayText.Text.ToString(), intLength1, 0, 9999, 1, 1,4);
+                int caretIndex = CScanDelayText.SelectionStart;
+                string value = ProcessingDataValue(CScanDelayText.Text, caretIndex, 0, 9999, 1, 1,4);
                 CScanDelayText.Text = value;
                 if (strLength1 != CScanDelayText.Text.Length)
                 {
-                    CScanDelayText.SelectionStart = intLength1 + 1;
+                    CScanDelayText.SelectionStart = caretIndex + 1;
                 }
                 else
                 {
-                    CScanDelayText.SelectionStart = intLength1;
+                    CScanDelayText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -349,16 +349,16 @@ namespace BravoNia.WindowDPS
             try
             {
                 int strLength1 = CScanDelayText.Text.Length;
-                int intLength1 = CScanDelayText.SelectionStart;
-                string value = ProcessingDataValue(CScanDelayText.Text.ToString(), intLength1, 0, 9999, 1, -1,4);
+                int caretIndex = CScanDelayText.SelectionStart;
+                string value = ProcessingDataValue(CScanDelayText.Text, caretIndex, 0, 9999, 1, -1,4);
                 CScanDelayText.Text = value;
                 if (strLength1 != CScanDelayText.Text.Length)
                 {
-                    CScanDelayText.SelectionStart = intLength1 - 1;
+                    CScanDelayText.SelectionStart = caretIndex - 1;
                 }
                 else
                 {
-                    CScanDelayText.SelectionStart = intLength1;
+                    CScanDelayText.SelectionStart = caretIndex;
                 }
             }
             catch (Exception) { }
@@ -440,19 +440,19 @@ namespace BravoNia.WindowDPS
             double value = 0.0;
             // Widen both bounds by 1E-05 so a value that differs from a limit only by
             // floating-point rounding is kept as typed rather than snapped to the limit.
-            double m = maxValue + 1E-05;
-            double n = minValue - 1E-05;
+            double upperLimit = maxValue + 1E-05;
+            double lowerLimit = minValue - 1E-05;
             try
             {
                 // On a parse failure value stays 0.0, so the method still returns a formatted zero
                 // after the info window is shown; 0.0 is not clamped to minValue on that path.
                 value = double.Parse(oldValue);
-                if (value > m)
+                if (value > upperLimit)
                 {
                     value = maxValue;
                 }
 
-                if (value < n)
+                if (value < lowerLimit)
                 {
                     value = minValue;
                 }

@@ -212,7 +212,7 @@ namespace BravoNia.WindowDPS
 
                 // X is the frame counter, so every accepted frame gets its own x position on both
                 // voltage charts. The same collection is shared by both lines.
-                Point pV = new Point(readCount, double.Parse(outVoltage.Text.ToString()));
+                Point pV = new Point(readCount, double.Parse(outVoltage.Text));
                 pointsV.Add(pV);
 
                 chartVLine.Points = pointsV;
@@ -220,7 +220,7 @@ namespace BravoNia.WindowDPS
 
                 //输出锁定状态，并更改界面锁定状态指示灯
                 excelDataModelDPS.ReadNum = readCount;
-                excelDataModelDPS.OutVoltage = outVoltage.Text.ToString();
+                excelDataModelDPS.OutVoltage = outVoltage.Text;
 
                 if (lockState_data == 1)
                 {
@@ -238,13 +238,13 @@ namespace BravoNia.WindowDPS
 
                 // The current point uses the same x as the voltage point from this frame, which
                 // keeps the two traces aligned.
-                Point pA = new Point(readCount, double.Parse(outCurrent.Text.ToString()));
+                Point pA = new Point(readCount, double.Parse(outCurrent.Text));
                 pointsA.Add(pA);
 
                 chartALine.Points = pointsA;
                 chartALine1.Points = pointsA;
 
-                excelDataModelDPS.OutCurrent = outCurrent.Text.ToString();
+                excelDataModelDPS.OutCurrent = outCurrent.Text;
 
                 //计算并显示功率
                 string result = CalculatedPowerValue((double.Parse(outCurrent.Text) * double.Parse(outVoltage.Text)).ToString());
@@ -803,7 +803,7 @@ namespace BravoNia.WindowDPS
         {
             try
             {
-                int ci = 0;//用于计算量程
+                int labelIndex = 0;//用于计算量程
                 // Ticks run from -45° to 230° in 5.4° steps, which gives 51 ticks (k = 0 to 50).
                 for (double i = -45; i <= 230; i += 5.4)
                 {
@@ -812,9 +812,9 @@ namespace BravoNia.WindowDPS
 
                     // Rounding turns the accumulated angle back into the tick index k, so floating
                     // steps like 5.4 still land on whole numbers.
-                    double judge = Math.Round((i + 45) / 5.4);
+                    double tickIndex = Math.Round((i + 45) / 5.4);
                     //如果为5的倍数
-                    if (judge % 5 == 0)
+                    if (tickIndex % 5 == 0)
                     {
                         line.StrokeThickness = 1;
                         // Major ticks run from radius 60 to 73 around the centre (116, 100). Minor
@@ -829,7 +829,7 @@ namespace BravoNia.WindowDPS
                         // The 11 major ticks split the range into 10 gaps. For 0 to 60.60 the
                         // labels step by 6.06, and the last label equals maxValue.
                         double gap = (maxValue - minValue) / 50 * 5;
-                        textBlock.Text = (minValue + ci * gap).ToString("f" + voltageDecimal.ToString());
+                        textBlock.Text = (minValue + labelIndex * gap).ToString("f" + voltageDecimal.ToString());
                         textBlock.FontSize = 10;
                         textBlock.Foreground = ChangeSignalLamp("BlueGray");
                         VoltmeterCanvas.Children.Add(textBlock);
@@ -837,7 +837,7 @@ namespace BravoNia.WindowDPS
                         // ends.
                         Canvas.SetLeft(textBlock, 40 - 90 * Math.Cos(i * Math.PI / 180) + 66 - 3);
                         Canvas.SetTop(textBlock, 40 - 90 * Math.Sin(i * Math.PI / 180) + 50 + 5);
-                        ci++;
+                        labelIndex++;
                     }
                     else
                     {

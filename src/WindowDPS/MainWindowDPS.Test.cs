@@ -211,7 +211,7 @@ namespace BravoNia.WindowDPS
                 int countB = CycleTimesText.SelectionStart;  //光标位置
 
                 // Steps the digit at the caret by +1 within 0-999. The minus buttons pass -1.
-                string text = ProcessingDataValue(CycleTimesText.Text.ToString(), countB, 0, 999, 1, 1, 3);
+                string text = ProcessingDataValue(CycleTimesText.Text, countB, 0, 999, 1, 1, 3);
                 CycleTimesText.Text = text;
 
                 int countC = CycleTimesText.Text.Length;
@@ -235,7 +235,7 @@ namespace BravoNia.WindowDPS
                 int countA = CycleTimesText.Text.Length;
                 int countB = CycleTimesText.SelectionStart;  //光标位置
 
-                string text = ProcessingDataValue(CycleTimesText.Text.ToString(), countB, 0, 999, 1, -1, 3);
+                string text = ProcessingDataValue(CycleTimesText.Text, countB, 0, 999, 1, -1, 3);
                 CycleTimesText.Text = text;
 
                 int countC = CycleTimesText.Text.Length;
@@ -259,7 +259,7 @@ namespace BravoNia.WindowDPS
                 int countA = TestStartText.Text.Length;
                 int countB = TestStartText.SelectionStart;  //光标位置
 
-                string text = ProcessingDataValue(TestStartText.Text.ToString(), countB, 0, 200, 1, 1, 3);
+                string text = ProcessingDataValue(TestStartText.Text, countB, 0, 200, 1, 1, 3);
                 TestStartText.Text = text;
 
                 int countC = TestStartText.Text.Length;
@@ -283,7 +283,7 @@ namespace BravoNia.WindowDPS
                 int countA = TestStartText.Text.Length;
                 int countB = TestStartText.SelectionStart;  //光标位置
 
-                string text = ProcessingDataValue(TestStartText.Text.ToString(), countB, 0, 200, 1, -1, 3);
+                string text = ProcessingDataValue(TestStartText.Text, countB, 0, 200, 1, -1, 3);
                 TestStartText.Text = text;
 
                 int countC = TestStartText.Text.Length;
@@ -307,7 +307,7 @@ namespace BravoNia.WindowDPS
                 int countA = TestStopText.Text.Length;
                 int countB = TestStopText.SelectionStart;  //光标位置
 
-                string text = ProcessingDataValue(TestStopText.Text.ToString(), countB, 0, 200, 1, 1, 3);
+                string text = ProcessingDataValue(TestStopText.Text, countB, 0, 200, 1, 1, 3);
                 TestStopText.Text = text;
 
                 int countC = TestStopText.Text.Length;
@@ -331,7 +331,7 @@ namespace BravoNia.WindowDPS
                 int countA = TestStopText.Text.Length;
                 int countB = TestStopText.SelectionStart;  //光标位置
 
-                string text = ProcessingDataValue(TestStopText.Text.ToString(), countB, 0, 200, 1, -1, 3);
+                string text = ProcessingDataValue(TestStopText.Text, countB, 0, 200, 1, -1, 3);
                 TestStopText.Text = text;
 
                 int countC = TestStopText.Text.Length;
@@ -624,8 +624,8 @@ namespace BravoNia.WindowDPS
                 NowStepsText.Text = GetJudgeValue(nextNum.ToString(), 200, 0, 0, 3);
                 TestDataGrid.ScrollIntoView(testDataList[nextNum - 1]);
                 //发送数据的处理
-                byte[] additionalData = GetTestSendByte(testDataList[nextNum - 1].Voltage, testDataList[nextNum - 1].Current);
-                SendPortData(additionalData, false);
+                byte[] sendbyte = GetTestSendByte(testDataList[nextNum - 1].Voltage, testDataList[nextNum - 1].Current);
+                SendPortData(sendbyte, false);
                 loopPortTimer.Start();
                 isSendLoop = true;
 
@@ -746,8 +746,8 @@ namespace BravoNia.WindowDPS
                 //开始测试自动发送第一条数据
                 testDataList[nextNum - 1].State = int.Parse(testDataList[nextNum - 1].Delayed).ToString() + Properties.Resources.tes;
                 TestDataGrid.Items.Refresh();
-                byte[] additionalData = GetTestSendByte(testDataList[nextNum - 1].Voltage, testDataList[nextNum - 1].Current);
-                SendPortData(additionalData, false);
+                byte[] sendbyte = GetTestSendByte(testDataList[nextNum - 1].Voltage, testDataList[nextNum - 1].Current);
+                SendPortData(sendbyte, false);
                 loopPortTimer.Start();
                 isSendLoop = true;
             }
@@ -855,8 +855,8 @@ namespace BravoNia.WindowDPS
                 NowStepsText.Text = GetJudgeValue(nextNum.ToString(), 200, 0, 0, 3);
                 TestDataGrid.ScrollIntoView(testDataList[nextNum - 1]);
 
-                byte[] additionalData = GetTestSendByte(testDataList[nextNum - 1].Voltage, testDataList[nextNum - 1].Current);
-                SendPortData(additionalData, false);
+                byte[] sendbyte = GetTestSendByte(testDataList[nextNum - 1].Voltage, testDataList[nextNum - 1].Current);
+                SendPortData(sendbyte, false);
                 loopPortTimer.Start();
                 isSendLoop = true;
             }

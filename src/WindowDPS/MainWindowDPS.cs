@@ -14,14 +14,14 @@ namespace BravoNia.WindowDPS {
                         if (this.WindowState == System.Windows.WindowState.Maximized) {
                             this.WindowState = System.Windows.WindowState.Normal;
                             this.WindowState = System.Windows.WindowState.Normal;
-                            mouseStyle = (System.Windows.Style)this.FindResource((string)"adjustButton1");
+                            mouseStyle = (System.Windows.Style)this.FindResource("adjustButton1");
                             isMainBig = false;
                             this.BigButton.Style = mouseStyle;
                         }
                         else if (this.WindowState == System.Windows.WindowState.Normal)
                         {
                             this.WindowState = System.Windows.WindowState.Maximized;
-                            mouseStyle = (System.Windows.Style)this.FindResource((string)"adjustButton");
+                            mouseStyle = (System.Windows.Style)this.FindResource("adjustButton");
                             isMainBig = true;
                             this.BigButton.Style = mouseStyle;
                         }
@@ -157,7 +157,7 @@ namespace BravoNia.WindowDPS {
                 LinesPopup1.IsOpen = false;
                 System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
                 dialog.Filter = "EXCEL文件(*.xlsx)|*.xlsx";
-                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "";
+                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss");
                 dialog.AddExtension = true;
                 dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -169,17 +169,16 @@ namespace BravoNia.WindowDPS {
                     NPOI.XSSF.UserModel.XSSFWorkbook xssfworkbook = new NPOI.XSSF.UserModel.XSSFWorkbook();
                     NPOI.SS.UserModel.ISheet sheet1 = xssfworkbook.CreateSheet("Sheet1");
 
-                    int headRow1 = 0;
-                    NPOI.SS.UserModel.IRow row = sheet1.CreateRow(headRow1);
+                    NPOI.SS.UserModel.IRow row = sheet1.CreateRow(0);
                     NPOI.SS.UserModel.ICell cell1 = row.CreateCell(0);
-                    cell1.SetCellValue(this.FindResource((string)"yc").ToString());
+                    cell1.SetCellValue(this.FindResource("yc").ToString());
                     NPOI.SS.UserModel.ICell cell2 = row.CreateCell(1);
-                    cell2.SetCellValue(this.FindResource((string)"dy").ToString());
+                    cell2.SetCellValue(this.FindResource("dy").ToString());
                     NPOI.SS.UserModel.ICell cell3 = row.CreateCell(2);
-                    cell3.SetCellValue(this.FindResource((string)"dl").ToString());
+                    cell3.SetCellValue(this.FindResource("dl").ToString());
                     NPOI.SS.UserModel.ICell cell4 = row.CreateCell(3);
-                    cell4.SetCellValue(this.FindResource((string)"sj").ToString());
-                    for (int i = 0; i < System.Linq.Enumerable.Count(excelDataList); i++)
+                    cell4.SetCellValue(this.FindResource("sj").ToString());
+                    for (int i = 0; i < excelDataList.Count; i++)
                     {
                         NPOI.SS.UserModel.IRow row1 = sheet1.CreateRow(i + 1);
                         NPOI.SS.UserModel.ICell cell5 = row1.CreateCell(0);
@@ -211,7 +210,7 @@ namespace BravoNia.WindowDPS {
                 image.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(renderTarget));
                 System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
                 dialog.Filter = "图片文件(*.jpeg)|*.jpeg";
-                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "";
+                dialog.FileName = System.DateTime.Now.ToString("yyyyMMddHHmmss");
                 dialog.AddExtension = true;
                 dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -231,9 +230,9 @@ namespace BravoNia.WindowDPS {
         private void BasicButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             if (!isBasicFunction) {
                 System.Windows.Style mouseStyle = new System.Windows.Style();
-                mouseStyle = (System.Windows.Style)this.FindResource((string)"sideLine");
+                mouseStyle = (System.Windows.Style)this.FindResource("sideLine");
                 this.BasicButton.Style = mouseStyle;
-                mouseStyle = (System.Windows.Style)this.FindResource((string)"LineButton");
+                mouseStyle = (System.Windows.Style)this.FindResource("LineButton");
                 this.SeniorButton.Style = mouseStyle;
                 this.SeniorCanvas.Visibility = System.Windows.Visibility.Hidden;
                 this.BasicCanvas.Visibility = System.Windows.Visibility.Visible;
@@ -245,9 +244,9 @@ namespace BravoNia.WindowDPS {
         private void SeniorButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             if (!isAdvancedFunction) {
                 System.Windows.Style mouseStyle = new System.Windows.Style();
-                mouseStyle = (System.Windows.Style)this.FindResource((string)"LineButton");
+                mouseStyle = (System.Windows.Style)this.FindResource("LineButton");
                 this.BasicButton.Style = mouseStyle;
-                mouseStyle = (System.Windows.Style)this.FindResource((string)"sideLine");
+                mouseStyle = (System.Windows.Style)this.FindResource("sideLine");
                 this.SeniorButton.Style = mouseStyle;
                 this.SeniorCanvas.Visibility = System.Windows.Visibility.Visible;
                 this.BasicCanvas.Visibility = System.Windows.Visibility.Hidden;
@@ -330,9 +329,9 @@ namespace BravoNia.WindowDPS {
         private System.Collections.Generic.List<BravoNia.Model.ProductModel> GetVersionModels() {
             System.Collections.Generic.List<BravoNia.Model.ProductModel> listVersion = new System.Collections.Generic.List<BravoNia.Model.ProductModel>();
             System.Xml.Linq.XElement root = System.Xml.Linq.XElement.Load(operationPath + "parameterDPS.xml");
-            System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> it = from item in root.Elements("Product")
+            System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> productElements = from item in root.Elements("Product")
                                                                                   select item;
-            foreach (System.Xml.Linq.XElement item in it)
+            foreach (System.Xml.Linq.XElement item in productElements)
             {
                 BravoNia.Model.ProductModel version = new BravoNia.Model.ProductModel();
                 version.displayValue = item.Attribute("DisplayValue").Value;

@@ -377,9 +377,9 @@ namespace BravoNia.WindowDPS
                 {
                     //存在则加载出使用
                     XElement root = XElement.Load(this.operationPath + "\\TestData\\TestData.xml");
-                    IEnumerable<XElement> enumerable = from test in root.Elements("TestData")
+                    IEnumerable<XElement> testElements = from test in root.Elements("TestData")
                                                        select test;
-                    foreach (XElement element in enumerable)
+                    foreach (XElement element in testElements)
                     {
                         TestDataModel model = new TestDataModel();
                         // If a TestData element lacks one of these children, Element returns null

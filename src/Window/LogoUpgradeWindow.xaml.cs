@@ -17,11 +17,11 @@ namespace BravoNia.Window
 		public delegate void ChangeButtonStyle();
 		public delegate void LogoUpdate();
 		public delegate void OpenInfoWindow(string titleStr, string contentStr);
-		public delegate void ChangeLanguage();
+		public delegate void OpenImageProcess();
 		public event ChangeButtonStyle changeButtonStyle;
 		public event LogoUpdate logoUpdate;
 		public event OpenInfoWindow openInfoWindow;
-		public event ChangeLanguage changeLanguage;
+		public event OpenImageProcess openImageProcess;
 
 		private string picturePath;
 
@@ -136,8 +136,8 @@ namespace BravoNia.Window
 		// logo图片预处理
 		private void ImageProcessingButton_Click(object sender, RoutedEventArgs e)
 		{
-			// This button raises changeLanguage and does no image processing here.
-			changeLanguage();
+			// This button raises openImageProcess and does no image processing here.
+			openImageProcess();
 		}
 	}
 }

@@ -331,7 +331,7 @@ namespace BravoNia.Window
         {
             operationPath = AppDomain.CurrentDomain.BaseDirectory;
             // Decimal separator of every value text; JudgeAllLanguage turns it into "," for a comma culture
-            insert = ".";
+            decimalSeparator = ".";
             hostName = Dns.GetHostName();
             // No multi-unit search runs yet (TestPortTimer_Tick), and the table follows the active row
             // until the user drags a scroll slider (Roll_MouseLeftButtonDown/Up). The first manual
@@ -354,7 +354,7 @@ namespace BravoNia.Window
             // UDP socket for the units' Wi-Fi set-up replies (StartReceiveUdp); Window_Loaded binds it
             // to any local address on a port the system picks.
             socketRev = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            localHost = new IPEndPoint(IPAddress.Any, 0);
+            localEndPoint = new IPEndPoint(IPAddress.Any, 0);
             // DealReceiveUdp compares bytes 7-10 of each reply with the previous one
             bufferOld = new byte[11];
 

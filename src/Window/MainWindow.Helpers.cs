@@ -737,7 +737,7 @@ namespace BravoNia.Window {
             valueStr = valueStr.PadLeft(zeroNum, '0');
 
             // Uses a comma as the decimal separator for the Russian locale display.
-            if (this.isRussia == true) {
+            if (this.isCommaDecimal == true) {
                 valueStr = valueStr.Replace(".", ",");
             }
 

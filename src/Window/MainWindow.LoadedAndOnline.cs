@@ -69,14 +69,14 @@ namespace BravoNia.Window
 				try
 				{
 					//自定义的socket
-					socketRev.Bind(localHost);
+					socketRev.Bind(localEndPoint);
 
 					///获得本机id
-					localhost = Dns.GetHostByName(hostName);
+					localHostEntry = Dns.GetHostByName(hostName);
 					// The last entry in the host's address list is taken as the local IP that is
 					// shown in the WiFi window. A failure here is caught on its own so the slider
 					// handlers below are still added; the Wi-Fi button looks the address up again.
-					IPAddress localAddress = localhost.AddressList[localhost.AddressList.Length - 1];
+					IPAddress localAddress = localHostEntry.AddressList[localHostEntry.AddressList.Length - 1];
 					hostLocalIp = localAddress.ToString();
 					wifiNetWorkWindow.LocalIpText.Text = hostLocalIp;
 				}
@@ -163,32 +163,32 @@ namespace BravoNia.Window
 
 				if (currentLangStr == "zh-CN")
 				{
-					isRussia = false;
+					isCommaDecimal = false;
 					currentLang = "zh";
 					languageWindow.Chinese.IsChecked = true;
 				}
 				else if (currentLangStr == "en-US" || currentLangStr.Contains("en"))
 				{
-					isRussia = true;
+					isCommaDecimal = true;
 					currentLang = "ru";
 
 					languageWindow.English.IsChecked = true;
 				}
 				else if (currentLangStr == "fr-FR" || currentLangStr.Contains("fr"))
 				{
-					isRussia = false;
+					isCommaDecimal = false;
 					currentLang = "fr";
 					languageWindow.French.IsChecked = true;
 				}
 				else if (currentLangStr == "de-DE" || currentLangStr.Contains("de"))
 				{
-					isRussia = false;
+					isCommaDecimal = false;
 					currentLang = "de";
 					languageWindow.German.IsChecked = true;
 				}
 				else
 				{
-					isRussia = false;
+					isCommaDecimal = false;
 					currentLang = "ru";
 
 					languageWindow.English.IsChecked = true;
@@ -200,22 +200,22 @@ namespace BravoNia.Window
 			string twoNumber = 2.456.ToString();
 			// The decimal separator is read from the current culture by formatting a sample
 			// number. A comma switches every numeric display to comma mode, overriding the
-			// isRussia value chosen from the language above.
+			// isCommaDecimal value chosen from the language above.
 			if (twoNumber.Contains(","))
 			{
-				isRussia = true;
+				isCommaDecimal = true;
 			}
 			else
 			{
-				isRussia = false;
+				isCommaDecimal = false;
 			}
 
 			// In comma mode ChangeAllWindow redraws the scale. Otherwise the default scale is
 			// drawn here, so the scale is drawn exactly once on either path.
-			if (isRussia)
+			if (isCommaDecimal)
 			{
 				//覆盖
-				insert = ",";
+				decimalSeparator = ",";
 				//代表这个值是俄语
 				ChangeAllWindow();
 			}
@@ -241,47 +241,47 @@ namespace BravoNia.Window
 				VoltageMaxText.Text = GetJudgeValue("60.00", maxVoltageValue0, minVoltageValue, voltageDecimal, 4);
 
 				// Fixed-width zero display with the separator placed from the right. For example,
-				// with voltageDecimal 2 and insert ".", "0000" becomes "00.00". This assumes
+				// with voltageDecimal 2 and decimalSeparator ".", "0000" becomes "00.00". This assumes
 				// voltageDecimal is between 0 and 4.
-				VoltageSetText.Text = ("0000").Insert((4 - voltageDecimal), insert);
-				outVoltage.Text = ("0000").Insert((4 - voltageDecimal), insert);
+				VoltageSetText.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
+				outVoltage.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
 				inVoltage.Text = outVoltage.Text;
-				BatteryVoltageText.Text = ("0000").Insert((4 - voltageDecimal), insert);
+				BatteryVoltageText.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
 
-				VScanStartVoltageText.Text = VScanStopVoltageText.Text = ("0000").Insert((4 - voltageDecimal), insert);
+				VScanStartVoltageText.Text = VScanStopVoltageText.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
 				// The Tag keeps a plain dot-formatted value apart from the displayed text, so the
 				// Tag does not change with the culture separator.
 				VScanStartVoltageText.Tag = "0.00";
 				VScanStopVoltageText.Tag = "0.00";
 
-				CScanOutVoltageText.Text = VScanProgressVoltageText.Text = ("0000").Insert(4 - voltageDecimal, insert);
+				CScanOutVoltageText.Text = VScanProgressVoltageText.Text = ("0000").Insert(4 - voltageDecimal, decimalSeparator);
 				CScanOutVoltageText.Tag = "0.00";
 				VScanProgressVoltageText.Tag = "0.00";
 
 				// Same zero layout for current. For example, with currentDecimal 3, "0000" becomes
 				// "0.000".
-				CurrentSetText.Text = ("0000").Insert((4 - currentDecimal), insert);
-				outCurrent.Text = ("0000").Insert((4 - currentDecimal), insert);
-				BatteryAhText.Text = BatteryWhText.Text = ("00000").Insert(1, insert).Insert((7 - voltageDecimal - currentDecimal), insert);
-				VScanOutCurrentText.Text = CScanStartCurrentText.Text = CScanStopCurrentText.Text = CScanProgressCurrentText.Text = ("0000").Insert((4 - currentDecimal), insert);
+				CurrentSetText.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
+				outCurrent.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
+				BatteryAhText.Text = BatteryWhText.Text = ("00000").Insert(1, decimalSeparator).Insert((7 - voltageDecimal - currentDecimal), decimalSeparator);
+				VScanOutCurrentText.Text = CScanStartCurrentText.Text = CScanStopCurrentText.Text = CScanProgressCurrentText.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
 				VScanOutCurrentText.Tag = CScanStartCurrentText.Tag = CScanStopCurrentText.Tag = CScanProgressCurrentText.Tag = "0.000";
 
-				outPower.Text = ("00000").Insert(1, insert).Insert((7 - voltageDecimal - currentDecimal), insert);
+				outPower.Text = ("00000").Insert(1, decimalSeparator).Insert((7 - voltageDecimal - currentDecimal), decimalSeparator);
 
-				shortcutArrayWindow.s_ovpText.Text = ("0000").Insert((4 - voltageDecimal), insert);
-				shortcutArrayWindow.s_ocpText.Text = ("0000").Insert((4 - currentDecimal), insert);
+				shortcutArrayWindow.s_ovpText.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
+				shortcutArrayWindow.s_ocpText.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
 
-				shortcutArrayWindow.u_setText.Text = ("0000").Insert((4 - voltageDecimal), insert);
-				shortcutArrayWindow.i_setText.Text = ("0000").Insert((4 - currentDecimal), insert);
+				shortcutArrayWindow.u_setText.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
+				shortcutArrayWindow.i_setText.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
 
-				shortcutArrayWindow.SovpDataTextW.Text = ("0000").Insert((4 - voltageDecimal), insert);
-				shortcutArrayWindow.SocpDataTextW.Text = ("0000").Insert((4 - currentDecimal), insert);
+				shortcutArrayWindow.SovpDataTextW.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
+				shortcutArrayWindow.SocpDataTextW.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
 
-				shortcutArrayWindow.UsetDataTextW.Text = ("0000").Insert((4 - voltageDecimal), insert);
-				shortcutArrayWindow.IsetDataTextW.Text = ("0000").Insert((4 - currentDecimal), insert);
+				shortcutArrayWindow.UsetDataTextW.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
+				shortcutArrayWindow.IsetDataTextW.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
 
-				MultipleSetVoltageText.Text = ("0000").Insert((4 - voltageDecimal), insert);
-				MultipleSetCurrentText.Text = ("0000").Insert((4 - currentDecimal), insert);
+				MultipleSetVoltageText.Text = ("0000").Insert((4 - voltageDecimal), decimalSeparator);
+				MultipleSetCurrentText.Text = ("0000").Insert((4 - currentDecimal), decimalSeparator);
 			}
 			catch (Exception ex)
 			{

@@ -176,7 +176,7 @@ namespace BravoNia.Window
 			}
 		}
 		/// <summary>
-		/// Moves the highlight to row gridNum. The previous row (lastInt) is reset to the default
+		/// Moves the highlight to row gridNum. The previous row (lastHighlightedRow) is reset to the default
 		/// background first, then the new row is painted. Controls belong to a row when their name
 		/// is 7 characters long and characters 5-6 parse to gridNum.
 		/// </summary>
@@ -205,18 +205,18 @@ namespace BravoNia.Window
 							MultScrollViewer.ScrollToVerticalOffset(0.0);
 						}
 					}
-					// lastInt of 0 means nothing has been highlighted yet, so no row is cleared on
+					// lastHighlightedRow of 0 means nothing has been highlighted yet, so no row is cleared on
 					// the first call.
-					if (lastInt > 0)
+					if (lastHighlightedRow > 0)
 					{
 						List<System.Windows.Controls.Label> lastList = (from x in multipleShowLableList
-																		where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastInt
+																		where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastHighlightedRow
 																		select x).ToList();
 						List<System.Windows.Controls.CheckBox> LastCheckList = (from x in multipleShowCheckBoxList
-																				where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastInt
+																				where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastHighlightedRow
 																				select x).ToList();
 						List<System.Windows.Controls.TextBox> LastTextList = (from x in multipleShowTextBoxList
-																			  where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastInt
+																			  where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == lastHighlightedRow
 																			  select x).ToList();
 						foreach (System.Windows.Controls.Label last in lastList)
 						{
@@ -231,9 +231,9 @@ namespace BravoNia.Window
 							LastText.Background = ChangeSignalLamp(null);
 						}
 					}
-					// lastInt has to be updated before the new row is painted, so the next call
+					// lastHighlightedRow has to be updated before the new row is painted, so the next call
 					// clears this row.
-					lastInt = gridNum;
+					lastHighlightedRow = gridNum;
 					List<System.Windows.Controls.Label> rowLabelList = (from x in multipleShowLableList
 																where x.Name.Length == 7 && x.Name.Substring(5, 2).ToInt() == gridNum
 																select x).ToList();
@@ -692,7 +692,7 @@ namespace BravoNia.Window
 						// and bytes 4-5 the value; bytes 0, 6 and 7 stay zero here, so the
 						// per-unit address and the trailing bytes have to be filled in later by
 						// the send step for each unit in sendMultipleIntList.
-						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetVoltageText.Text.Replace(insert, ""))));
+						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetVoltageText.Text.Replace(decimalSeparator, ""))));
 						// GetBytes on a short always returns two bytes, so this branch always
 						// runs; if it were skipped the command would carry a value of zero.
 						if (inputValue.Length == 2)
@@ -741,10 +741,10 @@ namespace BravoNia.Window
 							0
 						};
 						// The same encoding as the voltage command, aimed at register 9. The text
-						// loses every occurrence of insert before parsing, and the double is then
+						// loses every occurrence of decimalSeparator before parsing, and the double is then
 						// truncated to short, so anything past 32767 wraps around instead of
 						// throwing an error.
-						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetCurrentText.Text.Replace(insert, ""))));
+						byte[] inputValue = BitConverter.GetBytes((short)(double.Parse(MultipleSetCurrentText.Text.Replace(decimalSeparator, ""))));
 						if (inputValue.Length == 2)
 						{
 							cmd[4] = inputValue[1];

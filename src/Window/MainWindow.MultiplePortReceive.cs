@@ -574,9 +574,9 @@ namespace BravoNia.Window
                         // The model code is the 16-bit value in decimal text. It is matched by
                         // substring against each known model's code list, and the first hit wins.
                         string modelName = (receiveByte[3] << 8 | receiveByte[4]).ToString();
-                        productModelList = productModelLists.Find(p => p.model.Contains(modelName));
+                        currentProductModel = productModelLists.Find(p => p.model.Contains(modelName));
                         MultiProductCategory productCategory = new MultiProductCategory();
-                        if (productModelList != null)
+                        if (currentProductModel != null)
                         {
                             // Per-type counters number units of the same model. A second unit of
                             // one type raises that type's Num to 2.
@@ -584,7 +584,7 @@ namespace BravoNia.Window
                             {
                                 var productCategoryListIndex =
                                     multiProductCategoryList.FindIndex(m => m.ProductType ==
-                                                                            productModelList.name);
+                                                                            currentProductModel.name);
                                 if (productCategoryListIndex >= 0)
                                 {
                                     var productCategoryModel = multiProductCategoryList[productCategoryListIndex];
@@ -593,13 +593,13 @@ namespace BravoNia.Window
                                 }
                                 else
                                 {
-                                    productCategory.ProductType = productModelList.name;
+                                    productCategory.ProductType = currentProductModel.name;
                                     productCategory.Num = 1;
                                 }
                             }
                             else
                             {
-                                productCategory.ProductType = productModelList.name;
+                                productCategory.ProductType = currentProductModel.name;
                                 productCategory.Num = 1;
                             }
 
@@ -610,7 +610,7 @@ namespace BravoNia.Window
                             // running count used in the default remark.
                             var productCategoryListLast =
                                 multiProductCategoryList.Find(m => m.ProductType ==
-                                                                        productModelList.name);
+                                                                        currentProductModel.name);
 
                             string slaveAddressStr = receiveByte[0].ToString().PadLeft(3, '0');
 
@@ -688,8 +688,8 @@ namespace BravoNia.Window
                     this.minVoltageValue0 = slaveType.minVoltageValue;
                     // The decimal places set where the separator goes in the "0000" template, as
                     // SetOnlineOpenConfig fills these boxes. Insert requires 4 - decimals to be between 0 and 4.
-                    MultipleSetVoltageText.Text = "0000".Insert(4 - voltageDecimal, insert);
-                    MultipleSetCurrentText.Text = "0000".Insert(4 - currentDecimal, insert);
+                    MultipleSetVoltageText.Text = "0000".Insert(4 - voltageDecimal, decimalSeparator);
+                    MultipleSetCurrentText.Text = "0000".Insert(4 - currentDecimal, decimalSeparator);
 
                     var MultipleQuickTextBoxFindList =
                         FindVisualChild<TextBox>(MultiQuickCanvas);

@@ -492,7 +492,7 @@ namespace BravoNia.Window
             {
                 // Each address gets its first send plus up to three resends. After that the unit
                 // is treated as silent and polling moves on.
-                if (resendInt < 3)
+                if (resendCount < 3)
                 {
                     int address = this.sendMultipleLoopInts[this.loopMultipleCount];
                     this.sendMultipleLoopByte[0] = (byte)(address);
@@ -500,7 +500,7 @@ namespace BravoNia.Window
                     // against this request.
                     receiveLoopArray = new byte[1];
                     MultipleSendPortData(sendMultipleLoopByte);
-                    resendInt++;
+                    resendCount++;
                 }
                 else
                 {
@@ -549,7 +549,7 @@ namespace BravoNia.Window
             {
                 // The retry counter must be reset before each new address. Otherwise the next unit
                 // would start with the previous one's retries already used up.
-                resendInt = 0;
+                resendCount = 0;
                 int address = sendMultipleLoopInts[loopMultipleCount];
                 // Reads registers 1-18 (serial number to output state): the 41-byte reply that
                 // MultipleAnalysisDataAnalysisByteLoop parses.
@@ -571,13 +571,13 @@ namespace BravoNia.Window
             {
                 // Same retry rule as the read loop: one first send plus three resends, then the
                 // unit is marked with an error that depends on the current mode.
-                if (resendInt < 3)
+                if (resendCount < 3)
                 {
                     int address = this.sendMultipleIntList[this.multipleCount];
                     this.sendMultipleByte[0] = (byte)(address);
                     receiveArray = new byte[1];
                     MultipleSendPortData(sendMultipleByte);
-                    resendInt++;
+                    resendCount++;
                 }
                 else
                 {
@@ -617,7 +617,7 @@ namespace BravoNia.Window
         {
             try
             {
-                resendInt = 0;
+                resendCount = 0;
                 int address = this.sendMultipleIntList[this.multipleCount];
                 this.sendMultipleByte[0] = (byte)(address);
                 // The next unit's voltage/current write gets the same limit check as on the tick,

@@ -289,25 +289,25 @@ namespace BravoNia.Window {
 						receiveByte[5],
 						receiveByte[4],
 						receiveByte[3]).ToString().PadLeft(8, '0'); // 使產品序號為x位為8的值顯示，不足者前方補上零，舉例：00001000
-					productModelList = productModelLists.Find(productModel => {
+					currentProductModel = productModelLists.Find(productModel => {
 						return productModel.modelNumber == productModelNumber;
 					});
 					// An unknown model code closes the connection instead of loading limits.
-					if (productModelList == null) {
+					if (currentProductModel == null) {
 						OnlineCloseConfig();
 						OpenInfoWindow(
 							"informationMessage",
 							"tipContentMessage");
 					} else {
-						currentDecimal = productModelList.currentDecimal;
-						voltageDecimal = productModelList.voltageDecimal;
-						powerDecimal = productModelList.powerDecimal;
+						currentDecimal = currentProductModel.currentDecimal;
+						voltageDecimal = currentProductModel.voltageDecimal;
+						powerDecimal = currentProductModel.powerDecimal;
 						// The *0 fields keep the model limits. The unsuffixed fields may later be
 						// narrowed by the display logic.
-						maxCurrentValue0 = maxCurrentValue = productModelList.maxCurrentValue;
-						maxVoltageValue0 = maxVoltageValue = productModelList.maxVoltageValue;
-						minCurrentValue = productModelList.minCurrentValue;
-						minVoltageValue = productModelList.minVoltageValue;
+						maxCurrentValue0 = maxCurrentValue = currentProductModel.maxCurrentValue;
+						maxVoltageValue0 = maxVoltageValue = currentProductModel.maxVoltageValue;
+						minCurrentValue = currentProductModel.minCurrentValue;
+						minVoltageValue = currentProductModel.minVoltageValue;
 						HaveProductModelEvent();
 						AllCanvas.IsEnabled = true;
 						BasicCanvas.IsEnabled = false;

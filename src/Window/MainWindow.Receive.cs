@@ -391,11 +391,11 @@ namespace BravoNia.Window
                                     firmVersionNum = "local_R" + ((double)((receiveByte[9] << 8) | receiveByte[10]) / 100).ToString("f2").Replace(".", "");
                                     serialNumber = Get32Num(receiveByte[5], receiveByte[6], receiveByte[7], receiveByte[8]).ToString().PadLeft(8, '0');
 
-                                    productModelList = productModelLists.Find(productModel =>
+                                    currentProductModel = productModelLists.Find(productModel =>
                                     {
                                         return (productModel.modelNumber == productModelNumber);
                                     });
-                                    if (productModelList == null)
+                                    if (currentProductModel == null)
                                     {
                                         OnlineCloseConfig();
                                         OpenInfoWindow("local_F", "Error reading DC2405D file, Please check file！");
@@ -403,15 +403,15 @@ namespace BravoNia.Window
                                     }
                                     else
                                     {
-                                        currentDecimal = productModelList.currentDecimal;
-                                        voltageDecimal = productModelList.voltageDecimal;
-                                        powerDecimal = productModelList.powerDecimal;
+                                        currentDecimal = currentProductModel.currentDecimal;
+                                        voltageDecimal = currentProductModel.voltageDecimal;
+                                        powerDecimal = currentProductModel.powerDecimal;
 
-                                        maxCurrentValue0 =  maxCurrentValue = productModelList.maxCurrentValue;
-                                        maxVoltageValue0 =  maxVoltageValue = productModelList.maxVoltageValue;
+                                        maxCurrentValue0 =  maxCurrentValue = currentProductModel.maxCurrentValue;
+                                        maxVoltageValue0 =  maxVoltageValue = currentProductModel.maxVoltageValue;
 
-                                        minCurrentValue0 = productModelList.minCurrentValue;
-                                        minVoltageValue0 = productModelList.minVoltageValue;
+                                        minCurrentValue0 = currentProductModel.minCurrentValue;
+                                        minVoltageValue0 = currentProductModel.minVoltageValue;
 
                                         HaveProductModelEvent();
                                         SetProductInfo(firmVersionNum);
@@ -528,11 +528,11 @@ namespace BravoNia.Window
                         firmVersionNum = "local_R" + ((double)((receiveByte[9] << 8) | receiveByte[10]) / 100).ToString("f2").Replace(".", "");
                         serialNumber = Get32Num(receiveByte[5], receiveByte[6], receiveByte[7], receiveByte[8]).ToString().PadLeft(8, '0');
 
-                        productModelList = productModelLists.Find(productModel =>
+                        currentProductModel = productModelLists.Find(productModel =>
                         {
                             return (productModel.modelNumber == productModelNumber);
                         });
-                        if (productModelList == null)
+                        if (currentProductModel == null)
                         {
                             OnlineCloseConfig();
                             OpenInfoWindow("local_F", "Error reading DC2405D file, Please check file！");
@@ -540,15 +540,15 @@ namespace BravoNia.Window
                         }
                         else
                         {
-                            currentDecimal = productModelList.currentDecimal;
-                            voltageDecimal = productModelList.voltageDecimal;
-                            powerDecimal = productModelList.powerDecimal;
+                            currentDecimal = currentProductModel.currentDecimal;
+                            voltageDecimal = currentProductModel.voltageDecimal;
+                            powerDecimal = currentProductModel.powerDecimal;
 
-                            maxCurrentValue0 = maxCurrentValue = productModelList.maxCurrentValue;
-                            maxVoltageValue0 = maxVoltageValue = productModelList.maxVoltageValue;
+                            maxCurrentValue0 = maxCurrentValue = currentProductModel.maxCurrentValue;
+                            maxVoltageValue0 = maxVoltageValue = currentProductModel.maxVoltageValue;
 
-                            minCurrentValue0 = productModelList.minCurrentValue;
-                            minVoltageValue0 = productModelList.minVoltageValue;
+                            minCurrentValue0 = currentProductModel.minCurrentValue;
+                            minVoltageValue0 = currentProductModel.minVoltageValue;
 
                         }
 

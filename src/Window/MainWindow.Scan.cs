@@ -835,8 +835,8 @@ namespace BravoNia.Window
             // Clearing the count makes the sweep begin again from the start value instead of
             // continuing a previous run.
             this.scanCount = 0;
-            this.scanCurrentiveValue = double.Parse(this.VScanStartVoltageText.Text);
-            this.scanProgressiveValue = double.Parse(this.VScanProgressVoltageText.Text);
+            this.scanPresentValue = double.Parse(this.VScanStartVoltageText.Text);
+            this.scanStepValue = double.Parse(this.VScanProgressVoltageText.Text);
             byte[] sendBuffer = GetTestSendByte(this.VScanStartVoltageText.Text, this.VScanOutCurrentText.Text);
             // The lamps and buttons are switched before the send. This marks the voltage sweep as
             // running, disables its own start button, and enables its stop button.
@@ -929,8 +929,8 @@ namespace BravoNia.Window
                 loopPortTimer.Stop();
                 this.scanInterval = int.Parse(this.CScanDelayText.Text);
                 this.scanCount = 0;
-                this.scanCurrentiveValue = double.Parse(this.CScanStartCurrentText.Text);
-                this.scanProgressiveValue = double.Parse(this.CScanProgressCurrentText.Text);
+                this.scanPresentValue = double.Parse(this.CScanStartCurrentText.Text);
+                this.scanStepValue = double.Parse(this.CScanProgressCurrentText.Text);
                 // The argument order is voltage then current, matching the voltage-sweep call.
                 // Only which field supplies the swept value differs.
                 byte[] sendBuffer = GetTestSendByte(this.CScanOutVoltageText.Text, this.CScanStartCurrentText.Text);

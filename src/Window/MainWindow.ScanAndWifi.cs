@@ -111,17 +111,17 @@ namespace BravoNia.Window
 				{
 					//判断结束条件成不成立 
 					//currentiveValue为当前值
-					if (!(scanCurrentiveValue == double.Parse(VScanStopVoltageText.Text)))
+					if (!(scanPresentValue == double.Parse(VScanStopVoltageText.Text)))
 					{
 						//起始大小于结束
 						if (double.Parse(VScanStopVoltageText.Text) - double.Parse(VScanStartVoltageText.Text) > 0)
 						{
 							// Example: start 1, stop 2, step 0.3 gives 1.3, 1.6, 1.9, then 2.2 is
 							// clamped to 2, and the next call ends the scan.
-							scanCurrentiveValue += scanProgressiveValue;
-							if (scanCurrentiveValue >= double.Parse(VScanStopVoltageText.Text))
+							scanPresentValue += scanStepValue;
+							if (scanPresentValue >= double.Parse(VScanStopVoltageText.Text))
 							{
-								scanCurrentiveValue = double.Parse(VScanStopVoltageText.Text);
+								scanPresentValue = double.Parse(VScanStopVoltageText.Text);
 							}
 						}
 						//起始大于结束
@@ -129,15 +129,15 @@ namespace BravoNia.Window
 						{
 							// When start equals stop the difference is not positive, so this
 							// branch runs, and the value is clamped straight to the stop value.
-							scanCurrentiveValue -= scanProgressiveValue;
-							if (scanCurrentiveValue <= double.Parse(VScanStopVoltageText.Text))
+							scanPresentValue -= scanStepValue;
+							if (scanPresentValue <= double.Parse(VScanStopVoltageText.Text))
 							{
-								scanCurrentiveValue = double.Parse(VScanStopVoltageText.Text);
+								scanPresentValue = double.Parse(VScanStopVoltageText.Text);
 							}
 						}
 						// The voltage sweep varies the voltage and keeps the current fixed at the
 						// set output current.
-						buffer = GetTestSendByte(scanCurrentiveValue.ToString(), VScanOutCurrentText.Text);
+						buffer = GetTestSendByte(scanPresentValue.ToString(), VScanOutCurrentText.Text);
 					}
 					else
 					{
@@ -149,29 +149,29 @@ namespace BravoNia.Window
 				else if (scanType == 2)
 				{
 					//判断结束条件成不成立，currentiveValue为当前值
-					if (!(scanCurrentiveValue == double.Parse(CScanStopCurrentText.Text)))
+					if (!(scanPresentValue == double.Parse(CScanStopCurrentText.Text)))
 					{
 						//起始大小于结束
 						if (double.Parse(CScanStopCurrentText.Text) - double.Parse(CScanStartCurrentText.Text) > 0)
 						{
-							scanCurrentiveValue += scanProgressiveValue;
-							if (scanCurrentiveValue >= double.Parse(CScanStopCurrentText.Text))
+							scanPresentValue += scanStepValue;
+							if (scanPresentValue >= double.Parse(CScanStopCurrentText.Text))
 							{
-								scanCurrentiveValue = double.Parse(CScanStopCurrentText.Text);
+								scanPresentValue = double.Parse(CScanStopCurrentText.Text);
 							}
 						}
 						//起始大于结束
 						else
 						{
-							scanCurrentiveValue -= scanProgressiveValue;
-							if (scanCurrentiveValue <= double.Parse(CScanStopCurrentText.Text))
+							scanPresentValue -= scanStepValue;
+							if (scanPresentValue <= double.Parse(CScanStopCurrentText.Text))
 							{
-								scanCurrentiveValue = double.Parse(CScanStopCurrentText.Text);
+								scanPresentValue = double.Parse(CScanStopCurrentText.Text);
 							}
 						}
 						// The current sweep keeps the output voltage fixed and sends the stepped
 						// current.
-						buffer = GetTestSendByte(CScanOutVoltageText.Text, scanCurrentiveValue.ToString());
+						buffer = GetTestSendByte(CScanOutVoltageText.Text, scanPresentValue.ToString());
 					}
 					else
 					{
@@ -305,10 +305,10 @@ namespace BravoNia.Window
 			try
 			{
 				hostName = Dns.GetHostName();
-				localhost = Dns.GetHostByName(hostName);
+				localHostEntry = Dns.GetHostByName(hostName);
 				// Takes the last address the host reports; on machines with several adapters this
 				// may not be the adapter on the units' network.
-				IPAddress localIP = localhost.AddressList[localhost.AddressList.Length - 1];
+				IPAddress localIP = localHostEntry.AddressList[localHostEntry.AddressList.Length - 1];
 				hostLocalIp = localIP.ToString();
 				wifiNetWorkWindow.LocalIpText.Text = hostLocalIp;
 				OpenWifiNetWorkWindow();

@@ -838,7 +838,7 @@ namespace BravoNia.Window
             try
             {
                 // With no saved file, six default entries numbered 1 to 6 are built. Each has a
-                // zero voltage with insert as its separator and a current from GetJudgeValue on
+                // zero voltage with decimalSeparator as its separator and a current from GetJudgeValue on
                 // maxCurrentValue0.
                 if (!File.Exists(operationPath + "/Data/MultiQuickData.xml"))
                 {
@@ -847,7 +847,7 @@ namespace BravoNia.Window
                         string maxcurrent0_Str = GetJudgeValue(maxCurrentValue0.ToString(), maxCurrentValue0, minCurrentValue0, currentDecimal , 4);
                         MultiQuickData multiQuickData = new MultiQuickData();
                         multiQuickData.Num = (i + 1).ToString();
-                        multiQuickData.Voltage = "00" + insert + "00";
+                        multiQuickData.Voltage = "00" + decimalSeparator + "00";
                         multiQuickData.Current = maxcurrent0_Str;
 
                         this.multiQuickDataList.Add(multiQuickData);

@@ -70,8 +70,8 @@ namespace BravoNia.Window
                         testData.Num = GetJudgeValue((i + 1).ToString(), 200, 1, 0, 3);
                         // Case 0 of the switch below sets this same voltage. This line is still
                         // the value for any step the switch does not change.
-                        testData.Voltage = "+1.8" + insert + "+1.8";
-                        testData.Current = "-15.0" + insert + "+0.0";
+                        testData.Voltage = "+1.8" + decimalSeparator + "+1.8";
+                        testData.Current = "-15.0" + decimalSeparator + "+0.0";
                         testData.Delayed = "100 ms";
                         testData.State = "";
                         // 将 TestList 添加到 testDataList
@@ -82,34 +82,34 @@ namespace BravoNia.Window
                         switch (patternIndex)
                         {
                             case 0:
-                                testData.Voltage = "+1.8" + insert + "+1.8";
+                                testData.Voltage = "+1.8" + decimalSeparator + "+1.8";
                                 break;
                             case 1:
-                                testData.Voltage = "+1.1" + insert + "+1.8";
+                                testData.Voltage = "+1.1" + decimalSeparator + "+1.8";
                                 break;
                             case 2:
-                                testData.Voltage = "+12.0" + insert + "+1.8";
+                                testData.Voltage = "+12.0" + decimalSeparator + "+1.8";
                                 break;
                             case 3:
-                                testData.Voltage = "+12.2" + insert + "+1.8";
+                                testData.Voltage = "+12.2" + decimalSeparator + "+1.8";
                                 break;
                             case 4:
-                                testData.Voltage = "+12.4" + insert + "+1.8";
+                                testData.Voltage = "+12.4" + decimalSeparator + "+1.8";
                                 break;
                             case 5:
-                                testData.Voltage = "+12.6" + insert + "+1.8";
+                                testData.Voltage = "+12.6" + decimalSeparator + "+1.8";
                                 break;
                             case 6:
-                                testData.Voltage = "+12.4" + insert + "+1.8";
+                                testData.Voltage = "+12.4" + decimalSeparator + "+1.8";
                                 break;
                             case 7:
-                                testData.Voltage = "+12.2" + insert + "+1.8";
+                                testData.Voltage = "+12.2" + decimalSeparator + "+1.8";
                                 break;
                             case 8:
-                                testData.Voltage = "+12.0" + insert + "+1.8";
+                                testData.Voltage = "+12.0" + decimalSeparator + "+1.8";
                                 break;
                             case 9:
-                                testData.Voltage = "+1.1" + insert + "+1.8";
+                                testData.Voltage = "+1.1" + decimalSeparator + "+1.8";
                                 break;
                         }
 
@@ -399,8 +399,8 @@ namespace BravoNia.Window
                     if (CheckPort(8080))
                     {
                         int id = int.Parse(occupyPortId);
-                        thisprocPort = Process.GetProcessById(id);
-                        if (thisprocPort.ProcessName.Contains("BravoNia"))
+                        portOwnerProcess = Process.GetProcessById(id);
+                        if (portOwnerProcess.ProcessName.Contains("BravoNia"))
                         {
                             Process currentProcess = Process.GetCurrentProcess();
                             // If the port belongs to this running instance, nothing more is done:
@@ -419,7 +419,7 @@ namespace BravoNia.Window
                         portInfoWindow.Show();
                         SetWifiInfoTextDelegate(this.FindResource("WifiConfigureTip").ToString());
                         SetPortInfo(this.FindResource("WifiPortFrontTip").ToString() + occupyPortId);
-                        SetPortInfo(this.FindResource("WifiPortFrontNameTip").ToString() + thisprocPort.ProcessName);
+                        SetPortInfo(this.FindResource("WifiPortFrontNameTip").ToString() + portOwnerProcess.ProcessName);
                         SetPortInfo(this.FindResource("WifiPortAfterTip").ToString());
                         portInfoWindow.isCloseCanvas.Visibility = Visibility.Visible;
                     }
@@ -718,7 +718,7 @@ namespace BravoNia.Window
             {
                 if (!isWifiConnect)
                 {
-                    ProductNameText.Text = productModelList.name;
+                    ProductNameText.Text = currentProductModel.name;
                     SerialNumberText.Text = serialNumber;
                     FirmVersionNumberText.Text = firmVersion;
                     // CompareFirmVersion may open a modal dialog, so the rest of this method waits
@@ -754,7 +754,7 @@ namespace BravoNia.Window
                 {
                     // In Wi-Fi mode only the Wi-Fi labels are filled. No firmware check runs and
                     // the upgrade buttons are left unchanged.
-                    WifiProductNameText.Text = productModelList.name;
+                    WifiProductNameText.Text = currentProductModel.name;
                     WifiSerialNumberText.Text = serialNumber;
                     WifiFirmVersionNumberText.Text = firmVersion;
                 }
@@ -778,7 +778,7 @@ namespace BravoNia.Window
                 firmWareWindow.startFirmwareUpdate += new FirmWareWindow.StartFirmwareUpdate(StartFirmUpgrade);
                 logoUpgradeWindow.openInfoWindow += new LogoUpgradeWindow.OpenInfoWindow(OpenInfoWindow);
                 logoUpgradeWindow.logoUpdate += new LogoUpgradeWindow.LogoUpdate(StartLogoUpgrade);
-                logoUpgradeWindow.changeLanguage += new LogoUpgradeWindow.ChangeLanguage(OpenImageProcessWindow); //打开图片转换窗口
+                logoUpgradeWindow.openImageProcess += new LogoUpgradeWindow.OpenImageProcess(OpenImageProcessWindow); //打开图片转换窗口
 
                 shortcutArrayWindow.setQuickdData += new ShortcutArrayWindow.SetQuickdData(SetQuickdDataValue);
                 shortcutArrayWindow.exitQuickdData += new ShortcutArrayWindow.ExitQuickdData(ExitQuickdDataValue);

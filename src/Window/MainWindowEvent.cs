@@ -76,10 +76,10 @@ namespace BravoNia.Window
         /// 1 selects serial, 2 selects the network link, as the comment on this field says.
         /// </summary>
         private int productMode;//选择通讯方式1为串口，2为网口
-        private bool isRussia;//使用俄语控制开关
+        private bool isCommaDecimal;//使用俄语控制开关
         private List<TestDataModel> testDataList;//测试数据
         private List<ExcelDataModel> excelDataList;//表格数据
-        private Process thisprocPort;
+        private Process portOwnerProcess;
         //软件升级参数
         private string operationPath;
         private LatestFirmVersionModel LatestFirmVersionModel;
@@ -123,7 +123,7 @@ namespace BravoNia.Window
         private int readCount = 0;
         private string currentLang;
         private string currentLangStr;
-        private string insert;
+        private string decimalSeparator;
         private bool isFirstManual;
         private int testCycles;
         private int testReadCount;
@@ -136,7 +136,7 @@ namespace BravoNia.Window
         /// </summary>
         private static DateTime oldWifiTime = new DateTime();
         private string hostName;//主机名称
-        static IPHostEntry localhost;
+        static IPHostEntry localHostEntry;
         static string hostLocalIp;
         static int wifiPoint;
         /// <summary>
@@ -171,7 +171,7 @@ namespace BravoNia.Window
         private string serialNumber;
         private string firmVersionNum;
         private List<ProductModel> productModelLists;
-        private ProductModel productModelList;
+        private ProductModel currentProductModel;
         private bool isCloseingSerial;
         private byte[] nextTestSendByte;
         private int nextTestTime;
@@ -186,8 +186,8 @@ namespace BravoNia.Window
         #endregion
         #region 扫描功能字段
 
-        private double scanProgressiveValue;
-        private double scanCurrentiveValue;
+        private double scanStepValue;
+        private double scanPresentValue;
         private int scanType;
         private int scanCount;
         private int scanInterval;
@@ -215,7 +215,7 @@ namespace BravoNia.Window
         private byte[] receiveLoopArray;
         private int multipleGridCount;//datagrid行数
         private byte[] receiveArray;//多路接收的信息
-        private int resendInt;//发送报文
+        private int resendCount;//发送报文
         /// <summary>
         /// Starts at 0, meaning no device reply has been counted yet.
         /// </summary>
@@ -246,12 +246,12 @@ namespace BravoNia.Window
         #endregion
 
         #region 十六进制转ASCII码
-        private int lastInt;
+        private int lastHighlightedRow;
         private bool isRoll;
         private byte[] bufferOld;
         #endregion
 
-        IPEndPoint localHost;
+        IPEndPoint localEndPoint;
         private Socket socketRev;
        
 

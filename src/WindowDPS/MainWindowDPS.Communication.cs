@@ -100,8 +100,8 @@ namespace BravoNia.WindowDPS
                 string number0 = Decode(1460);
                 // The zero placeholder gets the decimal mark inserted at 4 minus the decimal
                 // count. For example, with 2 decimal places it is inserted at index 2.
-                VoltageSetText.Text = number0.Insert(4 - voltageDecimal, insert);
-                CurrentSetText.Text = number0.Insert(4 - currentDecimal, insert);
+                VoltageSetText.Text = number0.Insert(4 - voltageDecimal, decimalSeparator);
+                CurrentSetText.Text = number0.Insert(4 - currentDecimal, decimalSeparator);
                 readCount = 1;
                 pointsA.Clear();
                 pointsV.Clear();
@@ -110,9 +110,9 @@ namespace BravoNia.WindowDPS
                 //快捷操作
                 quickLamp.Background = ChangeSignalLamp(Decode(1590));
                 BrightSlider.Value = 0;
-                inVoltage.Text = outVoltage.Text = number0.Insert(4 - voltageDecimal, insert);
-                outCurrent.Text = number0.Insert(4 - currentDecimal, insert);
-                outPower.Text = number0.Insert(4 - powerDecimal, insert);
+                inVoltage.Text = outVoltage.Text = number0.Insert(4 - voltageDecimal, decimalSeparator);
+                outCurrent.Text = number0.Insert(4 - currentDecimal, decimalSeparator);
+                outPower.Text = number0.Insert(4 - powerDecimal, decimalSeparator);
                 NormalLamp.Background = ConstantVoltageLamp.Background = ConstantCurrentLamp.Background = ChangeSignalLamp(Decode(1590));
                 OverVoltageLamp.Background = OverCurrentLamp.Background = OverTempLamp.Background = ChangeSignalLamp(Decode(1738));
 
@@ -424,20 +424,20 @@ namespace BravoNia.WindowDPS
                     isFirstSend = false;
                     receivePortTimer.Stop();
                     string headData = (receiveByte[7] << 8 | receiveByte[8]).ToString();
-                    productModelList = productModelLists.Find(a => a.headerData == headData);
+                    currentProductModel = productModelLists.Find(a => a.headerData == headData);
                     // The model settings (decimal places and voltage and current limits) have to
                     // be loaded before any later reading is formatted, because every display
                     // string depends on them.
-                    if (productModelList != null)
+                    if (currentProductModel != null)
                     {
                         firmVersionNum = Decode(3834) + ((receiveByte[9] << 8 | receiveByte[10]) / 10.0).ToString(Decode(10954)).Replace(Decode(1440), Decode(1332));
-                        currentDecimal = productModelList.currentDecimal;
-                        voltageDecimal = productModelList.voltageDecimal;
-                        powerDecimal = productModelList.powerDecimal;
-                        maxCurrentValue = maxCurrentValue0 = productModelList.maxCurrentValue;
-                        maxVoltageValue = maxVoltageValue0 = productModelList.maxVoltageValue;
-                        minCurrentValue0 = productModelList.minCurrentValue;
-                        minVoltageValue0 = productModelList.minVoltageValue;
+                        currentDecimal = currentProductModel.currentDecimal;
+                        voltageDecimal = currentProductModel.voltageDecimal;
+                        powerDecimal = currentProductModel.powerDecimal;
+                        maxCurrentValue = maxCurrentValue0 = currentProductModel.maxCurrentValue;
+                        maxVoltageValue = maxVoltageValue0 = currentProductModel.maxVoltageValue;
+                        minCurrentValue0 = currentProductModel.minCurrentValue;
+                        minVoltageValue0 = currentProductModel.minVoltageValue;
                         HaveProductModelEvent();
 
                         // Registers 5-6 are shown on BrightSlider, and registers 3-4 are the
@@ -502,28 +502,28 @@ namespace BravoNia.WindowDPS
                 NotOnlineText.Content = FindResource(Decode(10780)).ToString();
                 NotOnlineLamp.Background = ChangeSignalLamp(Decode(616));
                 string num0 = Decode(1460);
-                ProductNameText.Text = productModelList.name;
+                ProductNameText.Text = currentProductModel.name;
                 FirmVersionNumberText.Text = firmVersionNum;
-                VoltageSetText.Text = num0.Insert(4 - voltageDecimal, insert);
-                CurrentSetText.Text = num0.Insert(4 - currentDecimal, insert);
+                VoltageSetText.Text = num0.Insert(4 - voltageDecimal, decimalSeparator);
+                CurrentSetText.Text = num0.Insert(4 - currentDecimal, decimalSeparator);
                 VoltmeterAngle.Angle = CurrenterAngle.Angle = 40;
                 BrightSlider.Value = 0;
-                inVoltage.Text = outVoltage.Text = num0.Insert(4 - voltageDecimal, insert);
-                outCurrent.Text = num0.Insert(4 - currentDecimal, insert);
-                outPower.Text = Decode(1482) + insert + Decode(1482);
+                inVoltage.Text = outVoltage.Text = num0.Insert(4 - voltageDecimal, decimalSeparator);
+                outCurrent.Text = num0.Insert(4 - currentDecimal, decimalSeparator);
+                outPower.Text = Decode(1482) + decimalSeparator + Decode(1482);
                 DrawScale(0, maxVoltageValue0, 0, maxCurrentValue0);
 
                 //电压电流范围限制
                 CurrentMaxText.Text = GetJudgeValue(maxCurrentValue0.ToString(), maxCurrentValue0, minCurrentValue, currentDecimal, 4);
                 VoltageMaxText.Text = GetJudgeValue(maxVoltageValue0.ToString(), maxVoltageValue0, minVoltageValue, voltageDecimal, 4);
-                VScanStartVoltageText.Text = num0.Insert(4 - voltageDecimal, insert);
-                VScanStopVoltageText.Text = num0.Insert(4 - voltageDecimal, insert);
-                VScanProgressVoltageText.Text = num0.Insert(4 - voltageDecimal, insert);
-                VScanOutCurrentText.Text = num0.Insert(4 - currentDecimal, insert);
-                CScanOutVoltageText.Text = num0.Insert(4 - voltageDecimal, insert);
-                CScanStartCurrentText.Text = num0.Insert(4 - currentDecimal, insert);
-                CScanStopCurrentText.Text = num0.Insert(4 - currentDecimal, insert);
-                CScanProgressCurrentText.Text = num0.Insert(4 - currentDecimal, insert);
+                VScanStartVoltageText.Text = num0.Insert(4 - voltageDecimal, decimalSeparator);
+                VScanStopVoltageText.Text = num0.Insert(4 - voltageDecimal, decimalSeparator);
+                VScanProgressVoltageText.Text = num0.Insert(4 - voltageDecimal, decimalSeparator);
+                VScanOutCurrentText.Text = num0.Insert(4 - currentDecimal, decimalSeparator);
+                CScanOutVoltageText.Text = num0.Insert(4 - voltageDecimal, decimalSeparator);
+                CScanStartCurrentText.Text = num0.Insert(4 - currentDecimal, decimalSeparator);
+                CScanStopCurrentText.Text = num0.Insert(4 - currentDecimal, decimalSeparator);
+                CScanProgressCurrentText.Text = num0.Insert(4 - currentDecimal, decimalSeparator);
 
 
 
@@ -700,10 +700,10 @@ namespace BravoNia.WindowDPS
 
 
                     //输入输出
-                    inVoltage.Text = poutVoltage = (receiveByte[5] << 24 | receiveByte[6] << 16 | receiveByte[3] << 8 | receiveByte[4]).ToString(Decode(3528)).Insert(8 - voltageDecimal, insert);
-                    outVoltage.Text = (receiveByte[7] << 8 | receiveByte[8]).ToString(Decode(3528)).Insert(8 - voltageDecimal, insert);
-                    outCurrent.Text = pOutCurrent = (receiveByte[9] << 8 | receiveByte[10]).ToString(Decode(3528)).Insert(8 - currentDecimal, insert);
-                    outPower.Text = (receiveByte[11] << 8 | receiveByte[12]).ToString(Decode(3528)).Insert(8 - powerDecimal, insert);
+                    inVoltage.Text = poutVoltage = (receiveByte[5] << 24 | receiveByte[6] << 16 | receiveByte[3] << 8 | receiveByte[4]).ToString(Decode(3528)).Insert(8 - voltageDecimal, decimalSeparator);
+                    outVoltage.Text = (receiveByte[7] << 8 | receiveByte[8]).ToString(Decode(3528)).Insert(8 - voltageDecimal, decimalSeparator);
+                    outCurrent.Text = pOutCurrent = (receiveByte[9] << 8 | receiveByte[10]).ToString(Decode(3528)).Insert(8 - currentDecimal, decimalSeparator);
+                    outPower.Text = (receiveByte[11] << 8 | receiveByte[12]).ToString(Decode(3528)).Insert(8 - powerDecimal, decimalSeparator);
                     // Byte 13 is a status bit field padded to eight characters, so Substring(7, 1)
                     // is the lowest bit and Substring(1, 1) is the second-highest bit. For
                     // example, 0x05 becomes "00000101", which sets index 7 and index 5.

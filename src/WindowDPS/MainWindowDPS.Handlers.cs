@@ -177,7 +177,7 @@ namespace BravoNia.WindowDPS
         {
             string valueStr = (numValue / divisor * symbol).ToString("F" + decimalNum.ToString());
             valueStr = valueStr.PadLeft(decimalNum != 0 ? zeroNum + 1 : zeroNum, '0');
-            if (isRussia)
+            if (isCommaDecimal)
             {
                 valueStr = valueStr.Replace(".", ",");
             }
@@ -803,8 +803,8 @@ namespace BravoNia.WindowDPS
                 loopPortTimer.Stop();
                 scanInterval = int.Parse(VScanDelayText.Text);
                 scanCount = 0;
-                scanCurrentiveValue = double.Parse(VScanStartVoltageText.Text);
-                scanProgressiveValue = double.Parse(VScanProgressVoltageText.Text);
+                scanPresentValue = double.Parse(VScanStartVoltageText.Text);
+                scanStepValue = double.Parse(VScanProgressVoltageText.Text);
                 byte[] sendbyte = GetTestSendByte(VScanStartVoltageText.Text, VScanOutCurrentText.Text);
                 VoltageScanningLamp.Background = ChangeSignalLamp(LampToColor.LAMP_CONTROLLABLE_LIGHT);
                 ChangeScanIsEnable(false);
@@ -832,8 +832,8 @@ namespace BravoNia.WindowDPS
                 loopPortTimer.Stop();
                 scanInterval = int.Parse(CScanDelayText.Text);
                 scanCount = 0;
-                scanCurrentiveValue = double.Parse(CScanStartCurrentText.Text);
-                scanProgressiveValue = double.Parse(CScanProgressCurrentText.Text);
+                scanPresentValue = double.Parse(CScanStartCurrentText.Text);
+                scanStepValue = double.Parse(CScanProgressCurrentText.Text);
                 byte[] sendbyte = GetTestSendByte(CScanOutVoltageText.Text, CScanStartCurrentText.Text);
                 CurrentScanningLamp.Background = ChangeSignalLamp(LampToColor.LAMP_CONTROLLABLE_LIGHT);
                 ChangeScanIsEnable(false);
@@ -861,22 +861,22 @@ namespace BravoNia.WindowDPS
                 TextBox startText = scanType == 1 ? VScanStartVoltageText : CScanStartCurrentText;
                 TextBox stopText = scanType == 1 ? VScanStopVoltageText : CScanStopCurrentText;
                 double stopValue = double.Parse(stopText.Text);
-                if (scanCurrentiveValue == stopValue)
+                if (scanPresentValue == stopValue)
                 {
                     EndScanOperation(scanType == 1 ? 73 : 79);
                     return;
                 }
                 if (stopValue - double.Parse(startText.Text) > 0)
                 {
-                    scanCurrentiveValue = Math.Min(scanCurrentiveValue + scanProgressiveValue, stopValue);
+                    scanPresentValue = Math.Min(scanPresentValue + scanStepValue, stopValue);
                 }
                 else
                 {
-                    scanCurrentiveValue = Math.Max(scanCurrentiveValue - scanProgressiveValue, stopValue);
+                    scanPresentValue = Math.Max(scanPresentValue - scanStepValue, stopValue);
                 }
                 byte[] sendbyte = scanType == 1
-                    ? GetTestSendByte(scanCurrentiveValue.ToString(), VScanOutCurrentText.Text)
-                    : GetTestSendByte(CScanOutVoltageText.Text, scanCurrentiveValue.ToString());
+                    ? GetTestSendByte(scanPresentValue.ToString(), VScanOutCurrentText.Text)
+                    : GetTestSendByte(CScanOutVoltageText.Text, scanPresentValue.ToString());
                 isSendLoop = false;
                 loopPortTimer.Stop();
                 SendPortData(sendbyte, false);

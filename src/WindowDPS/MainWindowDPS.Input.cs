@@ -432,7 +432,7 @@ namespace BravoNia.WindowDPS
         {
             // The separator swap runs before double.Parse, so typed text is rewritten before it is
             // read; the clamp and format below work on the rewritten text.
-            if (this.isRussia)
+            if (this.isCommaDecimal)
             {
                 oldValue = oldValue.Replace(mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1332), mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1440));
             }

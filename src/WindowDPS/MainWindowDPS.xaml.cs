@@ -43,20 +43,20 @@ namespace BravoNia.WindowDPS
         private int testCycles;
         private int countReceiveError;
         private List<ProductModel> productModelLists;
-        private ProductModel productModelList;
+        private ProductModel currentProductModel;
         private LatestFirmVersionModel LatestSoftVersionModel;
         private int addressByte;
         private string operationPath;
         public string currentLang;
         private string currentLangStr;
-        private string insert;
-        private bool isRussia;
+        private string decimalSeparator;
+        private bool isCommaDecimal;
         private bool isMainBig;
         private bool isFirstSend;
         private bool isFirstReceive;
         private bool isFirstLock;
-        private double scanProgressiveValue;
-        private double scanCurrentiveValue;
+        private double scanStepValue;
+        private double scanPresentValue;
         private int cellEditColumn;
         private System.Windows.Threading.DispatcherTimer loopPortTimer;
         private System.Windows.Threading.DispatcherTimer receivePortTimer;
@@ -187,22 +187,22 @@ namespace BravoNia.WindowDPS
             this.readCount = 1;
             this.excelDataList = new List<ExcelDataModelDPS>();
             this.productModelLists = new List<ProductModel>();
-            this.productModelList = new ProductModel();
+            this.currentProductModel = new ProductModel();
             this.LatestSoftVersionModel = new LatestFirmVersionModel();
             // The device address starts at 1.
             this.addressByte = int.Parse("1");
             this.operationPath = AppDomain.CurrentDomain.BaseDirectory;
             this.currentLang = "cn";
             this.currentLangStr = "";
-            this.insert = ".";
-            this.isRussia = false;
+            this.decimalSeparator = ".";
+            this.isCommaDecimal = false;
             this.isMainBig = false;
             this.isFirstSend = false;
             this.isFirstReceive = false;
             this.isFirstLock = false;
             this.testDataList = new List<TestDataModel>();
-            this.scanProgressiveValue = 0.0;
-            this.scanCurrentiveValue = 0.0;
+            this.scanStepValue = 0.0;
+            this.scanPresentValue = 0.0;
             // ChangeOutPutText checks scanType: 0 widens the voltage limit text, 1 widens the
             // current limit text, and -1 changes neither.
             this.scanType = -1;
@@ -278,30 +278,30 @@ namespace BravoNia.WindowDPS
                 // voltage line below does the same for a voltage scan.
                 this.CurrentMaxText.Text = this.GetJudgeValue(this.minCurrentValue0.ToString("f3"), this.maxCurrentValue0, this.minCurrentValue, this.currentDecimal, this.scanType == 1 ? 4 : 3);
                 this.VoltageMaxText.Text = this.GetJudgeValue(this.minVoltageValue0.ToString("f3"), this.maxVoltageValue0, this.minVoltageValue, this.voltageDecimal, this.scanType == 0 ? 4 : 3);
-                this.VoltageSetText.Text = "000.000".Insert(4 - this.voltageDecimal, this.insert);
+                this.VoltageSetText.Text = "000.000".Insert(4 - this.voltageDecimal, this.decimalSeparator);
                 TextBox currentSetText = this.CurrentSetText;
                 string text;
-                currentSetText.Text = text = "0.000".Insert(4 - this.currentDecimal, this.insert);
+                currentSetText.Text = text = "0.000".Insert(4 - this.currentDecimal, this.decimalSeparator);
                 this.VScanOutCurrentText.Text = text;
                 TextBox cScanStartCurrentText = this.CScanStartCurrentText;
                 TextBox cScanStopCurrentText = this.CScanStopCurrentText;
-                cScanStopCurrentText.Text = text = "0.000".Insert(4 - this.currentDecimal, this.insert);
+                cScanStopCurrentText.Text = text = "0.000".Insert(4 - this.currentDecimal, this.decimalSeparator);
                 cScanStartCurrentText.Text = text;
                 TextBox inVoltage = this.inVoltage;
                 TextBox outVoltage = this.outVoltage;
-                outVoltage.Text = text = "0.000".Insert(4 - this.voltageDecimal, this.insert);
+                outVoltage.Text = text = "0.000".Insert(4 - this.voltageDecimal, this.decimalSeparator);
                 inVoltage.Text = text;
                 TextBox outCurrent = this.outCurrent;
                 TextBox cScanProgressCurrentText = this.CScanProgressCurrentText;
-                cScanProgressCurrentText.Text = text = "0.000".Insert(4 - this.currentDecimal, this.insert);
+                cScanProgressCurrentText.Text = text = "0.000".Insert(4 - this.currentDecimal, this.decimalSeparator);
                 outCurrent.Text = text;
                 TextBox vScanStartVoltageText = this.VScanStartVoltageText;
                 TextBox vScanStopVoltageText = this.VScanStopVoltageText;
-                vScanStopVoltageText.Text = text = "0.000".Insert(4 - this.voltageDecimal, this.insert);
+                vScanStopVoltageText.Text = text = "0.000".Insert(4 - this.voltageDecimal, this.decimalSeparator);
                 vScanStartVoltageText.Text = text;
                 TextBox cScanOutVoltageText = this.CScanOutVoltageText;
                 TextBox vScanProgressVoltageText = this.VScanProgressVoltageText;
-                vScanProgressVoltageText.Text = text = "0.000".Insert(4 - this.voltageDecimal, this.insert);
+                vScanProgressVoltageText.Text = text = "0.000".Insert(4 - this.voltageDecimal, this.decimalSeparator);
                 cScanOutVoltageText.Text = text;
             }
             catch (Exception ex)

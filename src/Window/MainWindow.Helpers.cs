@@ -1,3 +1,4 @@
+using BravoNia.Helper;
 using BravoNia.Model;
 using BravoNia.Tool;
 using BravoNia.Window;
@@ -401,10 +402,10 @@ namespace BravoNia.Window {
 
                 this.isStartFirmUp = true;
 
-                this.firmWareWindow.NowBorder.Background = ChangeSignalLamp("#FFD7D7D7");
+                this.firmWareWindow.NowBorder.Background = ChangeSignalLamp(LampToColor.LAMP_UNCOTROLLABLE_LIGHT);
                 this.firmWareWindow.NowBorder.IsEnabled = false;
 
-                this.firmWareWindow.NextBorder.Background = ChangeSignalLamp("#FFD7D7D7");
+                this.firmWareWindow.NextBorder.Background = ChangeSignalLamp(LampToColor.LAMP_UNCOTROLLABLE_LIGHT);
                 this.firmWareWindow.NextBorder.IsEnabled = false;
 
                 if (this.productMode == 1) {
@@ -523,16 +524,16 @@ namespace BravoNia.Window {
                 this.logoUpByteCount = secondBmpByteArray.Length;
                 this.isStartLogoUp = true;
 
-                this.logoUpgradeWindow.SelectFileBorder.Background = ChangeSignalLamp("#FFD7D7D7");
+                this.logoUpgradeWindow.SelectFileBorder.Background = ChangeSignalLamp(LampToColor.LAMP_UNCOTROLLABLE_LIGHT);
                 this.logoUpgradeWindow.SelectFileBorder.IsEnabled = false;
 
-                this.logoUpgradeWindow.StartButtonBorder.Background = ChangeSignalLamp("#FFD7D7D7");
+                this.logoUpgradeWindow.StartButtonBorder.Background = ChangeSignalLamp(LampToColor.LAMP_UNCOTROLLABLE_LIGHT);
                 this.logoUpgradeWindow.StartButtonBorder.IsEnabled = false;
 
-                this.logoUpgradeWindow.ExitButtonBorder.Background = ChangeSignalLamp("#FFD7D7D7");
+                this.logoUpgradeWindow.ExitButtonBorder.Background = ChangeSignalLamp(LampToColor.LAMP_UNCOTROLLABLE_LIGHT);
                 this.logoUpgradeWindow.ExitButtonBorder.IsEnabled = false;
 
-                this.logoUpgradeWindow.ImageProcessingButtonBorder.Background = ChangeSignalLamp("#FFD7D7D7");
+                this.logoUpgradeWindow.ImageProcessingButtonBorder.Background = ChangeSignalLamp(LampToColor.LAMP_UNCOTROLLABLE_LIGHT);
                 this.logoUpgradeWindow.ImageProcessingButtonBorder.IsEnabled = false;
 
                 if (this.productMode == 1) {
